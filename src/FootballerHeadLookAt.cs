@@ -1,0 +1,77 @@
+using UnityEngine;
+
+/// <summary>
+/// Turns this head toward the target from LateUpdate, so it overrides whatever pose animation set
+/// earlier in the frame.
+/// </summary>
+public class FootballerHeadLookAt : MonoBehaviour
+{
+	public GameObject target;
+
+	public const float speed = 0.01f;
+
+	public GameObject parent;
+
+	public bool enable;
+
+	private Quaternion _lastRotate;
+
+	private void Awake()
+	{
+	}
+
+	private void Start()
+	{
+		_lastRotate = base.transform.localRotation;
+	}
+
+	private void Update()
+	{
+	}
+
+	private void LateUpdate()
+	{
+		if (!(target != null) || !(parent != null))
+		{
+			return;
+		}
+		bool flag = false;
+		Quaternion localRotation = base.transform.localRotation;
+		if (enable)
+		{
+			Vector3 vector = target.transform.position - parent.transform.position;
+			float num = Vector2.Angle(new Vector2(parent.transform.forward.x, parent.transform.forward.z), new Vector2(vector.x, vector.z));
+			float magnitude = new Vector2(parent.transform.forward.x - vector.x, parent.transform.forward.z - vector.z).magnitude;
+			float num2 = Vector3.Angle(new Vector2(magnitude, 0f), new Vector2(magnitude, vector.y));
+			// Within 2 units horizontally (squared distance under 4) the head never tracks.
+			if (Vector3.SqrMagnitude(Util.GetHPosition(parent.transform.position - target.transform.position)) < 4f)
+			{
+				flag = false;
+			}
+			else if (!(num >= 75f) && !(num2 >= 90f) && !(vector.y < 0f))
+			{
+				flag = true;
+			}
+		}
+		if (flag)
+		{
+			base.transform.LookAt(target.transform.position, Vector3.up);
+			// The two 270-degree turns realign LookAt's forward axis with this head's local axes
+			// before clamping.
+			base.transform.Rotate(new Vector3(0f, 0f, 1f), 270f);
+			base.transform.Rotate(new Vector3(1f, 0f, 0f), 270f);
+			Vector3 eulerAngles = base.transform.localRotation.eulerAngles;
+			// The z angle is held to 230-270 degrees so the head cannot twist past that range.
+			eulerAngles.z = Mathf.Clamp(eulerAngles.z, 230f, 270f);
+			// The blend factor grows with Time.time, so after about 100 seconds it reaches 1 and
+			// the lerp jumps straight to the new pose.
+			base.transform.localRotation = Quaternion.Lerp(_lastRotate, Quaternion.Euler(eulerAngles.x, eulerAngles.y, eulerAngles.z), Time.time * 0.01f);
+		}
+		else
+		{
+			base.transform.localRotation = Quaternion.Lerp(_lastRotate, localRotation, Time.time * 0.01f);
+		}
+		// Stores the result so the next frame blends from what was actually shown.
+		_lastRotate = base.transform.localRotation;
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Has empty Start and Update callbacks and no behaviour.
+/// </summary>
+public class TestAssetBundle : MonoBehaviour
+{
+	void Start()
+	{
+		
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		
+	}
+}
