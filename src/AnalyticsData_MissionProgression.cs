@@ -271,7 +271,7 @@ public class AnalyticsData_MissionProgression
         {
             PvpRecordData pvpRecordData = Singleton<GameData>.Instance.userData.pvpRecord;
             preEventName = "PvpMission";
-            if (pvpRecordData.status == PvpRecordData.PvpMatchStatus.kDivision)
+            if (pvpRecordData.status == PvpRecordData.PvpMatchStatus.kNormal)
             {
                 preEventName += ":Division";
             }
@@ -300,7 +300,7 @@ public class AnalyticsData_MissionProgression
         else
         {
             PvpRecordData pvpRecordData = Singleton<GameData>.Instance.userData.pvpRecord;
-            if (pvpRecordData.status == PvpRecordData.PvpMatchStatus.kDivision)
+            if (pvpRecordData.status == PvpRecordData.PvpMatchStatus.kNormal)
             {
                 curEventName = "Division_" + pvpRecordData.division;
             }

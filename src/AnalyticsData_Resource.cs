@@ -120,7 +120,7 @@ public class AnalyticsData_Resource
     public static AnalyticsData_ResourceType GetResourceType(RewardData rewardData)
     {
         AnalyticsData_ResourceType resourceType = AnalyticsData_ResourceType.Null;
-        if (rewardData.type == RewardData.Type.kFootballer)
+        if (rewardData.type == RewardData.RewardType.kFootballer)
         {
             resourceType = GetResourceType(rewardData.id);
         }

@@ -127,8 +127,8 @@ public class FootballActionPassFoot : FootballActionPass{
 	public override void StartAction(Vector3 fromPos){
 		// The ball flies to where the receiver holds it at the start of the Idle animation. That
 		// point is read from the passer's animation data and converted by the receiver's
-		// transform, and the receiver must be a FootballerComponent.
-		projectilePathList = new ProjectilePathList(fromPos, ((FootballerComponent)toFootballer).transform.TransformPoint(fromFootballer.matchInfo.footballerAnimationInfo.GetAnimationInfoHelperClip("Idle").GetEvent("IdleAniBegin").footballPosition), hSpeed, externalForce, section, sectionPercent, groundOffset);
+		// transform.
+		projectilePathList = new ProjectilePathList(fromPos, toFootballer.transform.TransformPoint(fromFootballer.matchInfo.footballerAnimationInfo.GetAnimationInfoHelperClip("Idle").GetEvent("IdleAniBegin").footballPosition), hSpeed, externalForce, section, sectionPercent, groundOffset);
 		base.StartAction (fromPos);
 	}
 }

@@ -1330,7 +1330,7 @@ public class FootballerBase : MonoBehaviour
 										{
 											float accumulated = 0f;
 											List<float> percentages;
-											if(this.footballerData.attackDirection == FootballerData.AttackDirection.CENTRE)
+											if(this.footballerData.attackDirection == FootballerData.AttackDirection.CENTER)
 											{
 												percentages = attackZone.listMoveToCentrePercentage;
 											}

@@ -1633,7 +1633,7 @@ public class FootballerData : InventoryItemData, System.IComparable<FootballerDa
     /// example, a level-2 region turns a basic shooting of 80 into 68. Goalkeeper slots always use
     /// region 7.
     /// </summary>
-    public float GetCoefficientValue(Vector2 position, bool isGkPos)
+    public float GetCoefficientValue(Vector2 position, bool isGkPos = false)
     {
         float myCoefficient = 1f;
 

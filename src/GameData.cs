@@ -61,7 +61,7 @@ public class GameData : Singleton<GameData>
     public int raritySeperate = 3;
     public string s1TeamScoreCache = string.Empty;
     public string s2TeamScoreCache = string.Empty;
-    public List<Library.Page> loadedPages = new List<Library.Page>();
+    public List<Page> loadedPages = new List<Page>();
     public Currentpage ShouldGoToPage = Currentpage.none;
 
     

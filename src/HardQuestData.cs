@@ -61,7 +61,7 @@ public class HardQuestData
         int totalClaimedRewardCount = 0;
         foreach (var mis in missionList)
         {
-            foreach (var reward in mis.listRewardData)
+            foreach (QuestMissionData.QuestMissionRewardData reward in mis.listRewardData)
             {
                 totalRewardCount++;
                 if (reward.isClaimed)

@@ -192,7 +192,7 @@ public class LandingScene : MonoBehaviour
                         {
                             Singleton<GameData>.Instance.listRewardIndex.Add(0);
                         }
-                        Singleton<LoadLevelManager>.Instance.LoadLevel("MatchScene", needLoadingMask: true, needResLoadMask: true, needTransition: true, needFade: false);
+                        Singleton<LoadLevelManager>.Instance.LoadLevel("MatchScene", true, true);
                         break;
                     case 3:
                         Singleton<LoadLevelManager>.Instance.LoadLevel("TutorialSelectChar");
@@ -241,7 +241,7 @@ public class LandingScene : MonoBehaviour
                             break;
                     }
                 }
-                Singleton<LoadLevelManager>.Instance.LoadLevel("Main", needLoadingMask: true, needResLoadMask: true, needTransition: true, needFade: false);
+                Singleton<LoadLevelManager>.Instance.LoadLevel("Main", true, true);
             }
         }
         // Runs on every reply path, so the screen accepts taps again after a failed login.

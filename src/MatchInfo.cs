@@ -1493,8 +1493,8 @@ public class MatchInfo : MonoBehaviour
                     
 					if (currentMatchState == MatchState.NORMAL)
 					{
-						positionControllerPlayer.status = IsFootballerTypeAttacking(typeof(FootballerPlayer)) ? PositionController.Status.OutAttack : PositionController.Status.OutDefend;
-						positionControllerOppo.status = IsFootballerTypeAttacking(typeof(FootballerOpponent)) ? PositionController.Status.OutAttack : PositionController.Status.OutDefend;
+						positionControllerPlayer.status = IsFootballerTypeAttacking(typeof(FootballerPlayer)) ? PositionController.Status.Attack : PositionController.Status.Defend;
+						positionControllerOppo.status = IsFootballerTypeAttacking(typeof(FootballerOpponent)) ? PositionController.Status.Attack : PositionController.Status.Defend;
 					}
 					else
 					{
@@ -1648,11 +1648,11 @@ public class MatchInfo : MonoBehaviour
 				case MatchState.FOUL_PENALTY_OPPO:
 				case MatchState.PENALTY_KICK_PLAYER:
 				case MatchState.PENALTY_KICK_OPPO:
-					// Status is chosen by which side takes the penalty: PenaltyPlayer when the
-					// player kicks (PENALTY_KICK_PLAYER or FOUL_PENALTY_OPPO), PenaltyOppo
+					// Status is chosen by which side takes the penalty: PenaltyAttack when the
+					// player kicks (PENALTY_KICK_PLAYER or FOUL_PENALTY_OPPO), PenaltyDefend
 					// otherwise.
-					positionControllerPlayer.status = (currentMatchState == MatchState.PENALTY_KICK_PLAYER || currentMatchState == MatchState.FOUL_PENALTY_OPPO) ? PositionController.Status.PenaltyPlayer : PositionController.Status.PenaltyOppo;
-					positionControllerOppo.status = (currentMatchState == MatchState.PENALTY_KICK_OPPO || currentMatchState == MatchState.FOUL_PENALTY_PLAYER) ? PositionController.Status.PenaltyPlayer : PositionController.Status.PenaltyOppo;
+					positionControllerPlayer.status = (currentMatchState == MatchState.PENALTY_KICK_PLAYER || currentMatchState == MatchState.FOUL_PENALTY_OPPO) ? PositionController.Status.PenaltyAttack : PositionController.Status.PenaltyDefend;
+					positionControllerOppo.status = (currentMatchState == MatchState.PENALTY_KICK_OPPO || currentMatchState == MatchState.FOUL_PENALTY_PLAYER) ? PositionController.Status.PenaltyAttack : PositionController.Status.PenaltyDefend;
 					
 					positionControllerPlayer.isPause = true;
 					positionControllerPlayer.transform.position = new Vector3(0, 0, -15.0f);
@@ -3226,7 +3226,7 @@ public class MatchInfo : MonoBehaviour
 				useItem = 0;
 			}
 
-			if (GameData.Instance.matchMissionData.type == MissionData.Type.kMission) {
+			if (GameData.Instance.matchMissionData.type == MissionData.Type.kMisson) {
 				if (GameData.Instance.matchMissionData.isHardQuestMission)
 					url = Request.API_HARD_MISSION_CONTINUE;
 				else

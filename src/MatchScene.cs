@@ -599,13 +599,13 @@ public class MatchScene : MonoBehaviour
 
         FootballerBase footballer = matchInfo.football.currAttachedTo;
         // A shot from the ball carrier needs the power bar idle, the carrier on the player's side,
-        // not a goalkeeper, standing or moving only, and the match in the NONE state.
+        // not a goalkeeper, standing or moving only, and the match in the NORMAL state.
         if (_chargePowBarEffect.currstate == ChargePowBarEffect.State.NULL && footballer != null && footballer.GetType() == typeof(FootballerPlayer))
         {
             if (footballer.currAction.GetType() == typeof(FootballerActionNone)
             || footballer.currAction.GetType() == typeof(FootballerActionMove))
             {
-                if (!footballer.isGK && matchInfo.currentMatchState == MatchInfo.MatchState.NONE)
+                if (!footballer.isGK && matchInfo.currentMatchState == MatchInfo.MatchState.NORMAL)
                 {
                     fb = footballer;
                 }

@@ -49,7 +49,7 @@ public class PopupManager : Singleton<PopupManager> {
     }
 
     //-------------------------------------------------------------------------
-    public GameObject ShowConfirm(string title, string message, Action<Popup, Button> onButtonClickCallback = null, Action<Popup, Button> onHideAnimationCompletedCallback = null, RectTransform rtParent = null)
+    public GameObject ShowConfirm(string title, string message = "", Action<Popup, Button> onButtonClickCallback = null, Action<Popup, Button> onHideAnimationCompletedCallback = null, RectTransform rtParent = null)
     {
         // Unity's Destroy takes effect at the end of the frame. The old dialog is still in the
         // hierarchy during this frame, but it has already left the slot.

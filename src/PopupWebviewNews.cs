@@ -114,8 +114,9 @@ public class PopupWebviewNews : PopupWebview
         _webView.LoadURL(newsItem.newsData.directUrl);
     }
 
-    protected void OnOpenWebViewLoadComplete(WebView _webView)
+    protected override void OnOpenWebViewLoadComplete(WebView _webView)
     {
+        base.OnOpenWebViewLoadComplete(_webView);
         // Hides the scroll area holding the list while a page is shown; CloseWebView shows it
         // again.
         _rtVerticalLayout.parent.gameObject.SetActive(false);

@@ -59,7 +59,7 @@ public class PvpMatchItem : MonoBehaviour
 
 	public void ButtonClick()
 	{
-		// Rows with no callback, as set by PvpMatchPage for opponents not in kNormal status,
+		// Rows with no callback, as set by PvpMatchPage for opponents not in kCanPlay status,
 		// ignore clicks without playing a sound.
 		if (clickCallback != null)
 		{
@@ -105,7 +105,7 @@ public class PvpMatchItem : MonoBehaviour
 			_imageReason.sprite = Resources.Load<Sprite>("UI/PVP/text_draw_" + lang);
 			_imageReason.SetNativeSize();
 		}
-		else if (_pvpPlayer.status == PvpMatchPlayerData.PvpPlayerStatus.kNormal)
+		else if (_pvpPlayer.status == PvpMatchPlayerData.PvpPlayerStatus.kCanPlay)
 		{
 			// Below user level 5 a normal opponent cannot be clicked, matching the lock image
 			// shown by PvpMatchPage.
@@ -114,7 +114,7 @@ public class PvpMatchItem : MonoBehaviour
 				GetComponent<Button>().interactable = false;
 			}
 
-			// The dim panel and result image stay visible for every status except kNormal.
+			// The dim panel and result image stay visible for every status except kCanPlay.
 			_dimPanelGO.SetActive(false);
 		}
 		else

@@ -187,9 +187,9 @@ public class PvpMatchPage : SubPage
 					// Set before pvpPlayer because that setter draws the cost text.
 					_pvpMatchItem.requireTp = _pvpRecord.requireTp;
 					_pvpMatchItem.pvpPlayer = _pvpPlayerData;
-					// Only kNormal opponents get a click callback; finished ones show their result
+					// Only kCanPlay opponents get a click callback; finished ones show their result
 					// and cannot be clicked.
-					if (_pvpPlayerData.status == PvpMatchPlayerData.PvpPlayerStatus.kNormal)
+					if (_pvpPlayerData.status == PvpMatchPlayerData.PvpPlayerStatus.kCanPlay)
 					{
 						_pvpMatchItem.clickCallback = MatchItemClickCallback;
 					}

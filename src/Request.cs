@@ -19,6 +19,7 @@ public class Request : Singleton<Request>
 	public enum RequestError
 	{
 		//Common
+		SUCCESS = 0,
 		ERROR_CREATE_ACCOUNT = -1,//已有帐号
 
 		//Friend

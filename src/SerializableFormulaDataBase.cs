@@ -36,7 +36,7 @@ public class SerializableFormulaDataBase {
 
     public static bool Save() {
         if(hasDataLoaded)
-            return SaveLoadSerializableFile.Save<SerializableFormulaDataBase>(_instance, filePath);
+            return SaveLoadSerializableFile.Save(_instance, filePath);
         return false;
     }
 

@@ -40,7 +40,7 @@ public class SerializableSkillDataBase {
     public static bool Save() {
         // An empty database is never written, so a cached file is not overwritten by an empty one.
         if (_instance != null && !_instance.isEmpty)
-            return SaveLoadSerializableFile.Save<SerializableSkillDataBase>(_instance, filePath);
+            return SaveLoadSerializableFile.Save(_instance, filePath);
         return false;
     }
 

@@ -56,6 +56,32 @@ public class SkillData
     }
 
     /// <summary>
+    /// Skill effect ids, matched against SkillEffectData.id (the server's data[].i).
+    /// </summary>
+    public enum EffectId
+    {
+        kAllFeeler = 1,
+        kPowFeeler = 2,
+        kSpeFeeler = 3,
+        kTecFeeler = 4,
+        kAllBlocker = 5,
+        kPowBlocker = 6,
+        kSpeBlocker = 7,
+        kTecBlocker = 8,
+        kPass = 9,
+        kPowShoot = 10,
+        kSpeShoot = 11,
+        kAllShoot = 12,
+        kPowFinish = 13,
+        kSpeFinish = 14,
+        kTecFinish = 15,
+        kAllGk = 16,
+        kPowGk = 17,
+        kSpeGk = 18,
+        kTecGk = 19,
+    }
+
+    /// <summary>
     /// init default skill
     /// </summary>
     public SkillData()

@@ -116,7 +116,7 @@ public class TalkingPanel : MonoBehaviour
         }
     }
 
-    public void InputText(string text, int imageIndex)
+    public void InputText(string text, int imageIndex = 1)
     {
         _stringText = text;
         lenght = 0;

@@ -30,7 +30,7 @@ public class TapjoyController : Singleton<TapjoyController>
 	{
 	}
 
-	public void TrackEvent(string category, string name, Int64 value)
+	public void TrackEvent(string category, string name, Int64 value = 0)
 	{
 	}
 	

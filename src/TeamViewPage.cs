@@ -145,7 +145,7 @@ public class TeamViewPage : SubPage
         if (Singleton<TutorialManager>.Instance.tutorialIndex != -1)
         {
             iconBase.clickCallback = null;
-            Singleton<PopupManager>.Instance.showPopupSelectMenu(fd, this.name, OnSelectMenuBtnClickedCallback, "ButtonDetail");
+            Singleton<PopupManager>.Instance.showPopupSelectMenu(fd, this.name, OnSelectMenuBtnClickedCallback, null, null, "ButtonDetail");
             Singleton<TutorialManager>.Instance.TutorialNext();
             Singleton<TutorialManager>.Instance.OrderToTop();
         }

@@ -184,7 +184,7 @@ public class TrainSelectPage : SubPage
         if (Singleton<TutorialManager>.Instance.tutorialIndex == 6)
         {
             iconBase.clickCallback = null;
-            Singleton<PopupManager>.Instance.showPopupSelectMenu(fd, this.name, OnSelectMenuBtnClickedCallback, "ButtonConfirm");
+            Singleton<PopupManager>.Instance.showPopupSelectMenu(fd, this.name, OnSelectMenuBtnClickedCallback, null, null, "ButtonConfirm");
             Singleton<TutorialManager>.Instance.OrderToTop();
             Singleton<TutorialManager>.Instance.TutorialNext();
         }

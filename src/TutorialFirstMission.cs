@@ -61,7 +61,7 @@ public class TutorialFirstMission : TutorialPanel
 
 						// The box slides only when arriving from another page. From (427,-170) it
 						// travels 262 left and 60 down to (165,-230).
-						if(_mainScene.prePage != EMainPage.HOME)
+						if(_mainScene.prePage != MainScene.PageTag.Home)
 							_imageNoticeBox.rectTransform.DOAnchorPos( new Vector2( 167 + 260 , -170 ) , 0.5f ).From();
 						break;
 					case 1:

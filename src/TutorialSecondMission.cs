@@ -53,7 +53,7 @@ public class TutorialSecondMission : TutorialPanel {
                         // From() tweens from the given point to the position just set, so the box
                         // slides from (427, -170) to (165, -230). This slide is skipped when the
                         // previous page was already the mission page.
-                        if (this._mainScene.prePage != MainScene.P_Page.MISSION) {
+                        if (this._mainScene.prePage != MainScene.PageTag.Home) {
                             this._imageNoticeBox.rectTransform.DOAnchorPos(new Vector2(640 - (213), -170), 0.5f).From();
                         }
                         break;
