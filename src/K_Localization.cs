@@ -31,7 +31,7 @@ public static class K_Localization
 		{
 			if (string.IsNullOrEmpty(_language))
 			{
-				_language = PlayerPrefs.GetString(Config.USER_LANGUAGE, GameConfig.GetDefaultLanguage());
+				return PlayerPrefs.GetString(Config.USER_LANGUAGE, GameConfig.GetDefaultLanguage());
 			}
 			return _language;
 		}

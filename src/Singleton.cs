@@ -2,9 +2,10 @@ using UnityEngine;
 
 /// <summary>
 /// One shared component per type, kept across scene loads. Instance finds the component in the
-/// scene, or makes a GameObject named after the type that carries it. It gives null once the
-/// application is quitting, so teardown code that checks for null does not build a new one.
-/// Subclasses keep their own Awake and Start; this base declares neither.
+/// scene, or makes a GameObject named after the type that carries it. Once the application is
+/// quitting and the shared component has been destroyed, Instance gives null instead of making a
+/// new one, so teardown code that checks for null leaves nothing behind. Subclasses keep their
+/// own Awake and Start; this base declares neither.
 /// </summary>
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {
@@ -12,11 +13,13 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 
 	private static bool _applicationIsQuitting = false;
 
+	private static bool _destroyedOnQuit = false;
+
 	public static T Instance
 	{
 		get
 		{
-			if (_applicationIsQuitting)
+			if (_destroyedOnQuit)
 			{
 				return null;
 			}
@@ -41,10 +44,22 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Unity sends this before it destroys the objects at quit; from then on Instance stays null.
+	/// Unity sends this to every object before it destroys them at quit.
 	/// </summary>
 	protected virtual void OnApplicationQuit()
 	{
 		_applicationIsQuitting = true;
+	}
+
+	/// <summary>
+	/// The shared component outlives every scene, so it is destroyed only when the application
+	/// quits; from then on Instance stays null.
+	/// </summary>
+	protected virtual void OnDestroy()
+	{
+		if (_applicationIsQuitting && object.ReferenceEquals(this, _instance))
+		{
+			_destroyedOnQuit = true;
+		}
 	}
 }

@@ -245,6 +245,32 @@ namespace DG.Tweening
 		}
 
 		/// <summary>
+		/// Punches the scale towards scale + punch and lets it swing back to where it was, the swings shrinking to
+		/// nothing by the end: <paramref name="vibrato"/> swings a second, <paramref name="elasticity"/> (0..1) how far
+		/// a swing goes past the start. Linear unless an ease is set.
+		/// </summary>
+		public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+		{
+			int swings = Math.Max(1, (int)Math.Round(vibrato * duration));
+			float elastic = elasticity < 0f ? 0f : (elasticity > 1f ? 1f : elasticity);
+			Func<float, float> shape = p =>
+			{
+				if (p <= 0f || p >= 1f)
+					return 0f;
+				float w = (float)Math.Sin(p * Math.PI * swings);
+				if (w < 0f)
+					w *= elastic;
+				return w * (1f - p);
+			};
+			ValueTweener<Vector3> t = new ValueTweener<Vector3>(target, () => target.localScale, v => target.localScale = v,
+				punch, duration, (a, b, p) => LerpV3(a, b, shape(p)), AddV3);
+			t.relativeEnd = true;
+			t.easeType = Ease.Linear;
+			TweenManager.Add(t);
+			return t;
+		}
+
+		/// <summary>
 		/// Tweens the local Euler angles. Fast takes the shortest way round on each axis; FastBeyond360 goes the
 		/// whole way (e.g. -360 = one full turn); the Add modes add the given angles to the current ones.
 		/// </summary>

@@ -2,7 +2,7 @@
 //
 // Every live tween is ticked once a frame from UnityEngine.EngineHost.onFrame with Time.deltaTime (or
 // Time.unscaledDeltaTime after SetUpdate(true)); EngineHost.onReset drops them all. A tween is first ticked on the
-// frame after the one it was made in; it waits out its delay, then starts (reading its start value then, as DOTween
+// frame after the one it was made in (Time.frameCount); it waits out its delay, then starts (reading its start value then, as DOTween
 // does), eases from start to end (default ease OutQuad for a tweener, Linear for a sequence), loops (-1 = forever;
 // Restart, Yoyo or Incremental), calls OnComplete when it ends and is then killed (auto-kill). From() sends the
 // target to the given value at once and tweens back to where it was. A tween whose target object was destroyed
@@ -55,8 +55,8 @@ namespace DG.Tweening
 		internal float delayElapsed;
 		internal double elapsed;
 
-		/// <summary>False until the first frame after the tween was made has passed: a tween starts on the next frame.</summary>
-		internal bool aged;
+		/// <summary>Time.frameCount when the tween was made: it is first ticked on a later frame.</summary>
+		internal int bornFrame = Time.frameCount;
 
 		/// <summary>Length of one loop, without the delay.</summary>
 		internal abstract float LoopDuration { get; }
@@ -327,8 +327,9 @@ namespace DG.Tweening
 				return;
 			float dt = Time.deltaTime;
 			float udt = Time.unscaledDeltaTime;
-			// A tween made before this frame's pass (in an Update) or during it (in a callback) is first ticked on
-			// the next frame, like DOTween's.
+			// A tween made during a frame (in an Update or a callback) is first ticked on the next frame, like
+			// DOTween's; one made between frames on the next one.
+			int frame = Time.frameCount;
 			Tween[] snap = s_tweens.ToArray();
 			s_ticking = true;
 			try
@@ -336,7 +337,7 @@ namespace DG.Tweening
 				for (int i = 0; i < snap.Length; i++)
 				{
 					Tween t = snap[i];
-					if (t.active && !t.nested && t.aged)
+					if (t.active && !t.nested && t.bornFrame < frame)
 						t.Tick(t.isIndependentUpdate ? udt : dt);
 				}
 			}
@@ -344,8 +345,6 @@ namespace DG.Tweening
 			{
 				s_ticking = false;
 				s_tweens.RemoveAll(t => !t.active || t.nested);
-				foreach (Tween t in s_tweens)
-					t.aged = true;
 			}
 			if (s_toRethrow != null)
 			{

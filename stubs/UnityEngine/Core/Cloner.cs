@@ -47,6 +47,7 @@ namespace UnityEngine
 				t.SetParent(parent, false);
 				if (worldPositionStays) { t.position = worldPos; t.rotation = worldRot; }
 			}
+			else { t._localPosition = worldPos; t._localRotation = worldRot; }
 			if (position.HasValue) t.position = position.Value;
 			if (rotation.HasValue) t.rotation = rotation.Value;
 			clone.SetActive(srcGo.activeSelfFlag);

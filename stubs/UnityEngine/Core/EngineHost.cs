@@ -3,6 +3,7 @@
 // access modifier, declared in the class or a base), runs coroutines and Invokes, destroys objects at the end of
 // the frame and loads the scenes that the host registers.
 //
+// Application.LoadLevel takes effect at the start of the next Step, LoadLevelAsync on a later one.
 // One frame (Step): advance Time; finish a pending scene load; finish the WWW requests made before this frame;
 // Start for behaviours that have not started; Update; due Invokes; coroutines waiting on null, a number,
 // WaitForSeconds, WWW, AsyncOperation or another coroutine; onFrame; LateUpdate; WaitForEndOfFrame coroutines;
@@ -43,7 +44,6 @@ namespace UnityEngine
 		static readonly List<string> sceneOrder = new List<string>();
 		internal static string pendingScene;
 		internal static AsyncOperation pendingAsync;
-		internal static bool inFrame;
 
 		internal sealed class InvokeEntry
 		{
@@ -70,7 +70,6 @@ namespace UnityEngine
 			sceneOrder.Clear();
 			pendingScene = null;
 			pendingAsync = null;
-			inFrame = false;
 			exceptions.Clear();
 			frameStep = DefaultFrameStep;
 			Time.ResetClock();
@@ -123,37 +122,32 @@ namespace UnityEngine
 		/// <summary>Runs one frame.</summary>
 		public static void Step()
 		{
-			inFrame = true;
-			try
+			Time.Advance(frameStep);
+			if (pendingScene != null) { string s = pendingScene; pendingScene = null; LoadSceneNow(s); }
+			if (pendingAsync != null && pendingAsync.startFrame < Time.frameCount)
 			{
-				Time.Advance(frameStep);
-				if (pendingScene != null) { string s = pendingScene; pendingScene = null; LoadSceneNow(s); }
-				if (pendingAsync != null && pendingAsync.startFrame < Time.frameCount)
+				AsyncOperation op = pendingAsync;
+				if (op.allowSceneActivation)
 				{
-					AsyncOperation op = pendingAsync;
-					if (op.allowSceneActivation)
-					{
-						pendingAsync = null;
-						LoadSceneNow(op.sceneName);
-						op.Finish();
-					}
-					else op._progress = 0.9f;
+					pendingAsync = null;
+					LoadSceneNow(op.sceneName);
+					op.Finish();
 				}
-				foreach (WWW w in pendingRequests.ToArray())
-					if (w.startFrame < Time.frameCount) w.Complete();
-
-				RunStarts();
-				foreach (MonoBehaviour mb in behaviours.ToArray())
-					if (mb.started && Running(mb)) Send(mb, Message.Update);
-				RunInvokes();
-				RunCoroutines(false);
-				if (onFrame != null) Guard(onFrame);
-				foreach (MonoBehaviour mb in behaviours.ToArray())
-					if (mb.started && Running(mb)) Send(mb, Message.LateUpdate);
-				RunCoroutines(true);
-				RunDestroys();
+				else op._progress = 0.9f;
 			}
-			finally { inFrame = false; }
+			foreach (WWW w in pendingRequests.ToArray())
+				if (w.startFrame < Time.frameCount) w.Complete();
+
+			RunStarts();
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (mb.started && Running(mb)) Send(mb, Message.Update);
+			RunInvokes();
+			RunCoroutines(false);
+			if (onFrame != null) Guard(onFrame);
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (mb.started && Running(mb)) Send(mb, Message.LateUpdate);
+			RunCoroutines(true);
+			RunDestroys();
 		}
 
 		static bool Running(MonoBehaviour mb) { return !mb.destroyed && mb.enabled && mb.go.IsLive; }
@@ -542,8 +536,7 @@ namespace UnityEngine
 				Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been registered (EngineHost.RegisterScene).");
 				return;
 			}
-			if (inFrame) pendingScene = name;
-			else LoadSceneNow(name);
+			pendingScene = name;   // as in Unity, the load happens on the next frame (at the start of the next Step)
 		}
 
 		internal static AsyncOperation RequestSceneAsync(string name)

@@ -1,0 +1,208 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Plays the part of Unity's player: plugs the game-server stand-in into WWW, registers the scene table (scene
+/// name → the game's root components of that scene), loads the first scene and runs the commands that stand for
+/// what a person does on the screen. Tests call Setup and Execute, the same as Program does.
+/// </summary>
+public static class GameHost
+{
+	public static GameServer.Server server;
+
+	public static void Setup()
+	{
+		EngineHost.Reset();
+		server = new GameServer.Server();
+		WWW.apiHandler = server.Handle;
+		EngineHost.RegisterScene("DownloadContentScene", typeof(DownloadContentScene));
+		EngineHost.RegisterScene("LandingScene", typeof(LandingScene));
+		EngineHost.RegisterScene("CreateAccountScene", typeof(CreateAccountPage));
+		EngineHost.RegisterScene("TutorialSelectChar", typeof(TutorialSelectChar));
+		EngineHost.RegisterScene("Main", typeof(MainScene), typeof(MainTitle));
+		EngineHost.RegisterScene("PreMatchScene", typeof(PreMatchScene));
+		EngineHost.RegisterScene("MatchScene", typeof(MatchScene), typeof(MatchInfo));
+		EngineHost.RegisterScene("PostMatchScene", typeof(PostMatchScene));
+		EngineHost.RegisterScene("LuckyDrawScene", typeof(GachaScene));
+		Application.LoadLevel("DownloadContentScene");
+		EngineHost.Step();
+	}
+
+	/// <summary>Runs one command line and returns what it prints.</summary>
+	public static string Execute(string line)
+	{
+		string[] parts = line.Trim().Split(new[] { ' ' }, 2);
+		string rest = parts.Length > 1 ? parts[1].Trim() : "";
+		switch (parts[0])
+		{
+			case "tap":
+				Button button = Require(rest).GetComponent<Button>();
+				button.onClick.Invoke();
+				EngineHost.Step();
+				return "";
+			case "call":
+				return Call(rest);
+			case "type":
+				string[] pathText = rest.Split(new[] { ' ' }, 2);
+				InputField field = Require(pathText[0]).GetComponent<InputField>();
+				field.text = pathText.Length > 1 ? pathText[1] : "";
+				field.onEndEdit.Invoke(field.text);
+				EngineHost.Step();
+				return "";
+			case "wait":
+				EngineHost.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+				return "";
+			case "show":
+				return Show();
+			case "":
+				return "";
+			default:
+				return "unknown command: " + parts[0];
+		}
+	}
+
+	static string Call(string rest)
+	{
+		string[] args = rest.Split(new[] { ' ' }, 3);
+		GameObject go = Require(args[0]);
+		int dot = args[1].LastIndexOf('.');
+		string typeName = args[1].Substring(0, dot);
+		string methodName = args[1].Substring(dot + 1);
+		Component target = null;
+		foreach (Component c in go.GetComponents<Component>())
+		{
+			for (Type t = c.GetType(); t != null && target == null; t = t.BaseType)
+			{
+				if (t.Name == typeName)
+				{
+					target = c;
+				}
+			}
+		}
+		if (target == null)
+		{
+			throw new ArgumentException("no " + typeName + " on " + args[0]);
+		}
+		string literal = args.Length > 2 ? args[2] : null;
+		MethodInfo method = null;
+		for (Type t = target.GetType(); t != null && method == null; t = t.BaseType)
+		{
+			foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (m.Name == methodName && m.GetParameters().Length == (literal == null ? 0 : 1))
+				{
+					method = m;
+				}
+			}
+		}
+		if (method == null)
+		{
+			throw new ArgumentException("no " + methodName + " on " + typeName);
+		}
+		object[] values = literal == null ? new object[0] : new[] { Convert(literal, method.GetParameters()[0].ParameterType) };
+		method.Invoke(target, values);
+		EngineHost.Step();
+		return "";
+	}
+
+	static object Convert(string literal, Type type)
+	{
+		if (type == typeof(GameObject))
+		{
+			return Require(literal);
+		}
+		if (typeof(Component).IsAssignableFrom(type))
+		{
+			return Require(literal).GetComponent(type);
+		}
+		if (type.IsEnum)
+		{
+			return Enum.Parse(type, literal);
+		}
+		return System.Convert.ChangeType(literal, type, CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>The active object at a path "Root/child/child" of the scene.</summary>
+	public static GameObject Find(string path)
+	{
+		string[] names = path.Split('/');
+		foreach (Transform root in Roots())
+		{
+			Transform t = root.name == names[0] ? root : null;
+			for (int i = 1; i < names.Length && t != null; i++)
+			{
+				Transform next = null;
+				foreach (Transform child in t)
+				{
+					if (next == null && child.name == names[i] && child.gameObject.activeSelf)
+					{
+						next = child;
+					}
+				}
+				t = next;
+			}
+			if (t != null)
+			{
+				return t.gameObject;
+			}
+		}
+		return null;
+	}
+
+	static GameObject Require(string path)
+	{
+		GameObject go = Find(path);
+		if (go == null)
+		{
+			throw new ArgumentException("no active object at " + path);
+		}
+		return go;
+	}
+
+	static List<Transform> Roots()
+	{
+		List<Transform> roots = new List<Transform>();
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+		{
+			if (t.parent == null && t.gameObject.activeSelf)
+			{
+				roots.Add(t);
+			}
+		}
+		return roots;
+	}
+
+	/// <summary>The active objects of the scene, one a line, with the Text they show.</summary>
+	public static string Show()
+	{
+		StringBuilder sb = new StringBuilder();
+		foreach (Transform root in Roots())
+		{
+			Show(root, 0, sb);
+		}
+		return sb.ToString();
+	}
+
+	static void Show(Transform t, int depth, StringBuilder sb)
+	{
+		sb.Append(' ', depth * 2).Append(t.name);
+		Text text = t.GetComponents<Text>().Length > 0 ? t.GetComponents<Text>()[0] : null;
+		if (text != null && !string.IsNullOrEmpty(text.text))
+		{
+			sb.Append(": \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+		}
+		sb.Append('\n');
+		foreach (Transform child in t)
+		{
+			if (child.gameObject.activeSelf)
+			{
+				Show(child, depth + 1, sb);
+			}
+		}
+	}
+}
