@@ -98,6 +98,39 @@ namespace UnityEngine
 			return c;
 		}
 
+		// --- Serialized fields of a new component ---------------------------------------------------------------------
+
+		// Unity's serializer never leaves a serialized field of the game's types null: a string is "", an array or
+		// List<T> is empty, and a [Serializable] class gets an instance (nested ones too, to a limited depth).
+		public static void InitSerializedFields(object o, int depth)
+		{
+			if (depth > 6) return;
+			for (Type t = o.GetType(); t != null && t.Assembly != engine; t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
+					if (f.GetValue(o) != null) continue;
+					Type ft = f.FieldType;
+					if (ft == typeof(string)) f.SetValue(o, "");
+					else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+					else if (IsSerializableClass(ft))
+					{
+						object v = Activator.CreateInstance(ft, true);
+						InitSerializedFields(v, depth + 1);
+						f.SetValue(o, v);
+					}
+				}
+			}
+		}
+
+		static bool IsSerializableClass(Type t)
+		{
+			return t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+				&& t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+		}
+
 		// --- Field copying (the default Component.CopyFrom) --------------------------------------------------------
 
 		static readonly Assembly engine = typeof(Object).Assembly;

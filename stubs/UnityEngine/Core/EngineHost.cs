@@ -96,6 +96,14 @@ namespace UnityEngine
 			scenes[name] = rootComponents;
 		}
 
+		internal static bool IsSceneRoot(string name)
+		{
+			foreach (Type[] roots in scenes.Values)
+				foreach (Type t in roots)
+					if (t.Name == name) return true;
+			return false;
+		}
+
 		internal static int SceneIndex(string name) { return sceneOrder.IndexOf(name); }
 		internal static string SceneName(int index) { return index >= 0 && index < sceneOrder.Count ? sceneOrder[index] : null; }
 		internal static int SceneCount { get { return sceneOrder.Count; } }
@@ -272,7 +280,9 @@ namespace UnityEngine
 
 		internal static Component CreateComponent(Type t)
 		{
-			return (Component)Activator.CreateInstance(t, true);
+			Component c = (Component)Activator.CreateInstance(t, true);
+			Cloner.InitSerializedFields(c, 0);
+			return c;
 		}
 
 		// A behaviour on a live object: Awake (once), then OnEnable when enabled.

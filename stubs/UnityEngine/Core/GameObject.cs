@@ -262,7 +262,8 @@ namespace UnityEngine
 		// --- Finding -----------------------------------------------------------------------------------------------
 
 		// Finds an object by name or "a/b" path; active objects first, then inactive ones; a missing root or
-		// missing children are created (scene data is not written).
+		// missing children are created (scene data is not written). A missing root that the scene table names is
+		// really absent (the host makes those roots), so it is not created.
 		public static GameObject Find(string name)
 		{
 			if (string.IsNullOrEmpty(name)) return null;
@@ -287,6 +288,7 @@ namespace UnityEngine
 				if (t != null) return t.gameObject;
 				if (first == null) first = g;
 			}
+			if (first == null && EngineHost.IsSceneRoot(parts[0])) return null;
 			if (first == null) first = new GameObject(parts[0]);
 			return rest == null ? first : first._transform.Find(rest).gameObject;
 		}

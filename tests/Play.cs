@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one static world, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as player/ does (GameHost.Setup) on a fresh persistentDataPath and a fresh server stand-in,
+/// and drives it with the player's commands.
+/// </summary>
+public static class Play
+{
+	public static void Start()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+		GameHost.Setup();
+		EngineHost.Run(1f);
+	}
+
+	/// <summary>
+	/// A device that already holds an account which has finished the tutorial (made on the server stand-in as an
+	/// earlier session would have), then the title screen's tap logs it in.
+	/// </summary>
+	public static void ReturningPlayer()
+	{
+		Start();
+		Dictionary<string, string> form = new Dictionary<string, string> { { "user_name", "Tester" }, { "emblem_id", "1" }, { "shirt_id", "1" }, { "shirt_color", "1" }, { "language", "English" } };
+		JSONNode user = JSON.Parse(GameHost.server.Handle(Request.API_USER_CREATE, form))["data"]["user"];
+		string pwd = user["pwd"];
+		form = new Dictionary<string, string> { { "user_id", user["user_id"] }, { "token", Util.MD5("SALT_PREFIX" + pwd + "SALT_SUFFIX") }, { "select", "0" } };
+		GameHost.server.Handle(Request.API_COMPLETE_TUTORIAL, form);
+		PlayerPrefs.SetString("USER_ID_PREF", user["user_id"]);
+		PlayerPrefs.SetString("USER_PW_PREF", pwd);
+		PlayerPrefs.SetInt("TUTORIAL_STEP", -1);
+		Do("call LandingScene LandingScene.OnBGClick");
+		EngineHost.Run(3f);
+	}
+
+	public static string Do(string command)
+	{
+		return GameHost.Execute(command);
+	}
+
+	public static string Scene
+	{
+		get { return Application.loadedLevelName; }
+	}
+}
