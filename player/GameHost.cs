@@ -154,14 +154,24 @@ public static class GameHost
 		return null;
 	}
 
+	/// <summary>
+	/// The object at a path whose root is in the scene. Scene and prefab contents are not written, so missing
+	/// children are made on the spot, as the engine stand-in's Transform.Find makes them.
+	/// </summary>
 	static GameObject Require(string path)
 	{
 		GameObject go = Find(path);
-		if (go == null)
+		if (go != null)
+		{
+			return go;
+		}
+		string[] names = path.Split(new[] { '/' }, 2);
+		GameObject root = Find(names[0]);
+		if (root == null || names.Length < 2)
 		{
 			throw new ArgumentException("no active object at " + path);
 		}
-		return go;
+		return root.transform.Find(names[1]).gameObject;
 	}
 
 	static List<Transform> Roots()

@@ -125,6 +125,24 @@ namespace UnityEngine
 			}
 		}
 
+		// A component made on the spot for scene or prefab data: each unset public or [SerializeField] field of the
+		// game's own class that holds a plain engine component (Button, Text, RawImage, Transform...) gets the one on a
+		// child named after the field (found, or made as Transform.Find makes it), as the scene would have set it.
+		// Fields of the game's own component types, GameObject and assets (Sprite...) stay unset.
+		public static void FillSceneReferences(Component c)
+		{
+			for (Type t = c.GetType(); t != null && t.Assembly != engine; t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
+					Type ft = f.FieldType;
+					if (ft.Assembly != engine || !GameObject.CanAdd(ft) || !Object.IsNull((Object)f.GetValue(c))) continue;
+					f.SetValue(c, c.transform.Find(f.Name).gameObject.GetComponent(ft));
+				}
+			}
+		}
+
 		static bool IsSerializableClass(Type t)
 		{
 			return t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)

@@ -562,6 +562,13 @@ namespace UnityEngine
 			return op;
 		}
 
+		static bool RequiresRectTransform(Type t)
+		{
+			foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
+				if (r.m_Type0 == typeof(RectTransform) || r.m_Type1 == typeof(RectTransform) || r.m_Type2 == typeof(RectTransform)) return true;
+			return false;
+		}
+
 		// Destroys the scene's objects except those kept with DontDestroyOnLoad, then makes the new scene's roots:
 		// all of them first (inactive), then activates them, so each root's Awake can find the others.
 		static void LoadSceneNow(string name)
@@ -578,6 +585,8 @@ namespace UnityEngine
 			{
 				GameObject g = new GameObject(t.Name, false, false);
 				g.AddComponent(t);
+				// A uGUI element (a component that requires a RectTransform) sits in a scene under its "Canvas".
+				if (RequiresRectTransform(t)) g._transform.SetParent(GameObject.Find("Canvas").transform, false);
 				roots.Add(g);
 			}
 			foreach (GameObject g in roots) g.SetActive(true);

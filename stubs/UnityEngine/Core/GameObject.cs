@@ -78,7 +78,11 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-		public Component AddComponent(Type componentType)
+		public Component AddComponent(Type componentType) { return AddComponent(componentType, false); }
+
+		// sceneData: the component stands for one that the scene or prefab held (made on the spot by GetComponent or a
+		// blank prefab), so its unset references to plain engine components are filled before Awake.
+		internal Component AddComponent(Type componentType, bool sceneData)
 		{
 			if (destroyed) return null;
 			if (typeof(Transform).IsAssignableFrom(componentType)) return _transform;
@@ -89,6 +93,7 @@ namespace UnityEngine
 			}
 			Component c = EngineHost.CreateComponent(componentType);
 			Attach(c);
+			if (sceneData) Cloner.FillSceneReferences(c);
 			if (c is MonoBehaviour && IsLive) EngineHost.Awaken((MonoBehaviour)c);
 			return c;
 		}
@@ -120,7 +125,7 @@ namespace UnityEngine
 		{
 			if (destroyed) return null;
 			Component c = GetComponentNoAdd(type);
-			if (c == null && CanAdd(type)) c = AddComponent(type);
+			if (c == null && CanAdd(type)) c = AddComponent(type, true);
 			return c;
 		}
 

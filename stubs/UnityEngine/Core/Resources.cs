@@ -211,7 +211,7 @@ namespace UnityEngine
 		{
 			GameObject prefab = new GameObject(name, true, true);
 			Type t = FindGameType(name, typeof(MonoBehaviour));
-			if (t != null && !t.IsAbstract && !t.ContainsGenericParameters) prefab.AddComponent(t);
+			if (t != null && !t.IsAbstract && !t.ContainsGenericParameters) prefab.AddComponent(t, true);
 			return prefab;
 		}
 
