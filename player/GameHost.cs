@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -25,8 +26,11 @@ public static class GameHost
 		EngineHost.RegisterScene("CreateAccountScene", typeof(CreateAccountPage));
 		EngineHost.RegisterScene("TutorialSelectChar", typeof(TutorialSelectChar));
 		EngineHost.RegisterScene("Main", typeof(MainScene), typeof(MainTitle));
+		// The main menu's pages sit in a Canvas (drags make their ghost icon in it).
+		EngineHost.RegisterSceneBuilder("Main", delegate { EngineHost.SceneObject("MainScene", typeof(Canvas)); });
 		EngineHost.RegisterScene("PreMatchScene", typeof(PreMatchScene));
-		EngineHost.RegisterScene("MatchScene", typeof(MatchScene), typeof(MatchInfo));
+		// MatchInfo sets the teams up (Start) before MatchScene reads them.
+		EngineHost.RegisterScene("MatchScene", typeof(MatchInfo), typeof(MatchScene));
 		EngineHost.RegisterScene("PostMatchScene", typeof(PostMatchScene));
 		EngineHost.RegisterScene("LuckyDrawScene", typeof(GachaScene));
 		Application.LoadLevel("DownloadContentScene");
@@ -41,8 +45,7 @@ public static class GameHost
 		switch (parts[0])
 		{
 			case "tap":
-				Button button = Require(rest).GetComponent<Button>();
-				button.onClick.Invoke();
+				Tap(Require(rest));
 				EngineHost.Step();
 				return "";
 			case "call":
@@ -63,6 +66,33 @@ public static class GameHost
 				return "";
 			default:
 				return "unknown command: " + parts[0];
+		}
+	}
+
+	/// <summary>
+	/// A tap runs a Button's onClick listeners; on an object without a Button (an icon) it is the pointer's
+	/// down, up and click, sent to the object's pointer handlers.
+	/// </summary>
+	static void Tap(GameObject go)
+	{
+		if (go.GetComponents<Button>().Length > 0)
+		{
+			go.GetComponents<Button>()[0].onClick.Invoke();
+			return;
+		}
+		PointerEventData data = new PointerEventData(EventSystem.current);
+		data.pointerPress = go;
+		foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>())
+		{
+			h.OnPointerDown(data);
+		}
+		foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>())
+		{
+			h.OnPointerUp(data);
+		}
+		foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>())
+		{
+			h.OnPointerClick(data);
 		}
 	}
 
@@ -119,6 +149,13 @@ public static class GameHost
 		if (typeof(Component).IsAssignableFrom(type))
 		{
 			return Require(literal).GetComponent(type);
+		}
+		if (type == typeof(AnimationEvent))
+		{
+			// An animation event hands its method an AnimationEvent carrying the event's string.
+			AnimationEvent e = new AnimationEvent();
+			e.stringParameter = literal;
+			return e;
 		}
 		if (type.IsEnum)
 		{

@@ -44,6 +44,9 @@ public class CharacterDialog : MonoBehaviour
         _textName1.text = _listFootballer[0].name;
         _textName2.text = _listFootballer[1].name;
         _textName3.text = _listFootballer[2].name;
+        _model1.footballerData = _listFootballer[0];
+        _model2.footballerData = _listFootballer[1];
+        _model3.footballerData = _listFootballer[2];
 
         powDimgBg.SetActive(false);
         speDimgBg.SetActive(false);

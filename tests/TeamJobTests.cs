@@ -1,76 +1,336 @@
 using System;
-using System.IO;
+using System.Collections.Generic;
 using System.Linq;
-using System.Text;
+using SimpleJSON;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
+// The team jobs from the main menu: the team (view, detail, lock, edit, leader, sell), training, evolution
+// and cores (equip; the server refuses to create one).
 public class TeamJobTests
 {
-	[Fact]
-	public void ZzExplore()
+	const string Pages = "MainScene/SubPageContainer/";
+
+	// Every request the game sends to the server stand-in, in order: path and form.
+	readonly List<KeyValuePair<string, Dictionary<string, string>>> sent = new List<KeyValuePair<string, Dictionary<string, string>>>();
+
+	void Start()
 	{
-		string cmdFile = "/tmp/jteam/cmds.txt";
-		if (!File.Exists(cmdFile))
-		{
-			return;
-		}
-		StringBuilder sb = new StringBuilder();
 		Play.ReturningPlayer();
-		foreach (string raw in File.ReadAllLines(cmdFile))
+		Func<string, Dictionary<string, string>, string> server = WWW.apiHandler;
+		WWW.apiHandler = (url, form) =>
 		{
-			string line = raw.Trim();
-			sb.Append("> ").Append(line).Append('\n');
-			try
+			sent.Add(new KeyValuePair<string, Dictionary<string, string>>(url.Substring(url.IndexOf("/api/", StringComparison.Ordinal) + 5), form));
+			return server(url, form);
+		};
+	}
+
+	Dictionary<string, string> Sent(string path)
+	{
+		return sent.Last(s => s.Key == path).Value;
+	}
+
+	static UserData User
+	{
+		get { return GameData.Instance.userData; }
+	}
+
+	// The account as the server stand-in now holds it (what a fresh login would give).
+	static JSONNode ServerUser()
+	{
+		Dictionary<string, string> form = new Dictionary<string, string>
+		{
+			{ "user_id", PlayerPrefs.GetString("USER_ID_PREF") },
+			{ "token", Util.MD5("SALT_PREFIX" + PlayerPrefs.GetString("USER_PW_PREF") + "SALT_SUFFIX") },
+		};
+		return JSON.Parse(GameHost.server.Handle(Request.API_USER_LOGIN, form))["data"]["user"];
+	}
+
+	static JSONNode ServerFootballer(int instanceId)
+	{
+		foreach (JSONNode f in ServerUser()["footballer_arr"].AsArray)
+		{
+			if (f["instance_id"].AsInt == instanceId)
 			{
-				if (line.StartsWith("#") || line.Length == 0)
-				{
-					continue;
-				}
-				if (line.StartsWith("mk "))
-				{
-					GameObject.Find(line.Substring(3));
-				}
-				else if (line.StartsWith("log"))
-				{
-					sb.Append(string.Join("\n", Debug.history.Skip(Math.Max(0, Debug.history.Count - 30)).Select(l => l.Length > 300 ? l.Substring(0, 300) : l))).Append('\n');
-				}
-				else if (line.StartsWith("mkcall "))
-				{
-					string[] a = line.Split(' ');
-					GameObject.Find(a[3]);
-					sb.Append(Play.Do("call " + line.Substring(7)));
-				}
-				else if (line.StartsWith("icon "))
-				{
-					string[] a = line.Split(' ');
-					IconBase[] icons = GameHost.Find(a[1]).GetComponentsInChildren<IconBase>();
-					IconBase ib = icons[int.Parse(a[2])];
-					ib.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
-					ib.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
-					EngineHost.Step();
-				}
-				else
-				{
-					string o = Play.Do(line);
-					if (line == "show")
-					{
-						o = string.Join("\n", o.Split('\n').TakeWhile(l => !l.StartsWith("PreviewModelSetup")));
-					}
-					sb.Append(o);
-				}
+				return f;
 			}
-			catch (Exception e)
-			{
-				sb.Append("error: " + (e.InnerException ?? e).ToString().Split('\n').Take(6).Aggregate((a, b) => a + "\n" + b) + "\n");
-			}
-			sb.Append("[scene " + Play.Scene + "]\n");
-			foreach (Exception e in EngineHost.exceptions)
-			{
-				sb.Append("exception: " + e.ToString().Split('\n').Take(8).Aggregate((a, b) => a + "\n" + b) + "\n");
-			}
-			EngineHost.exceptions.Clear();
 		}
-		File.WriteAllText("/tmp/jteam/out.txt", sb.ToString());
+		return null;
+	}
+
+	// A tap on a button of a page, wired in the prefab to the page's OnBtnClicked (the button is the prefab's).
+	static void Tap(string page, string type, string button)
+	{
+		GameObject.Find(Pages + page + "/" + button);
+		Play.Do("call " + Pages + page + " " + type + ".OnBtnClicked " + Pages + page + "/" + button);
+		Play.Do("wait 1.5");
+	}
+
+	// A tap on a popup's button (wired to Popup.OnButtonClick), then its close.
+	static void TapPopup(string popup, string button)
+	{
+		string path = "Canvas/" + popup + "(Clone)";
+		GameObject.Find(path + "/AnimationContent/" + button);
+		Play.Do("call " + path + " Popup.OnButtonClick " + path + "/AnimationContent/" + button);
+		Play.Do("wait 0.5");
+	}
+
+	// What the event system sends for a tap on a footballer's icon.
+	static void TapIcon(FootballerData footballer)
+	{
+		IconBase icon = footballer.GetIcon(false);
+		PointerEventData e = new PointerEventData(null);
+		icon.OnPointerDown(e);
+		icon.OnPointerClick(e);
+		Play.Do("wait 0.5");
+	}
+
+	// What the event system sends for a drag of one icon that is dropped on another.
+	static void Drag(IconBase from, IconBase to)
+	{
+		PointerEventData e = new PointerEventData(null);
+		e.delta = new Vector2(10f, 0f);
+		from.OnPointerDown(e);
+		from.OnBeginDrag(e);
+		e.pointerCurrentRaycast = new RaycastResult { gameObject = to.gameObject };
+		from.OnDrag(e);
+		from.OnEndDrag(e);
+		Play.Do("wait 0.5");
+	}
+
+	static FootballerData Footballer(int footballerId)
+	{
+		return User.GetAllFootballerData().First(f => f.footballerID == footballerId);
+	}
+
+	// The footballer as the game now holds it (each server reply replaces the records).
+	static FootballerData ById(int instanceId)
+	{
+		return User.GetAllFootballerData().First(f => f.instanceID == instanceId);
+	}
+
+	static void OpenTeamPage(string button)
+	{
+		Play.Do("call MainScene MainScene.OnTeamBtnClicked");
+		Play.Do("wait 1.5");
+		Tap("TeamPage(Clone)", "TeamPage", "VerticalLayoutLeftButtons/" + button);
+	}
+
+	static void AssertNoExceptions()
+	{
+		Assert.True(EngineHost.exceptions.Count == 0, string.Join("\n----\n", EngineHost.exceptions.Select(e => string.Join("\n", e.ToString().Split('\n').Take(8)))));
+	}
+
+	[Fact]
+	public void TeamJobViewsLocksEditsChangesLeaderAndSells()
+	{
+		Start();
+		// The scene's UI sits under its Canvas (a drag's ghost icon is made there); the host's scene table lacks it.
+		GameHost.Find("MainScene").AddComponent<Canvas>();
+		int spare = Footballer(108).instanceID;
+
+		// View: a footballer's detail popup, and its lock (sent when the page is left).
+		OpenTeamPage("ButtonView");
+		TapIcon(ById(spare));
+		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonDetail");
+		Assert.Equal("footballer_108_name", GameHost.Find("Canvas/PopupFootballerDetail(Clone)/AnimationContent/TextName").GetComponent<UnityEngine.UI.Text>().text);
+		TapPopup("PopupFootballerDetail", "ButtonBack");
+		TapIcon(ById(spare));
+		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
+		Tap("TeamViewPage(Clone)", "TeamViewPage", "ButtonBack");
+		Assert.Equal(spare.ToString(), Sent("footballer/lock")["footballer_ids"]);
+		Assert.True(ById(spare).isLock);
+		Assert.Equal(1, ServerFootballer(spare)["is_lock"].AsInt);
+
+		// Edit: the spare footballer dropped on the second field slot takes that place; leaving saves the team.
+		Tap("TeamPage(Clone)", "TeamPage", "VerticalLayoutLeftButtons/ButtonEdit");
+		TeamData team = User.GetSelectedTeamData();
+		int replaced = team.listInFieldFootballer[1].footballerData.instanceID;
+		IconBase inventoryIcon = GameHost.Find(Pages + "TeamEditPage(Clone)/Scroll/VerticalLayout").GetComponentsInChildren<IconSwapable>()
+			.First(i => ((FootballerData)i.iconData).instanceID == spare);
+		Drag(inventoryIcon, GameHost.Find(Pages + "TeamPage(Clone)/EditTeamFootballFieldUI/IconInfield2").GetComponent<IconBase>());
+		Tap("TeamEditPage(Clone)", "TeamEditPage", "ButtonBack");
+		Assert.True(team.IsInTeam(spare));
+		Assert.False(team.IsInTeam(replaced));
+		Assert.Equal(spare.ToString(), Sent("team/edit")["m1_id"]);
+		Assert.Equal(spare, ServerUser()["team_arr"][0]["m1_id"].AsInt);
+
+		// Leader, from the home page.
+		Play.Do("call MainScene MainScene.OnHomeBtnClicked");
+		Play.Do("wait 1.5");
+		Tap("HomePage(Clone)", "HomePage", "BtnTeamLeader");
+		TapIcon(ById(spare));
+		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
+		Play.Do("wait 1");
+		Assert.Equal(spare, User.teamleader.instanceID);
+		Assert.Equal(spare, ServerUser()["team_leader"]["instance_id"].AsInt);
+
+		// Sell the footballer the edit took off the field.
+		Play.Do("call MainScene MainScene.OnTeamBtnClicked");
+		Play.Do("wait 1.5");
+		Tap("TeamPage(Clone)", "TeamPage", "VerticalLayoutLeftButtons/ButtonSell");
+		TapIcon(ById(replaced));
+		Tap("TeamSellPage(Clone)", "TeamSellPage", "ImageBottomBg/ButtonSellAll");
+		TapPopup("PopupSell", "ButtonYes");
+		Assert.Equal(replaced.ToString(), Sent("footballer/sell")["instance_ids"]);
+		Assert.DoesNotContain(User.GetAllFootballerData(), f => f.instanceID == replaced);
+		Assert.Null(ServerFootballer(replaced));
+		Assert.Equal(10100, User.coin);
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TrainingJobSendsTheMaterialAndShowsTheResult()
+	{
+		Start();
+		FootballerData trained = User.GetSelectedTeamData().listInFieldFootballer[1].footballerData;
+		FootballerData material = Footballer(108);
+		OpenTeamPage("ButtonTrain");
+		TapIcon(trained);
+		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
+		Play.Do("wait 1");
+		Tap("TrainPage(Clone)", "TrainPage", "ImageBG/Material/MaterialHLayout/ButtonMaterial1");
+		TapIcon(material);
+		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
+		Play.Do("wait 1");
+		Assert.Equal(material.expValue.ToString(), GameHost.Find(Pages + "TrainPage(Clone)/ImageBG/Material/TextExp").GetComponent<UnityEngine.UI.Text>().text);
+		Tap("TrainPage(Clone)", "TrainPage", "ImageBottomBg/ButtonTrain");
+		Assert.Equal(trained.instanceID.ToString(), Sent("footballer/train")["footballer_instance_id"]);
+		Assert.Equal(material.instanceID.ToString(), Sent("footballer/train")["resource_instance_id"]);
+		Assert.NotNull(GameHost.Find(Pages + "LevelUpPage(Clone)"));
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void EvolutionJobSendsTheFootballerAndItsMaterial()
+	{
+		Start();
+		FootballerData ready = User.GetAllFootballerData().First(f => f.footballerID == 11 && f.level == f.max_level);
+		FootballerData material = Footballer(34);
+		OpenTeamPage("ButtonEvolution");
+		TapIcon(ready);
+		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
+		Play.Do("wait 1");
+		Assert.Equal("<color=#00FF00>1</color>/1", GameHost.Find(Pages + "EvoDetailPage(Clone)/ImageBG/MaterialLayout/ImageMaterial1/TextAmount").GetComponent<UnityEngine.UI.Text>().text);
+		Tap("EvoDetailPage(Clone)", "EvoDetailPage", "ImageBG/ButtonEvo");
+		Assert.Equal(ready.instanceID.ToString(), Sent("footballer/evolution")["footballer_instance_id"]);
+		Assert.Equal(material.instanceID.ToString(), Sent("footballer/evolution")["resource_instance_id"]);
+		Assert.NotNull(GameHost.Find(Pages + "EvoPage(Clone)"));
+		AssertNoExceptions();
+	}
+
+	void OpenCorePage(string button)
+	{
+		OpenTeamPage("ButtonCore");
+		Tap("TeamCorePage(Clone)", "TeamCorePage", button);
+	}
+
+	// EquipCorePage lists the cores nobody wears; a core's equip button, then a footballer and the confirm.
+	void EquipFirstFreeCore(FootballerData footballer)
+	{
+		Play.Do("call " + Pages + "EquipCorePage(Clone)/Scroll/VerticalLayout/CoreDetail(Clone) CoreDetail.EquipButtonClicked");
+		Play.Do("wait 1.5");
+		TapIcon(footballer);
+		TapPopup("PopupEquipCoreDetail", "ButtonConfirm");
+	}
+
+	[Fact]
+	public void CoreJobEquipsAStartingCore()
+	{
+		Start();
+		FootballerData wearer = User.GetSelectedTeamData().listInFieldFootballer[2].footballerData;
+		CoreData core = User.GetNotEquipCoreData()[0];
+		OpenCorePage("ButtonCoreEquip");
+		EquipFirstFreeCore(wearer);
+		Play.Do("wait 1");
+		Assert.Equal(core.instanceID.ToString(), Sent("core/equip")["core_instance_id"]);
+		Assert.Equal(wearer.instanceID, User.GetCoreData(core.instanceID).instanceIdOfEquipedFootballer);
+		Assert.Equal(core.instanceID, ServerFootballer(wearer.instanceID)["core_instance_id"].AsInt);
+		Assert.Single(User.GetNotEquipCoreData());
+		Assert.Null(GameHost.Find(Pages + "CoreSelectFootballerPage(Clone)"));
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void EquippingOverAWornCoreAsksToReplaceIt()
+	{
+		Start();
+		FootballerData wearer = User.GetSelectedTeamData().listInFieldFootballer[2].footballerData;
+		OpenCorePage("ButtonCoreEquip");
+		EquipFirstFreeCore(wearer);
+		Play.Do("wait 1");
+		int second = User.GetNotEquipCoreData()[0].instanceID;
+		EquipFirstFreeCore(ById(wearer.instanceID));
+		Assert.Equal(1, sent.Count(s => s.Key == "core/equip"));
+		TapPopup("PopupReplaceCore", "ButtonConfirm");
+		Play.Do("wait 1");
+		Assert.Equal(second.ToString(), Sent("core/equip")["core_instance_id"]);
+		Assert.Equal(second, ServerFootballer(wearer.instanceID)["core_instance_id"].AsInt);
+		Assert.Equal(second, ById(wearer.instanceID).core_instance_id);
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void CoreCreationRefusedByTheServerKeepsThePartsAndThePage()
+	{
+		Start();
+		OpenCorePage("ButtonCoreCombine");
+		foreach (string slot in new[] { "A", "B", "C", "D", "E" })
+		{
+			Tap("CoreCombinePage(Clone)", "CoreCombinePage", "ImageBG/ButtonContainer/ButtonParts" + slot);
+			TapIcon(User.GetAllFootballerData().First(f => f.displayPosition.ToString() == "PARTS_" + slot));
+			TapPopup("PopupParts", "ButtonYes");
+			Play.Do("wait 1");
+		}
+		int parts = User.GetAllFootballerData().Count;
+		Tap("CoreCombinePage(Clone)", "CoreCombinePage", "ImageBG/ButtonContainer/ButtonCombine");
+		Assert.Equal(5, Sent("core/create")["resource_instance_id"].Split(',').Length);
+		Assert.Equal(parts, User.GetAllFootballerData().Count);
+		Assert.Equal(2, User.GetAllCoreData().Count);
+		Assert.NotNull(GameHost.Find(Pages + "CoreCombinePage(Clone)"));
+		Assert.Null(GameHost.Find(Pages + "CoreCreatePage(Clone)"));
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void LockSwitchedTwiceOnTheViewPageSendsNothing()
+	{
+		Start();
+		FootballerData spare = Footballer(108);
+		OpenTeamPage("ButtonView");
+		for (int i = 0; i < 2; i++)
+		{
+			TapIcon(spare);
+			TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
+		}
+		Tap("TeamViewPage(Clone)", "TeamViewPage", "ButtonBack");
+		Assert.False(spare.isLock);
+		Assert.DoesNotContain(sent, s => s.Key == "footballer/lock");
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void SwapOverTheTeamCostIsRefusedAndTheTeamStays()
+	{
+		Start();
+		GameHost.Find("MainScene").AddComponent<Canvas>();
+		FootballerData spare = Footballer(108);
+		OpenTeamPage("ButtonEdit");
+		TeamData team = User.GetSelectedTeamData();
+		FootballerData onField = team.listInFieldFootballer[1].footballerData;
+		// The spare (cost 10) for the footballer in that slot (cost 6) would pass the limit by one.
+		User.teamCost = team.GetTeamCost() - onField.cost + spare.cost - 1;
+		IconBase inventoryIcon = GameHost.Find(Pages + "TeamEditPage(Clone)/Scroll/VerticalLayout").GetComponentsInChildren<IconSwapable>()
+			.First(i => ((FootballerData)i.iconData).instanceID == spare.instanceID);
+		Drag(inventoryIcon, GameHost.Find(Pages + "TeamPage(Clone)/EditTeamFootballFieldUI/IconInfield2").GetComponent<IconBase>());
+		Assert.Equal("popup_over_team_cost", GameHost.Find("Canvas/PopupConfirm(Clone)/AnimationContent/TextTitle").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.False(team.IsInTeam(spare.instanceID));
+		TapPopup("PopupConfirm", "ButtonConfirm");
+		// Any drag's end marks the team for saving, so leaving sends it as it stands.
+		Tap("TeamEditPage(Clone)", "TeamEditPage", "ButtonBack");
+		Assert.Equal(onField.instanceID.ToString(), Sent("team/edit")["m1_id"]);
+		Assert.Equal(onField.instanceID, ServerUser()["team_arr"][0]["m1_id"].AsInt);
+		AssertNoExceptions();
 	}
 }

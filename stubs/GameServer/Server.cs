@@ -385,6 +385,25 @@ namespace GameServer
 				gift["claimed_at"] = 0;
 				a.gifts.Add(gift);
 			}
+			// Starting footballers outside the team (an evolution's material and a footballer at its level to
+			// evolve, the five parts of a core) and starting cores, worn by nobody, so that those jobs can run.
+			foreach (JsonNode e in (JsonArray)defaults["footballers"] ?? new JsonArray())
+			{
+				JsonObject f = NewFootballer((int)e["footballer_id"], _nextInstanceId++, a.id);
+				if (e["level"] != null)
+				{
+					f["level"] = (int)e["level"];
+					f["required_exp_to_next_lv"] = ExpToNext((int)e["level"]);
+				}
+				a.footballers.Add(f);
+			}
+			foreach (JsonNode c in (JsonArray)defaults["cores"] ?? new JsonArray())
+			{
+				JsonObject core = (JsonObject)c.DeepClone();
+				core["instance_id"] = _nextInstanceId++;
+				core["footballer_instance_id"] = -1;
+				a.cores.Add(core);
+			}
 			_accounts[a.id] = a;
 			return a;
 		}

@@ -42,6 +42,8 @@ namespace UnityEngine
 		internal static readonly List<WWW> pendingRequests = new List<WWW>();
 		static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]>();
 		static readonly List<string> sceneOrder = new List<string>();
+		static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
+		static List<GameObject> loadingRoots;
 		internal static string pendingScene;
 		internal static AsyncOperation pendingAsync;
 
@@ -68,6 +70,8 @@ namespace UnityEngine
 			pendingRequests.Clear();
 			scenes.Clear();
 			sceneOrder.Clear();
+			sceneBuilders.Clear();
+			loadingRoots = null;
 			pendingScene = null;
 			pendingAsync = null;
 			exceptions.Clear();
@@ -94,6 +98,34 @@ namespace UnityEngine
 		{
 			if (!scenes.ContainsKey(name)) sceneOrder.Add(name);
 			scenes[name] = rootComponents;
+		}
+
+		/// <summary>Registers what a scene file holds besides its roots: the builder runs while the scene loads, after
+		/// the roots are made and before any of them wakes, and makes the scene's objects with SceneObject.</summary>
+		public static void RegisterSceneBuilder(string name, Action build)
+		{
+			sceneBuilders[name] = build;
+		}
+
+		/// <summary>In a scene builder: the scene object at a path "Root/child/child" (found, or made; a root made here
+		/// wakes with the scene's roots), given the components it lacks. Outside a builder, as GameObject.Find.</summary>
+		public static GameObject SceneObject(string path, params Type[] components)
+		{
+			string[] parts = path.Split(new[] { '/' }, 2);
+			GameObject root = null;
+			if (loadingRoots != null)
+				foreach (GameObject g in loadingRoots)
+					if (root == null && g.name == parts[0]) root = g;
+			if (root == null && loadingRoots != null)
+			{
+				root = new GameObject(parts[0], false, false);
+				loadingRoots.Add(root);
+			}
+			if (root == null) root = GameObject.Find(parts[0]);
+			GameObject target = parts.Length > 1 ? root._transform.Find(parts[1]).gameObject : root;
+			foreach (Type t in components)
+				if (target.GetComponentNoAdd(t) == null) target.AddComponent(t, true);
+			return target;
 		}
 
 		internal static bool IsSceneRoot(string name)
@@ -588,6 +620,14 @@ namespace UnityEngine
 				// A uGUI element (a component that requires a RectTransform) sits in a scene under its "Canvas".
 				if (RequiresRectTransform(t)) g._transform.SetParent(GameObject.Find("Canvas").transform, false);
 				roots.Add(g);
+			}
+			Action build;
+			if (sceneBuilders.TryGetValue(name, out build))
+			{
+				loadingRoots = roots;
+				try { build(); }
+				catch (Exception e) { Report(e); }
+				finally { loadingRoots = null; }
 			}
 			foreach (GameObject g in roots) g.SetActive(true);
 		}

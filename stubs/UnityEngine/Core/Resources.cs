@@ -6,6 +6,9 @@
 // - a ScriptableObject type without a file: a blank instance.
 // - a GameObject (or an untyped Load without a file): a blank prefab named after the path's last part, carrying
 //   the game's MonoBehaviour of that name when there is one; a component type: that component on such a prefab.
+//   A JSON file whose top object has "$prefab": {"child/path": ["Image", "Text"], ...} is such a prefab that also
+//   holds those children with those components (what the prefab holds that its code lists rather than finds);
+//   "$fields": {"Component.field": "child/path"} sets reference fields that the prefab points at its own children.
 // - anything else (sprites, textures, audio, materials...): a blank placeholder of the asked type; but a TextAsset
 //   without a file is null, as a missing data file is in Unity.
 // Loads are cached, so one path gives one asset until EngineHost.Reset.
@@ -148,6 +151,11 @@ namespace UnityEngine
 			if (file != null)
 			{
 				byte[] data = File.ReadAllBytes(file);
+				if (type == typeof(Object) || type == typeof(GameObject))
+				{
+					GameObject described = DescribedPrefab(name, data);
+					if (described != null) return described;
+				}
 				Type soType = null;
 				if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) soType = type;
 				else if (type == typeof(Object)) soType = DeclaredType(data);
@@ -177,6 +185,50 @@ namespace UnityEngine
 			}
 			catch (Exception) { }
 			return null;
+		}
+
+		// A prefab file: {"$prefab": {"child/path": ["ComponentType", ...], ...}}, else null.
+		static GameObject DescribedPrefab(string name, byte[] data)
+		{
+			try
+			{
+				Utf8JsonReader reader = new Utf8JsonReader(data, new JsonReaderOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true });
+				using (JsonDocument doc = JsonDocument.ParseValue(ref reader))
+				{
+					JsonElement children;
+					if (doc.RootElement.ValueKind != JsonValueKind.Object || !doc.RootElement.TryGetProperty("$prefab", out children)) return null;
+					GameObject prefab = MakePrefab(name);
+					foreach (JsonProperty child in children.EnumerateObject())
+					{
+						GameObject g = prefab.transform.Find(child.Name).gameObject;
+						foreach (JsonElement c in child.Value.EnumerateArray())
+						{
+							Type t = FindGameType(c.GetString(), typeof(Component));
+							if (t != null && g.GetComponentNoAdd(t) == null) g.AddComponent(t, true);
+						}
+					}
+					JsonElement fields;
+					if (doc.RootElement.TryGetProperty("$fields", out fields)) LinkFields(prefab, fields);
+					return prefab;
+				}
+			}
+			catch (JsonException) { return null; }
+		}
+
+		// "$fields": {"Component.field": "child/path", ...}: the prefab's reference fields that point at its own objects,
+		// set as the prefab holds them (the GameObject at that path, or its component of the field's type).
+		static void LinkFields(GameObject prefab, JsonElement fields)
+		{
+			foreach (JsonProperty link in fields.EnumerateObject())
+			{
+				int dot = link.Name.LastIndexOf('.');
+				Type t = FindGameType(link.Name.Substring(0, dot), typeof(Component));
+				Component c = t != null ? prefab.GetComponentNoAdd(t) : null;
+				FieldInfo f = c != null ? t.GetField(link.Name.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
+				if (f == null) continue;
+				GameObject target = prefab.transform.Find(link.Value.GetString()).gameObject;
+				f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)target : target.GetComponent(f.FieldType));
+			}
 		}
 
 		// A blank asset of the asked type, named after the path's last part.

@@ -331,7 +331,18 @@ namespace UnityEngine
 		public string sortingLayerName = "Default";
 		public bool receiveShadows = true;
 		public bool isVisible { get { return enabled; } }
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+		// The world box of the mesh that the object's MeshFilter holds (its rotation left out); else a point.
+		public Bounds bounds
+		{
+			get
+			{
+				MeshFilter filter = go != null ? (MeshFilter)go.GetComponentNoAdd(typeof(MeshFilter)) : null;
+				if (filter == null || filter.mesh == null) return new Bounds(transform.position, Vector3.zero);
+				Bounds b = filter.mesh.bounds;
+				Vector3 s = transform.lossyScale;
+				return new Bounds(transform.TransformPoint(b.center), new Vector3(Mathf.Abs(b.size.x * s.x), Mathf.Abs(b.size.y * s.y), Mathf.Abs(b.size.z * s.z)));
+			}
+		}
 
 		Material[] Mats()
 		{
