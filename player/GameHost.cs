@@ -25,7 +25,7 @@ public static class GameHost
 		EngineHost.RegisterScene("LandingScene", typeof(LandingScene));
 		EngineHost.RegisterScene("CreateAccountScene", typeof(CreateAccountPage));
 		EngineHost.RegisterScene("TutorialSelectChar", typeof(TutorialSelectChar));
-		EngineHost.RegisterScene("Main", typeof(MainScene), typeof(MainTitle));
+		EngineHost.RegisterScene("Main", typeof(MainScene));
 		// The main menu's pages sit in a Canvas (drags make their ghost icon in it).
 		EngineHost.RegisterSceneBuilder("Main", delegate { EngineHost.SceneObject("MainScene", typeof(Canvas)); });
 		EngineHost.RegisterScene("PreMatchScene", typeof(PreMatchScene));

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using SimpleJSON;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -24,13 +26,21 @@ public class AccountJobTests
 		EngineHost.Run(1f);
 	}
 
+	// What the server stand-in answers a login with this device's session (its own state, not the client's).
+	static JSONNode ServerLogin()
+	{
+		string pwd = PlayerPrefs.GetString("USER_PW_PREF");
+		Dictionary<string, string> form = new Dictionary<string, string> { { "user_id", PlayerPrefs.GetString("USER_ID_PREF") }, { "token", Util.MD5("SALT_PREFIX" + pwd + "SALT_SUFFIX") } };
+		return JSON.Parse(GameHost.server.Handle(Request.API_USER_LOGIN, form));
+	}
+
 	static string Errors()
 	{
 		return string.Join("\n----\n", EngineHost.exceptions.Select(e => string.Join("\n", e.ToString().Split('\n').Take(8))));
 	}
 
-	[Fact]
-	public void CreateAccountSendsChoicesAndStartsTutorial()
+	// The title tap on a device with no account, then the create-account pages: name, emblem, kit, confirm.
+	static void CreateAccountThroughPages()
 	{
 		Play.Start();
 		Play.Do("call LandingScene LandingScene.OnBGClick");
@@ -57,12 +67,204 @@ public class AccountJobTests
 		Press(suit, "CreateSuitPage", "ButtonColor4");
 		Press(suit, "CreateSuitPage", "ButtonConfirm");
 		EngineHost.Run(1f);
-		System.Console.WriteLine(GameHost.Show());
 
 		string confirm = "Canvas/CreateConfirmPage(Clone)";
+		Assert.Contains("Strikers", GameHost.Show());
 		Press(confirm, "CreateConfirmPage", "ButtonConfirm");
 		EngineHost.Run(2f);
-		System.Console.WriteLine(GameHost.Show());
+
+	}
+
+	[Fact]
+	public void CreateAccountSendsChoicesAndStartsTutorial()
+	{
+		CreateAccountThroughPages();
+
+		// The server now holds the account as chosen, and this device holds its session.
+		JSONNode user = ServerLogin()["data"]["user"];
+		Assert.Equal("Strikers", (string)user["user_name"]);
+		Assert.Equal(new[] { 3, 2, 4 }, new[] { user["emblem_id"].AsInt, user["shirt_id"].AsInt, user["shirt_color"].AsInt });
+		Assert.Equal("Strikers", Singleton<GameData>.Instance.userData.name);
+		// The slide-out's end starts the tutorial's first panel.
+		Assert.NotNull(GameHost.Find("Canvas/TutorialStart(Clone)/TalkingPanel"));
+		Assert.True(Singleton<TutorialManager>.Instance.isTutorial());
+		Assert.True(EngineHost.exceptions.Count == 0, Errors());
+	}
+
+	[Fact]
+	public void SettingsSavePrefsAndEditProfile()
+	{
+		Play.ReturningPlayer();
+		Play.Do("call MainScene MainScene.OnOtherBtnClicked");
+		EngineHost.Run(1f);
+		string setting = "MainScene/SubPageContainer/SettingPage(Clone)";
+		// Each toggle pair is a toggle group: the newly selected toggle reports true.
+		Play.Do("call " + setting + " SettingPage.OnSoundEffectOffBtnClicked true");
+		Play.Do("call " + setting + " SettingPage.OnBGMOffBtnClicked true");
+		Play.Do("call " + setting + " SettingPage.OnNotificationOffBtnClicked true");
+		Assert.Equal(new[] { 0, 0, 0 }, new[] { PlayerPrefs.GetInt("setting_sound_effect_on", 1), PlayerPrefs.GetInt("setting_bgm_on", 1), PlayerPrefs.GetInt("setting_notification_on", 1) });
+		Assert.Equal(0f, Singleton<SoundManager>.Instance.bgmVolume);
+
+		// The language popup: Chinese is sent with the whole profile and the reply switches the game's language.
+		Press(setting, "SettingPage", "VerticalLayout/ButtonLanguage");
+		EngineHost.Run(0.5f);
+		string popup = "Canvas/PopupLanguage(Clone)";
+		GameObject.Find(popup + "/AnimationContent/ButtonChinese");
+		Play.Do("call " + popup + " Popup.OnButtonClick " + popup + "/AnimationContent/ButtonChinese");
+		EngineHost.Run(1f);
+		Assert.Equal("zh-cn", (string)ServerLogin()["data"]["user"]["language"]);
+		Assert.Equal("Chinese", K_Localization.language);
+
+		// Edit profile → edit name → user/edit; the title shows the new name.
+		Press(setting, "SettingPage", "VerticalLayout/ButtonEdit");
+		EngineHost.Run(1f);
+		string pages = "MainScene/SubPageContainer/";
+		Press(pages + "EditProfilePage(Clone)", "EditProfilePage", "ButtonEditName");
+		EngineHost.Run(1f);
+		Play.Do("type " + pages + "EditNamePage(Clone)/VerticalLayout/ImageTextBg/InputField Rovers");
+		Play.Do("call " + pages + "EditNamePage(Clone) EditNamePage.OnEndEdit Rovers");
+		Press(pages + "EditNamePage(Clone)", "EditNamePage", "VerticalLayout/ButtonConfirm");
+		EngineHost.Run(1f);
+		Assert.Equal("Rovers", GameHost.Find("MainScene/MainTitle/TextPlayerName").GetComponent<Text>().text);
+
+		// Edit emblem: the list dragged one place on; edit kit: colour 5.
+		Press(pages + "EditProfilePage(Clone)", "EditProfilePage", "ButtonEditIcon");
+		EngineHost.Run(1f);
+		Drag(pages + "EditIconPage(Clone)/VerticalLayout/AutoPositionScrollRect", -150);
+		Press(pages + "EditIconPage(Clone)", "EditIconPage", "ButtonConfirm");
+		EngineHost.Run(1f);
+		Press(pages + "EditProfilePage(Clone)", "EditProfilePage", "ButtonEditShirt");
+		EngineHost.Run(1f);
+		Press(pages + "EditSuitPage(Clone)", "EditSuitPage", "ButtonColor5");
+		Press(pages + "EditSuitPage(Clone)", "EditSuitPage", "ButtonConfirm");
+		EngineHost.Run(1f);
+
+		JSONNode user = ServerLogin()["data"]["user"];
+		Assert.Equal("Rovers", (string)user["user_name"]);
+		Assert.Equal(new[] { 2, 1, 5 }, new[] { user["emblem_id"].AsInt, user["shirt_id"].AsInt, user["shirt_color"].AsInt });
+		Assert.True(EngineHost.exceptions.Count == 0, Errors());
+	}
+
+	// A device holding an account whose tutorial stopped at this step (made on the server stand-in as an earlier
+	// session would have); then the title tap logs it in.
+	static void MidTutorialPlayer(int step)
+	{
+		Play.Start();
+		Dictionary<string, string> form = new Dictionary<string, string> { { "user_name", "Rookies" }, { "emblem_id", "1" }, { "shirt_id", "1" }, { "shirt_color", "1" }, { "language", "English" } };
+		JSONNode user = JSON.Parse(GameHost.server.Handle(Request.API_USER_CREATE, form))["data"]["user"];
+		if (step > 3)
+		{
+			// The starter was chosen (the first one).
+			form = new Dictionary<string, string> { { "user_id", user["user_id"] }, { "token", Util.MD5("SALT_PREFIX" + user["pwd"] + "SALT_SUFFIX") }, { "select", "0" } };
+			GameHost.server.Handle(Request.API_COMPLETE_TUTORIAL, form);
+		}
+		PlayerPrefs.SetString("USER_ID_PREF", user["user_id"]);
+		PlayerPrefs.SetString("USER_PW_PREF", user["pwd"]);
+		PlayerPrefs.SetInt("TUTORIAL_STEP", step);
+		Play.Do("call LandingScene LandingScene.OnBGClick");
+		EngineHost.Run(3f);
+	}
+
+	[Fact]
+	public void TutorialStarterChoiceCompletesTutorial()
+	{
+		MidTutorialPlayer(3);
+		Assert.Equal("TutorialSelectChar", Play.Scene);
+		// Taps on the panel until it opens the starter dialog (its button is then switched off).
+		for (int i = 0; i < 6 && GameHost.Find("TutorialSelectChar/CharacterDialog(Clone)") == null; i++)
+		{
+			Play.Do("call TutorialSelectChar TutorialSelectChar.TutorialNext");
+			EngineHost.Run(1f);
+		}
+		string dialog = "TutorialSelectChar/CharacterDialog(Clone)";
+		string spe = dialog + "/CharacterContainer/ButtonSpe";
+		Assert.Equal(Singleton<GameData>.Instance.userData.GetTutorialList()[1].name, GameHost.Find(spe + "/TextContainer/TextName").GetComponent<Text>().text);
+		Play.Do("call " + dialog + " CharacterDialog.OnButtonClick " + spe);
+		GameObject.Find(dialog + "/ButtonConfirm");
+		Play.Do("call " + dialog + " CharacterDialog.OnButtonClick " + dialog + "/ButtonConfirm");
+		EngineHost.Run(1f);
+		string popup = "Canvas/PopupFootballerDetail(Clone)";
+		Assert.Equal(Singleton<GameData>.Instance.userData.GetTutorialList()[1].name, GameHost.Find(popup + "/AnimationContent/TextName").GetComponent<Text>().text);
+		GameObject.Find(popup + "/AnimationContent/ButtonContainer/ButtonYes");
+		Play.Do("call " + popup + " Popup.OnButtonClick " + popup + "/AnimationContent/ButtonContainer/ButtonYes");
+		EngineHost.Run(3f);
+
+		// user/completetutor with the second starter: the server ends the tutorial team and keeps the starter.
+		JSONNode data = ServerLogin()["data"];
+		Assert.True(data["tutor_team_footballer_arr"] == null);
+		Assert.Contains(data["user"]["footballer_arr"], f => f["footballer_id"].AsInt == 109);
+		// Main opens with the next tutorial panel (step 4, the team edit).
+		Assert.Equal("Main", Play.Scene);
+		Assert.Equal(4, PlayerPrefs.GetInt("TUTORIAL_STEP"));
+		Assert.NotNull(GameHost.Find("Canvas/TutorialTeamEdit(Clone)/TalkingPanel"));
+		Assert.True(EngineHost.exceptions.Count == 0, Errors());
+	}
+
+	[Fact]
+	public void TutorialTeamEditThenFirstMissionReachesPreMatch()
+	{
+		// Step 4 on the title tap of a device whose starter is chosen: Main with the team-edit panel.
+		MidTutorialPlayer(4);
+		Assert.Equal("Main", Play.Scene);
+		string panel = "Canvas/TutorialTeamEdit(Clone)";
+		Play.Do("call " + panel + " TutorialTeamEdit.TutorialNext");
+		EngineHost.Run(1f);
+		Play.Do("call MainScene MainScene.OnTeamBtnClicked");
+		EngineHost.Run(1.5f);
+		Press("MainScene/SubPageContainer/TeamPage(Clone)", "TeamPage", "VerticalLayoutLeftButtons/ButtonEdit");
+		EngineHost.Run(1.5f);
+		Play.Do("call " + panel + " TutorialTeamEdit.TutorialNext");
+		EngineHost.Run(1f);
+
+		// The finger shows the drag: the chosen starter from the list onto the one field place left open to it.
+		UserData user = Singleton<GameData>.Instance.userData;
+		int starter = user.GetAllFootballerData().First(f => f.footballerID == 108).instanceID;
+		IconBase from = GameHost.Find("MainScene/SubPageContainer/TeamEditPage(Clone)/Scroll/VerticalLayout").GetComponentsInChildren<IconSwapable>().First(i => ((FootballerData)i.iconData).instanceID == starter);
+		IconBase to = GameHost.Find("MainScene/SubPageContainer/TeamPage(Clone)/EditTeamFootballFieldUI").GetComponentsInChildren<IconInfield>().First(i => ((FootballerData)i.iconData).footballerID == 196);
+		PointerEventData e = new PointerEventData(null) { delta = new Vector2(10f, 0f) };
+		from.OnPointerDown(e);
+		from.OnBeginDrag(e);
+		e.pointerCurrentRaycast = new RaycastResult { gameObject = to.gameObject };
+		from.OnDrag(e);
+		from.OnEndDrag(e);
+		EngineHost.Run(1f);
+		Assert.True(user.GetSelectedTeamData().IsInTeam(starter));
+
+		// Taps through the explanations until the panel points at the Home button (step 5 is saved on the way).
+		for (int i = 0; i < 20 && GameHost.Find(panel + "/TalkingPanel") != null; i++)
+		{
+			Play.Do("call " + panel + " TutorialTeamEdit.TutorialNext");
+			EngineHost.Run(0.5f);
+		}
+		Assert.Equal(5, PlayerPrefs.GetInt("TUTORIAL_STEP"));
+		Play.Do("call MainScene MainScene.OnHomeBtnClicked");
+		EngineHost.Run(1.5f);
+		Assert.NotNull(GameHost.Find("Canvas/TutorialFirstMission(Clone)"));
+		JSONNode team = ServerLogin()["data"]["user"]["team_arr"][0];
+		Assert.Contains(starter, new[] { "m1_id", "m2_id", "m3_id", "m4_id" }.Select(k => team[k].AsInt));
+
+		// Step 5, the first mission: the panel points the way, match menu → quests → the first mission.
+		string pages = "MainScene/SubPageContainer/";
+		string mission = "Canvas/TutorialFirstMission(Clone)";
+		Play.Do("call " + pages + "HomePage(Clone) HomePage.OnBtnClicked " + pages + "HomePage(Clone)/BtnMatch");
+		EngineHost.Run(1f);
+		Play.Do("call " + pages + "MatchPage(Clone) MatchPage.OnBtnClicked " + pages + "MatchPage(Clone)/BtnContainer/BtnQuest");
+		EngineHost.Run(1f);
+		Play.Do("call " + pages + "QuestPage(Clone)/ScrollLayout/QuestScroll/VerticalLayout/QuestMission_1 QuestListItem.OnClick");
+		EngineHost.Run(1f);
+		Play.Do("call " + pages + "MissionPage(Clone)/Scroll/VerticalLayout/QuestMission_1_1 MissionListItem.OnClick");
+		EngineHost.Run(1f);
+		Play.Do("call " + pages + "PrematchSelectFriendPage(Clone)/Scroll/VerticalLayout/PrematchSelectFriendItem(Clone) PrematchSelectFriendItem.OnClicked");
+		EngineHost.Run(1f);
+		for (int i = 0; i < 10 && Singleton<TutorialManager>.Instance.CurrentStep() < 9; i++)
+		{
+			Play.Do("call " + mission + " TutorialFirstMission.TutorialNext");
+			EngineHost.Run(0.5f);
+		}
+		Play.Do("call " + pages + "PrematchEditTeamPage(Clone) PrematchEditTeamPage.OnBtnClicked " + pages + "PrematchEditTeamPage(Clone)/PanelContent/ButtonReady");
+		EngineHost.Run(2f);
+		Assert.Equal("PreMatchScene", Play.Scene);
+		Assert.Equal(1, Singleton<GameData>.Instance.matchMissionData.missionID);
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
 	}
 }

@@ -314,7 +314,7 @@ public class ShopFriendsJobTests
 		Play.Do("wait 1");
 		Assert.Equal(gift, Sent("gift/claim")["gift_id"]);
 		Assert.Equal(11000, GameData.Instance.userData.coin);
-		Assert.Equal("11000", GameHost.Find("MainTitle/TextCoin").GetComponent<Text>().text);
+		Assert.Equal("11000", GameHost.Find("MainScene/MainTitle/TextCoin").GetComponent<Text>().text);
 		Assert.Null(GameHost.Find(mail));
 
 		// The news list (text news: nothing to open in the web view).
