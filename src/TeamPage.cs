@@ -220,6 +220,8 @@ public class TeamPage : Page
     {
         this.PageOutForSubPage(0.8f);
         this.FieldOut();
+
+        AddSubPage("Prefab/Team/TeamSuperTrain/SuperTrainPage", 0.8f, ((_buttons.Count - 1) * 0.1f));
     }
 
     public override void OnSubPageBackBtnClicked(SubPage subPage)
