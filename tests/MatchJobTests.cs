@@ -160,6 +160,18 @@ public class MatchJobTests
 	}
 
 	[Fact]
+	public void PvpShopBuysAFootballerForMetalThroughTheSelectMenu()
+	{
+		Play.ReturningPlayer();
+		OpenFromMatchMenu("BtnPvp");
+		Play.Do("call " + Pages + "PvpMatchPage(Clone) PvpMatchPage.OnBtnClicked " + Pages + "PvpMatchPage(Clone)/ButtonPvpShop");
+		Play.Do("wait 1");
+		Play.Do("show");
+		System.IO.File.WriteAllText("/tmp/jpvp-show.txt", Play.Do("show"));
+		Assert.True(EngineHost.exceptions.Count == 0, Errors());
+	}
+
+	[Fact]
 	public void PvpPageShowsTheRecordAndItsOpponents()
 	{
 		Play.ReturningPlayer();

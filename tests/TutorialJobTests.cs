@@ -1,25 +1,39 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// The later tutorial steps (6 to 14), each driven from a device that resumes at its saved step.
+// The later tutorial steps (6 to 14: train, evolve, the footballer detail, equip a core, super train, the end),
+// each driven from a device that resumes at its saved step. The matches between them (steps 9 and 12) are not
+// played here.
 public class TutorialJobTests
 {
 	const string Pages = "MainScene/SubPageContainer/";
 
-	// A device holding an account past the starter choice whose saved tutorial step is this one; then the title tap.
-	static void ResumeAt(int step)
+	// A device holding an account past the starter choice (the first one) whose saved tutorial step is this one,
+	// made on the server stand-in as the earlier sessions would have; then the title tap logs it in.
+	static void ResumeAt(int step, int soldFootballerId = 0)
 	{
 		Play.Start();
 		Dictionary<string, string> form = new Dictionary<string, string> { { "user_name", "Rookies" }, { "emblem_id", "1" }, { "shirt_id", "1" }, { "shirt_color", "1" }, { "language", "English" } };
 		JSONNode user = JSON.Parse(GameHost.server.Handle(Request.API_USER_CREATE, form))["data"]["user"];
 		form = new Dictionary<string, string> { { "user_id", user["user_id"] }, { "token", Util.MD5("SALT_PREFIX" + user["pwd"] + "SALT_SUFFIX") }, { "select", "0" } };
 		GameHost.server.Handle(Request.API_COMPLETE_TUTORIAL, form);
+		JSONNode mine = JSON.Parse(GameHost.server.Handle(Request.API_USER_LOGIN, form))["data"]["user"]["footballer_arr"];
+		if (step >= 8)
+		{
+			// Step 7 evolved the starter with the tutorial's evolution material.
+			form["footballer_instance_id"] = Instance(mine, 108);
+			form["resource_instance_id"] = Instance(mine, 9037);
+			GameHost.server.Handle(Request.API_FOOTBALLER_EVO, form);
+		}
+		if (soldFootballerId != 0)
+		{
+			form["instance_ids"] = Instance(mine, soldFootballerId);
+			GameHost.server.Handle(Request.API_FOOTBALLER_SELL, form);
+		}
 		PlayerPrefs.SetString("USER_ID_PREF", user["user_id"]);
 		PlayerPrefs.SetString("USER_PW_PREF", user["pwd"]);
 		PlayerPrefs.SetInt("TUTORIAL_STEP", step);
@@ -27,33 +41,40 @@ public class TutorialJobTests
 		EngineHost.Run(3f);
 	}
 
-	static void Tap(string page, string type, string button)
+	static string Instance(JSONNode footballers, int footballerId)
 	{
-		GameObject.Find(Pages + page + "/" + button);
-		Play.Do("call " + Pages + page + " " + type + ".OnBtnClicked " + Pages + page + "/" + button);
-		EngineHost.Run(1.5f);
+		foreach (JSONNode f in footballers.AsArray)
+		{
+			if (f["footballer_id"].AsInt == footballerId)
+			{
+				return f["instance_id"];
+			}
+		}
+		return null;
 	}
 
-	static void TapPopup(string popup, string button)
+	// What the server stand-in now holds for this device's account.
+	static JSONNode ServerUser()
 	{
-		string path = "Canvas/" + popup + "(Clone)";
-		GameObject.Find(path + "/AnimationContent/" + button);
-		Play.Do("call " + path + " Popup.OnButtonClick " + path + "/AnimationContent/" + button);
-		EngineHost.Run(0.5f);
+		Dictionary<string, string> form = new Dictionary<string, string> { { "user_id", PlayerPrefs.GetString("USER_ID_PREF") }, { "token", Util.MD5("SALT_PREFIX" + PlayerPrefs.GetString("USER_PW_PREF") + "SALT_SUFFIX") } };
+		return JSON.Parse(GameHost.server.Handle(Request.API_USER_LOGIN, form))["data"]["user"];
 	}
 
-	static void TapIcon(FootballerData footballer)
+	// A tap on the tutorial panel (wired to its TutorialNext). A tap while the coach's text still types only shows
+	// the whole text, so it taps until the panel moves on; then the player reads the text to its end.
+	static void Next(string panel)
 	{
-		IconBase icon = footballer.GetIcon(false);
-		PointerEventData e = new PointerEventData(null);
-		icon.OnPointerDown(e);
-		icon.OnPointerClick(e);
-		EngineHost.Run(0.5f);
-	}
-
-	static FootballerData Footballer(int footballerId)
-	{
-		return GameData.Instance.userData.GetAllFootballerData().First(f => f.footballerID == footballerId);
+		int step = Step;
+		for (int i = 0; i < 3 && Step == step; i++)
+		{
+			Play.Do("call Canvas/" + panel + "(Clone) " + panel + ".TutorialNext");
+			EngineHost.Run(0.5f);
+		}
+		GameObject talking = GameHost.Find("Canvas/" + panel + "(Clone)/TalkingPanel");
+		for (int i = 0; i < 20 && talking != null && talking.GetComponent<TalkingPanel>().isUpdateText; i++)
+		{
+			EngineHost.Run(0.5f);
+		}
 	}
 
 	static int Step
@@ -61,64 +82,175 @@ public class TutorialJobTests
 		get { return Singleton<TutorialManager>.Instance.CurrentStep(); }
 	}
 
-	static string Errors()
+	static int SavedStep
 	{
-		return string.Join("\n----\n", EngineHost.exceptions.Select(e => string.Join("\n", e.ToString().Split('\n').Take(8))));
+		get { return PlayerPrefs.GetInt("TUTORIAL_STEP"); }
 	}
 
-	static void Log(string what)
+	// A tap on a page's button, wired in the prefab to the page's OnBtnClicked.
+	static void Tap(string page, string type, string button)
 	{
-		File.AppendAllText("/tmp/jt2/log.txt", "=== " + what + " step=" + Step + " pref=" + PlayerPrefs.GetInt("TUTORIAL_STEP") + "\n" + Errors() + "\n");
+		GameObject.Find(Pages + page + "/" + button);
+		Play.Do("call " + Pages + page + " " + type + ".OnBtnClicked " + Pages + page + "/" + button);
+		EngineHost.Run(1.5f);
+	}
+
+	// A tap on a popup's button (wired to Popup.OnButtonClick), then its close.
+	static void TapPopup(string popup, string button)
+	{
+		string path = "Canvas/" + popup + "(Clone)";
+		GameObject.Find(path + "/AnimationContent/" + button);
+		Play.Do("call " + path + " Popup.OnButtonClick " + path + "/AnimationContent/" + button);
+		EngineHost.Run(1f);
+	}
+
+	// What the event system sends for a tap on a footballer's icon.
+	static void TapIcon(int footballerId)
+	{
+		IconBase icon = GameData.Instance.userData.GetAllFootballerData().First(f => f.footballerID == footballerId).GetIcon(false);
+		PointerEventData e = new PointerEventData(null);
+		icon.OnPointerDown(e);
+		icon.OnPointerClick(e);
+		EngineHost.Run(0.5f);
+	}
+
+	static void Menu(string button)
+	{
+		Play.Do("call MainScene MainScene.On" + button + "BtnClicked");
+		EngineHost.Run(1.5f);
+	}
+
+	static void AssertNoExceptions()
+	{
+		Assert.True(EngineHost.exceptions.Count == 0, string.Join("\n----\n", EngineHost.exceptions.Select(e => string.Join("\n", e.ToString().Split('\n').Take(8)))));
 	}
 
 	[Fact]
-	public void TutorialExplore()
+	public void TutorialTrainEvoAndDetailStepsLeadToSecondMission()
 	{
-		File.WriteAllText("/tmp/jt2/log.txt", "");
+		// Step 6: train the starter with the training material 8005.
 		ResumeAt(6);
-		Log("resumed " + Play.Scene);
-		File.AppendAllText("/tmp/jt2/log.txt", GameHost.Show());
-		Play.Do("call Canvas/TutorialTrain(Clone) TutorialTrain.TutorialNext");
-		EngineHost.Run(1f);
-		Log("panel tap");
-		Play.Do("call MainScene MainScene.OnTeamBtnClicked");
-		EngineHost.Run(1.5f);
-		Log("team");
+		Assert.Equal("Main", Play.Scene);
+		Next("TutorialTrain");
+		Menu("Team");
 		Tap("TeamPage(Clone)", "TeamPage", "VerticalLayoutLeftButtons/ButtonTrain");
-		Log("train btn");
-		TapIcon(Footballer(108));
-		Log("icon");
+		TapIcon(108);
 		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
-		EngineHost.Run(1f);
-		Log("confirm");
 		Tap("TrainPage(Clone)", "TrainPage", "ImageBG/Material/MaterialHLayout/ButtonMaterial1");
-		Log("material1");
-		TapIcon(Footballer(8005));
-		Log("icon 8005");
+		TapIcon(8005);
 		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
-		EngineHost.Run(1f);
-		Log("confirm 8005");
 		Tap("TrainPage(Clone)", "TrainPage", "ImageBottomBg/ButtonTrain");
-		Log("train");
-		// The success effect's clip ends (its animation event), then a tap closes the page.
+		Assert.Null(GameHost.Find("Canvas/TutorialTrain(Clone)"));
+		Assert.Equal(7, SavedStep);
+		// The level-up page's effect ends (its clip's event), a tap closes it, and the evolution panel opens.
 		Play.Do("call " + Pages + "LevelUpPage(Clone)/ImageBG/Success_en AnimationCallBack.OnAniComplete");
 		Tap("LevelUpPage(Clone)", "LevelUpPage", "ImageBG");
-		Log("levelup closed");
-		Play.Do("call Canvas/TutorialEvo(Clone) TutorialEvo.TutorialNext");
-		EngineHost.Run(1f);
-		Log("evo panel tap");
-		Play.Do("call MainScene MainScene.OnTeamBtnClicked");
-		EngineHost.Run(1.5f);
-		Log("team");
+		Assert.Equal(1, Step);
+
+		// Step 7: evolve the starter with the evolution material 9037.
+		Next("TutorialEvo");
+		Menu("Team");
 		Tap("TeamPage(Clone)", "TeamPage", "VerticalLayoutLeftButtons/ButtonEvolution");
-		Log("evo btn");
-		TapIcon(Footballer(108));
-		Log("icon");
+		TapIcon(108);
 		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
-		EngineHost.Run(1f);
-		Log("confirm");
 		Tap("EvoDetailPage(Clone)", "EvoDetailPage", "ImageBG/ButtonEvo");
-		Log("evo");
-		File.AppendAllText("/tmp/jt2/log.txt", GameHost.Show());
+		Assert.Equal(8, SavedStep);
+		JSONNode footballers = ServerUser()["footballer_arr"];
+		Assert.NotNull(Instance(footballers, 193));
+		Assert.Null(Instance(footballers, 108));
+		Assert.Null(Instance(footballers, 9037));
+		Play.Do("call " + Pages + "EvoPage(Clone)/ImageBG/Awaken_en AnimationCallBack.OnAniComplete");
+		Tap("EvoPage(Clone)", "EvoPage", "ImageBG");
+
+		// Step 8: the evolved footballer's detail, then the Home button.
+		Next("TutorialFootballerDetail");
+		Next("TutorialFootballerDetail");
+		Menu("Team");
+		Tap("TeamPage(Clone)", "TeamPage", "VerticalLayoutLeftButtons/ButtonView");
+		TapIcon(193);
+		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonDetail");
+		Assert.Equal("footballer_193_name", GameHost.Find("Canvas/PopupFootballerDetail(Clone)/AnimationContent/TextName").GetComponent<UnityEngine.UI.Text>().text);
+		for (int i = 0; i < 4; i++)
+		{
+			Next("TutorialFootballerDetail");
+		}
+		TapPopup("PopupFootballerDetail", "ButtonBack");
+		Assert.Equal(9, SavedStep);
+		Menu("Home");
+		Assert.NotNull(GameHost.Find("Canvas/TutorialSecondMission(Clone)"));
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TutorialEquipCoreThenSuperTrainAndFinalEndTutorial()
+	{
+		// Step 11: a free core on the evolved starter, then the Home button opens the third mission's panel.
+		ResumeAt(11);
+		Assert.Equal(1, Step);
+		Next("TutorialEquipCore");
+		Menu("Team");
+		Tap("TeamPage(Clone)", "TeamPage", "VerticalLayoutLeftButtons/ButtonCore");
+		Tap("TeamCorePage(Clone)", "TeamCorePage", "ButtonCoreEquip");
+		Play.Do("call " + Pages + "EquipCorePage(Clone)/Scroll/VerticalLayout/CoreDetail(Clone) CoreDetail.EquipButtonClicked");
+		EngineHost.Run(1.5f);
+		TapIcon(193);
+		TapPopup("PopupEquipCoreDetail", "ButtonConfirm");
+		EngineHost.Run(0.5f);
+		Assert.Equal(12, SavedStep);
+		JSONNode user = ServerUser();
+		Assert.Contains(user["core_arr"], c => c["footballer_instance_id"].Value == Instance(user["footballer_arr"], 193));
+		Next("TutorialEquipCore");
+		Menu("Home");
+		Assert.NotNull(GameHost.Find("Canvas/TutorialThirdMission(Clone)"));
+		AssertNoExceptions();
+
+		// Step 13 (after the third mission's win): the super-train lesson over the footballer's detail.
+		ResumeAt(13);
+		while (Step < 5)
+		{
+			Next("TutorialSuperTrain");
+		}
+		Menu("Team");
+		Tap("TeamPage(Clone)", "TeamPage", "VerticalLayoutLeftButtons/ButtonView");
+		TapIcon(193);
+		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonDetail");
+		TapPopup("PopupFootballerDetail", "ButtonBack");
+		for (int i = 0; i < 12 && SavedStep == 13; i++)
+		{
+			Next("TutorialSuperTrain");
+		}
+		Assert.Equal(14, SavedStep);
+		Next("TutorialSuperTrain");
+
+		// Step 14: the closing talk on Home ends the tutorial.
+		Menu("Home");
+		Assert.NotNull(GameHost.Find("Canvas/TutorialFinal(Clone)"));
+		Next("TutorialFinal");
+		Next("TutorialFinal");
+		Assert.Equal(-1, SavedStep);
+		Assert.False(Singleton<TutorialManager>.Instance.isTutorial());
+		Assert.Null(GameHost.Find("Canvas/TutorialFinal(Clone)"));
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void ResumeAtTrainStepWithoutTrainingMaterialMovesToEvolution()
+	{
+		// The training material is gone (sold): LandingScene saves step 7 and Main opens the evolution panel.
+		ResumeAt(6, 8005);
+		Assert.Equal(7, SavedStep);
+		Assert.NotNull(GameHost.Find("Canvas/TutorialEvo(Clone)/TalkingPanel"));
+		Assert.Null(GameHost.Find("Canvas/TutorialTrain(Clone)"));
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void ResumeAtCoreCombineStepWithCoresMovesToEquipCore()
+	{
+		// The player already holds cores (a new account starts with two): step 10 becomes 11, the equip panel.
+		ResumeAt(10);
+		Assert.Equal(11, SavedStep);
+		Assert.NotNull(GameHost.Find("Canvas/TutorialEquipCore(Clone)/TalkingPanel"));
+		AssertNoExceptions();
 	}
 }

@@ -3,8 +3,9 @@
 // reply its caller reads (see /work/shared/GAPS.md section 5). It holds the accounts it creates in memory and
 // changes them only as a request itself says (a new account; a new name, emblem, kit or language; the team's
 // positions; the starter chosen at the end of the tutorial; friend requests and replies; a gift sent or claimed;
-// footballers sold or locked; the leader; a core equipped; a linked sign-in token; a device transfer). It does not
-// rebuild the server's game rules: where a reply needs a result it cannot know (training, evolution, match
+// footballers sold or locked; the leader; a core equipped; a footballer evolved into its master row's
+// evolution_to; a linked sign-in token; a device transfer). It does not
+// rebuild the server's game rules: where a reply needs a result it cannot know (training, match
 // rewards, purchases, draws) it answers the state unchanged, or refuses when the caller cannot take that.
 // The small master data (skills, footballers, formulas, one quest, one gacha, ...) is MasterData.json beside it.
 using System;
@@ -395,6 +396,14 @@ namespace GameServer
 					f["level"] = (int)e["level"];
 					f["required_exp_to_next_lv"] = ExpToNext((int)e["level"]);
 				}
+				// Super-train state (uses earned by appearances, a rolled bonus pending), for the super-train job.
+				foreach (string key in new[] { "availabel_train_time", "super_train_data" })
+				{
+					if (e[key] != null)
+					{
+						f[key] = e[key].DeepClone();
+					}
+				}
 				a.footballers.Add(f);
 			}
 			foreach (JsonNode c in (JsonArray)defaults["cores"] ?? new JsonArray())
@@ -777,18 +786,38 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// EvoDetailPage: the outcome of evolution is a server rule, so the footballer comes back as it was.
+		/// EvoDetailPage: the footballer becomes its master row's evolution_to (the tutorial's step 8 looks for the
+		/// evolved starter), a fresh level-1 record under the same instance id that keeps its lock and core, and
+		/// the materials sent (resource_instance_id) are used up. A row without evolution_to comes back as it was.
 		/// </summary>
 		JsonNode EvolveFootballer(Call c)
 		{
-			JsonObject f = FindFootballer(c.acct, c.Int("footballer_instance_id", -1));
+			Account a = c.acct;
+			JsonObject f = FindFootballer(a, c.Int("footballer_instance_id", -1));
 			if (f == null)
 			{
 				return Error(kNotExist, "no such footballer");
 			}
-			return UserReply(c.acct, new JsonObject
+			JsonObject after = f;
+			int to = (int)_footballerRows[(int)f["footballer_id"]]["evolution_to"];
+			if (to != 0 && _footballerRows.ContainsKey(to))
 			{
-				["evo_data"] = new JsonObject { ["original_footballer_instance"] = Clone(f), ["footballer_instance"] = Clone(f) },
+				after = NewFootballer(to, (int)f["instance_id"], a.id);
+				after["is_lock"] = Clone(f["is_lock"]);
+				after["core_instance_id"] = Clone(f["core_instance_id"]);
+				a.footballers[a.footballers.IndexOf(f)] = after;
+				foreach (int id in c.Ids("resource_instance_id"))
+				{
+					JsonObject m = FindFootballer(a, id);
+					if (m != null && m != after)
+					{
+						a.footballers.Remove(m);
+					}
+				}
+			}
+			return UserReply(a, new JsonObject
+			{
+				["evo_data"] = new JsonObject { ["original_footballer_instance"] = Clone(f), ["footballer_instance"] = Clone(after) },
 			});
 		}
 

@@ -216,19 +216,48 @@ namespace UnityEngine
 		}
 
 		// "$fields": {"Component.field": "child/path", ...}: the prefab's reference fields that point at its own objects,
-		// set as the prefab holds them (the GameObject at that path, or its component of the field's type).
+		// set as the prefab holds them (the GameObject at that path, or its component of the field's type). The
+		// component is the prefab's own, else the first in its children. A JSON array fills an array or List field
+		// element by element, and a JSON object a serializable class's fields, by the same rule.
 		static void LinkFields(GameObject prefab, JsonElement fields)
 		{
 			foreach (JsonProperty link in fields.EnumerateObject())
 			{
 				int dot = link.Name.LastIndexOf('.');
 				Type t = FindGameType(link.Name.Substring(0, dot), typeof(Component));
-				Component c = t != null ? prefab.GetComponentNoAdd(t) : null;
+				Component c = t != null ? prefab.GetComponentNoAdd(t) ?? prefab.Collect(t, true, true, true).Find(x => true) : null;
 				FieldInfo f = c != null ? t.GetField(link.Name.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
 				if (f == null) continue;
-				GameObject target = prefab.transform.Find(link.Value.GetString()).gameObject;
-				f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)target : target.GetComponent(f.FieldType));
+				f.SetValue(c, LinkValue(prefab, link.Value, f.FieldType));
 			}
+		}
+
+		static object LinkValue(GameObject prefab, JsonElement value, Type type)
+		{
+			if (value.ValueKind == JsonValueKind.Array)
+			{
+				Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+				List<JsonElement> items = new List<JsonElement>(value.EnumerateArray());
+				IList list = type.IsArray ? (IList)Array.CreateInstance(element, items.Count) : (IList)Activator.CreateInstance(type);
+				for (int i = 0; i < items.Count; i++)
+				{
+					object v = LinkValue(prefab, items[i], element);
+					if (type.IsArray) list[i] = v; else list.Add(v);
+				}
+				return list;
+			}
+			if (value.ValueKind == JsonValueKind.Object)
+			{
+				object o = Activator.CreateInstance(type, true);
+				foreach (JsonProperty p in value.EnumerateObject())
+				{
+					FieldInfo f = type.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					if (f != null) f.SetValue(o, LinkValue(prefab, p.Value, f.FieldType));
+				}
+				return o;
+			}
+			GameObject target = prefab.transform.Find(value.GetString()).gameObject;
+			return type == typeof(GameObject) ? (object)target : target.GetComponent(type);
 		}
 
 		// A blank asset of the asked type, named after the path's last part.

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The super-train job from the team page: the page of one footballer, a roll (footballer/superTrain) and its
+// confirm (footballer/superTrainConfirm), and back to the footballer's detail.
+public class SuperTrainJobTests
+{
+	const string Pages = "MainScene/SubPageContainer/";
+	const string Page = Pages + "SuperTrainPage(Clone)";
+
+	// Every request the game sends to the server stand-in, in order: path and form.
+	readonly List<KeyValuePair<string, Dictionary<string, string>>> sent = new List<KeyValuePair<string, Dictionary<string, string>>>();
+
+	void Start()
+	{
+		Play.ReturningPlayer();
+		Func<string, Dictionary<string, string>, string> server = WWW.apiHandler;
+		WWW.apiHandler = (url, form) =>
+		{
+			sent.Add(new KeyValuePair<string, Dictionary<string, string>>(url.Substring(url.IndexOf("/api/", StringComparison.Ordinal) + 5), form));
+			return server(url, form);
+		};
+	}
+
+	Dictionary<string, string> Sent(string path)
+	{
+		return sent.Last(s => s.Key == path).Value;
+	}
+
+	static UserData User
+	{
+		get { return GameData.Instance.userData; }
+	}
+
+	// A tap on a button of the page, wired in the prefab to the page's OnBtnClicked; Unity sends no click to a
+	// button that is not interactable.
+	static void Tap(string button)
+	{
+		Assert.True(GameObject.Find(Page + "/" + button).GetComponent<Button>().interactable, button + " is not interactable");
+		Play.Do("call " + Page + " SuperTrainPage.OnBtnClicked " + Page + "/" + button);
+		Play.Do("wait 1.5");
+	}
+
+	static Text Shown(string path)
+	{
+		return GameHost.Find(path).GetComponent<Text>();
+	}
+
+	static void AssertNoExceptions()
+	{
+		Assert.True(EngineHost.exceptions.Count == 0, string.Join("\n----\n", EngineHost.exceptions.Select(e => string.Join("\n", e.ToString().Split('\n').Take(8)))));
+	}
+
+	// Team, then its super-train button (wired in the scene to TeamPage.OnSuperTrainButtonClicked).
+	static SuperTrainPage OpenSuperTrainPage()
+	{
+		Play.Do("call MainScene MainScene.OnTeamBtnClicked");
+		Play.Do("wait 1.5");
+		Play.Do("call " + Pages + "TeamPage(Clone) TeamPage.OnSuperTrainButtonClicked");
+		Play.Do("wait 1.5");
+		return GameHost.Find(Page).GetComponent<SuperTrainPage>();
+	}
+
+	static string Row(int row, string text)
+	{
+		return Shown(Page + "/ImageBg/AbilityLayout/Ability" + row + "/" + text).text;
+	}
+
+	// The super-train page's footballer: handed on by the footballer detail's super-train tab (tab 3, where Back
+	// returns), a part src/ does not hold; nothing in src/ sets SuperTrainPage.footballerData.
+	static FootballerData Choose(SuperTrainPage page)
+	{
+		FootballerData trainee = User.GetAllFootballerData().First(f => f.availabelTrainedTime > f.superTrainedTime);
+		page.footballerData = trainee;
+		Play.Do("wait 0.5");
+		return trainee;
+	}
+
+	[Fact]
+	public void SuperTrainJobRollsConfirmsAndGoesBackToTheDetail()
+	{
+		Start();
+		FootballerData trainee = Choose(OpenSuperTrainPage());
+		// The starting account's pending roll: stamina +2, power -1; one use earned, none spent.
+		Assert.Equal("0/1", Shown(Page + "/_trainCountText").text);
+		Assert.Equal("1000", Shown(Page + "/_costText").text);
+		Assert.Equal((trainee.totalStamina + 2).ToString(), Row(1, "TextTotal"));
+		Assert.Equal("-", Row(2, "TextSign"));
+		Assert.Equal((trainee.totalBasicPower - 1).ToString(), Row(2, "TextTotal"));
+
+		// The roll and its confirm: the server stand-in cannot know a roll, so it answers the state unchanged.
+		Tap("RandomBtn");
+		Assert.Equal(trainee.instanceID.ToString(), Sent("footballer/superTrain")["footballer_instance_id"]);
+		Tap("ConfirmBtn");
+		Assert.Equal(trainee.instanceID.ToString(), Sent("footballer/superTrainConfirm")["footballer_instance_id"]);
+		Assert.Equal("0/1", Shown(Page + "/_trainCountText").text);
+		Assert.Equal(10000, User.coin);
+
+		// Back: the page leaves and the footballer's detail opens on its super-train tab.
+		Tap("ButtonBack");
+		Assert.Null(GameHost.Find(Page));
+		PopupFootballerDetail detail = GameHost.Find("Canvas/PopupFootballerDetail(Clone)").GetComponent<PopupFootballerDetail>();
+		Assert.Equal(3, detail.beginTabId);
+		Assert.Equal(trainee.instanceID, detail.footballerData.instanceID);
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void SuperTrainWithTooFewCoinsSendsNothingAndSaysSo()
+	{
+		Start();
+		Choose(OpenSuperTrainPage());
+		User.coin = 999;
+		Tap("RandomBtn");
+		Assert.DoesNotContain(sent, s => s.Key == "footballer/superTrain");
+		Assert.Equal("lblSuperTrainNotEnough", Shown("Canvas/PopupConfirm(Clone)/AnimationContent/TextTitle").text);
+		AssertNoExceptions();
+	}
+}
