@@ -166,8 +166,16 @@ public class MatchJobTests
 		OpenFromMatchMenu("BtnPvp");
 		Play.Do("call " + Pages + "PvpMatchPage(Clone) PvpMatchPage.OnBtnClicked " + Pages + "PvpMatchPage(Clone)/ButtonPvpShop");
 		Play.Do("wait 1");
-		Play.Do("show");
-		System.IO.File.WriteAllText("/tmp/jpvp-show.txt", Play.Do("show"));
+		List<string> calls = new List<string>();
+		Func<string, Dictionary<string, string>, string> server = WWW.apiHandler;
+		WWW.apiHandler = (url, form) => { calls.Add(url.Substring(url.IndexOf("/api/") + 5) + (form != null && form.ContainsKey("pvp_shop_item_id") ? " " + form["pvp_shop_item_id"] : "")); return server(url, form); };
+		string item = Pages + "PvpShopPage(Clone)/PvpShopBg/PvpShopContainer/TabFootballer/Scroll/VerticalLayout/PvpShopItem(Clone)";
+		Play.Do("tap " + item + "/IconBase");
+		Play.Do("wait 1");
+		string popup = "Canvas/PopupSelectMenu(Clone)";
+		Play.Do("call " + popup + " Popup.OnButtonClick " + popup + "/AnimationContent/ButtonContainer/ButtonConfirm");
+		Play.Do("wait 1");
+		System.IO.File.WriteAllText("/tmp/jpvp-show.txt", Play.Do("show") + string.Join("\n", calls));
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
 	}
 
