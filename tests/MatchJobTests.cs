@@ -75,18 +75,8 @@ public class MatchJobTests
 		List<string> calls = new List<string>();
 		Func<string, Dictionary<string, string>, string> server = WWW.apiHandler;
 		WWW.apiHandler = (url, form) => { calls.Add(url.Substring(url.IndexOf("/api/") + 5) + (form != null && form.ContainsKey("s1") ? " " + form["s1"] + ":" + form["s2"] : "")); return server(url, form); };
-		// Five frames a game second (the match's own clock, not its logic, sets the pace).
-		EngineHost.frameStep = 0.2f;
 		MatchInfo matchInfo = UnityEngine.Object.FindObjectOfType<MatchInfo>();
-		string clips = "";
-		for (int i = 0; i < 60 && GameHost.Find("MatchScene/Canvas/PopupYesNo(Clone)") == null && Play.Scene == "MatchScene"; i++)
-		{
-			clips += MatchScenes.PlayClips(2f);
-			if (GameHost.Find("MatchScene/Canvas/PanelHalfTime") != null)
-			{
-				Play.Do("call MatchScene MatchScene.OnContinueBtnClicked");
-			}
-		}
+		string clips = PlayToTheFinalWhistle();
 		// Both halves kicked off and ran their 45 minutes; the footballers' clips played their events.
 		Assert.Matches("^KickOff@00:00.*Half@45:00.*KickOff@00:00.*End@45:00", clips);
 		Assert.Contains(FootballerClips.started, c => c.StartsWith("Pass:"));
@@ -113,6 +103,67 @@ public class MatchJobTests
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
 	}
 
+	[Fact]
+	public void HardMissionOfAQuestStartsAndThePreMatchSceneLoads()
+	{
+		Play.ReturningPlayer();
+		OpenFromMatchMenu("BtnQuest");
+		Play.Do("call " + Pages + "QuestPage(Clone)/ScrollLayout/QuestScroll/VerticalLayout/QuestMission_1 QuestListItem.OnClick");
+		Play.Do("wait 1");
+		string page = Pages + "MissionPage(Clone)";
+		// The quest's hard mode: its button switches the list to the hard missions.
+		Play.Do("call " + page + " MissionPage.OnBtnClicked " + page + "/Title/ButtonGameMode");
+		Play.Do("wait 1");
+		string item = page + "/HardModeScroll/VerticalLayout/QuestMission_1_101";
+		Play.Do("call " + item + " HardMissionListItem.OnButtonClick " + item);
+		Play.Do("wait 1");
+		Play.Do("call " + Pages + "PrematchSelectFriendPage(Clone)/Scroll/VerticalLayout/PrematchSelectFriendItem(Clone) PrematchSelectFriendItem.OnClicked");
+		Play.Do("wait 1");
+		// The new team meets the hard mission's condition (team cost within 1000): Ready is live.
+		string edit = Pages + "PrematchEditTeamPage(Clone)";
+		Assert.True(GameHost.Find(edit + "/PanelContent/ButtonReady").GetComponent<UnityEngine.UI.Button>().interactable);
+		List<string> calls = RecordCalls("mission_instance_id");
+		Play.Do("call " + edit + " PrematchEditTeamPage.OnBtnClicked " + edit + "/PanelContent/ButtonReady");
+		Play.Do("wait 2");
+		Assert.Equal(new[] { "hardMission/start 101" }, calls);
+		Assert.Equal("PreMatchScene", Play.Scene);
+		MissionData mission = Singleton<GameData>.Instance.matchMissionData;
+		Assert.Equal(101, mission.missionID);
+		Assert.True(mission.isHardQuestMission);
+		Assert.Equal("team_5_name", GameHost.Find("TextAniTeamName2").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.True(EngineHost.exceptions.Count == 0, Errors());
+	}
+
+	/// <summary>
+	/// Plays a kicked-off match through both halves (the half-time panel's continue tapped) until it ends or asks
+	/// for a continue; returns the message clips ended, in order.
+	/// </summary>
+	static string PlayToTheFinalWhistle()
+	{
+		// Five frames a game second (the match's own clock, not its logic, sets the pace).
+		EngineHost.frameStep = 0.2f;
+		string clips = "";
+		for (int i = 0; i < 60 && GameHost.Find("MatchScene/Canvas/PopupYesNo(Clone)") == null && Play.Scene == "MatchScene"; i++)
+		{
+			clips += MatchScenes.PlayClips(2f);
+			if (GameHost.Find("MatchScene/Canvas/PanelHalfTime") != null)
+			{
+				Play.Do("call MatchScene MatchScene.OnContinueBtnClicked");
+			}
+		}
+		return clips;
+	}
+
+	/// <summary>The pre-match scene's three taps (VS, own team, opponent), each after its fade.</summary>
+	static void TapThroughPreMatch()
+	{
+		for (int i = 0; i < 3; i++)
+		{
+			Play.Do("call PreMatchScene PreMatchScene.OnTouchSpriteClicked");
+			Play.Do("wait " + (i < 2 ? "1.5" : "0.1"));
+		}
+	}
+
 	/// <summary>The quest path of the test above, to the kick-off (the player's random draws seeded).</summary>
 	static void QuestPathToKickOff()
 	{
@@ -128,11 +179,7 @@ public class MatchJobTests
 		Play.Do("wait 1");
 		Play.Do("call " + Pages + "PrematchEditTeamPage(Clone) PrematchEditTeamPage.OnBtnClicked " + Pages + "PrematchEditTeamPage(Clone)/PanelContent/ButtonReady");
 		Play.Do("wait 2");
-		for (int i = 0; i < 3; i++)
-		{
-			Play.Do("call PreMatchScene PreMatchScene.OnTouchSpriteClicked");
-			Play.Do("wait " + (i < 2 ? "1.5" : "0.1"));
-		}
+		TapThroughPreMatch();
 		EngineHost.exceptions.Clear();
 	}
 
@@ -141,22 +188,71 @@ public class MatchJobTests
 	{
 		Play.ReturningPlayer();
 		OpenFromMatchMenu("BtnPvp");
-		List<string> calls = new List<string>();
-		Func<string, Dictionary<string, string>, string> server = WWW.apiHandler;
-		WWW.apiHandler = (url, form) => { calls.Add(url.Substring(url.IndexOf("/api/") + 5) + (form != null && form.ContainsKey("oppo_id") ? " " + form["oppo_id"] : "")); return server(url, form); };
-		PvpMatchItem item = GameHost.Find(Pages + "PvpMatchPage(Clone)/PvpMatchBg/PvpMatchContainer/MatchPlayerScroll/VerticalLayout").GetComponentsInChildren<PvpMatchItem>()[0];
-		string path = item.name;
-		for (Transform t = item.transform.parent; t != null; t = t.parent)
-		{
-			path = t.name + "/" + path;
-		}
-		Play.Do("call " + path + " PvpMatchItem.ButtonClick");
-		Play.Do("wait 2");
+		List<string> calls = RecordCalls("oppo_id");
+		PvpMatchItem item = StartPvpAgainstTheFirstListed();
 		Assert.Contains("pvp/start " + item.pvpPlayer.user_id, calls);
 		GameData gd = Singleton<GameData>.Instance;
 		Assert.Equal(MissionData.Type.kPVPMission, gd.matchMissionData.type);
 		Assert.Equal("PreMatchScene", Play.Scene);
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
+	}
+
+	[Fact]
+	public void PvpMatchPlaysToItsEndAndThePointsPageLeadsBackToMain()
+	{
+		Play.ReturningPlayer();
+		UnityEngine.Random.InitState(1);
+		MatchScenes.Register();
+		OpenFromMatchMenu("BtnPvp");
+		StartPvpAgainstTheFirstListed();
+		TapThroughPreMatch();
+		Assert.Equal("MatchScene", Play.Scene);
+		EngineHost.exceptions.Clear();
+		List<string> calls = RecordCalls("s1", "s2");
+		MatchInfo matchInfo = UnityEngine.Object.FindObjectOfType<MatchInfo>();
+		string clips = PlayToTheFinalWhistle();
+		Assert.Matches("^KickOff@00:00.*Half@45:00.*KickOff@00:00.*End@45:00", clips);
+		Play.Do("wait 2");
+		Assert.Equal("PostMatchScene", Play.Scene);
+		Assert.Contains("pvp/complete " + matchInfo.teamScore1 + " " + matchInfo.teamScore2, calls);
+		// Results, rewards, the match page, then page 3: the division and the points the server answered.
+		string points = null;
+		for (int i = 0; i < 8 && Play.Scene == "PostMatchScene"; i++)
+		{
+			Play.Do("call PostMatchScene PostMatchScene.OnNextClicked");
+			Play.Do("wait 1");
+			if (GameHost.Find("PanelPage3") != null)
+			{
+				points = GameObject.Find("TextDivision").GetComponent<UnityEngine.UI.Text>().text + " " + GameObject.Find("TextPoints").GetComponent<UnityEngine.UI.Text>().text;
+			}
+		}
+		PvpRecordData record = Singleton<GameData>.Instance.userData.pvpRecord;
+		Assert.Equal(record.division + " " + record.point, points);
+		Assert.Equal("Main", Play.Scene);
+		Assert.Null(Singleton<GameData>.Instance.matchFriendData);
+		Assert.True(EngineHost.exceptions.Count == 0, Errors());
+	}
+
+	/// <summary>Records the API paths called from now on, each with the values of those form fields.</summary>
+	static List<string> RecordCalls(params string[] fields)
+	{
+		List<string> calls = new List<string>();
+		Func<string, Dictionary<string, string>, string> server = WWW.apiHandler;
+		WWW.apiHandler = (url, form) =>
+		{
+			calls.Add(url.Substring(url.IndexOf("/api/") + 5) + string.Concat(fields.Where(f => form != null && form.ContainsKey(f)).Select(f => " " + form[f])));
+			return server(url, form);
+		};
+		return calls;
+	}
+
+	/// <summary>On the PvP page: the first listed opponent's match button, to the pre-match scene.</summary>
+	static PvpMatchItem StartPvpAgainstTheFirstListed()
+	{
+		PvpMatchItem item = GameHost.Find(Pages + "PvpMatchPage(Clone)/PvpMatchBg/PvpMatchContainer/MatchPlayerScroll/VerticalLayout").GetComponentsInChildren<PvpMatchItem>()[0];
+		Play.Do("call " + PathOf(item) + " PvpMatchItem.ButtonClick");
+		Play.Do("wait 2");
+		return item;
 	}
 
 	[Fact]
@@ -175,8 +271,51 @@ public class MatchJobTests
 		string popup = "Canvas/PopupSelectMenu(Clone)";
 		Play.Do("call " + popup + " Popup.OnButtonClick " + popup + "/AnimationContent/ButtonContainer/ButtonConfirm");
 		Play.Do("wait 1");
-		System.IO.File.WriteAllText("/tmp/jpvp-show.txt", Play.Do("show") + string.Join("\n", calls));
+		Assert.Equal(new[] { "pvp/purchaseShopItem 2" }, calls);
+		// The exchange's result popup, and the metal the server holds (its stand-in answers the account unchanged).
+		Assert.Equal("X 1", GameHost.Find("Canvas/PopupDailyMissionReward(Clone)/AnimationContent/VerticalLayout/RewardLayout(Clone)/TextAmount").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal(Singleton<GameData>.Instance.userData.numMetal.ToString(), GameHost.Find(Pages + "PvpShopPage(Clone)/Title/MedalBg/TextMedal").GetComponent<UnityEngine.UI.Text>().text);
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
+	}
+
+	[Fact]
+	public void DailyMissionAndAchievementRewardsAreClaimedFromTheirPage()
+	{
+		Play.ReturningPlayer();
+		Play.Do("call " + Pages + "HomePage(Clone) HomePage.OnBtnClicked " + Pages + "HomePage(Clone)/BtnAchieve");
+		Play.Do("wait 1");
+		List<string> calls = RecordCalls("daily_mission_id", "achievement_id");
+		GameData gd = Singleton<GameData>.Instance;
+		string page = Pages + "DailyMissionPage(Clone)";
+		// The new account's first listed daily mission is done (progress 1/1): its claim button is live.
+		DailyMissionItem daily = GameHost.Find(page + "/DailyContent/Scroll/VerticalLayout").GetComponentsInChildren<DailyMissionItem>().Single(d => d.dailyMissionData.id == 2);
+		Assert.True(daily.transform.Find("ButtonGet").GetComponent<UnityEngine.UI.Button>().interactable);
+		Play.Do("call " + PathOf(daily) + " DailyMissionItem.OnBtnClicked " + PathOf(daily) + "/ButtonGet");
+		Play.Do("wait 1");
+		Assert.Equal("X 10", GameHost.Find("Canvas/PopupDailyMissionReward(Clone)/AnimationContent/VerticalLayout/RewardLayout(Clone)/TextAmount").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal(new[] { 1 }, GameHost.Find(page + "/DailyContent/Scroll/VerticalLayout").GetComponentsInChildren<DailyMissionItem>().Select(d => d.dailyMissionData.id));
+		Assert.Equal(0, gd.GetDailyMissionClaimCount());
+		// The achievements view: the finished one (1/1) claimed moves to the completed list.
+		Play.Do("call " + page + " DailyMissionPage.OnBtnClicked " + page + "/Title/ButtonAchievement");
+		Play.Do("wait 1");
+		AchievementItem achievement = GameHost.Find(page + "/AchievementContent/CurrScroll/VerticalLayout").GetComponentsInChildren<AchievementItem>().Single(a => a.achievementData.id == 2);
+		Play.Do("call " + PathOf(achievement) + " AchievementItem.GetReward");
+		Play.Do("wait 1");
+		Assert.Equal(new[] { "user/getDailyMissionReward 2", "user/getachievementreward 2" }, calls);
+		Assert.Equal(new[] { 2 }, gd.listCompleteAchievement.Select(a => a.id));
+		Assert.Equal(new[] { 2 }, GameHost.Find(page + "/AchievementContent/CompleteScroll/VerticalLayout").GetComponentsInChildren<AchievementItem>(true).Select(a => a.achievementData.id));
+		Assert.Equal(new[] { 1 }, GameHost.Find(page + "/AchievementContent/CurrScroll/VerticalLayout").GetComponentsInChildren<AchievementItem>(true).Select(a => a.achievementData.id));
+		Assert.True(EngineHost.exceptions.Count == 0, Errors());
+	}
+
+	static string PathOf(Component c)
+	{
+		string path = c.name;
+		for (Transform t = c.transform.parent; t != null; t = t.parent)
+		{
+			path = t.name + "/" + path;
+		}
+		return path;
 	}
 
 	[Fact]

@@ -149,8 +149,8 @@ namespace GameServer
 			Auth("user/buyinventorysize", Unchanged);
 			Auth("user/buyfriendsize", Unchanged);
 			Auth("user/buyrecoverstamina", Unchanged);
-			Auth("user/getDailyMissionReward", Unchanged);
-			Auth("user/getachievementreward", Unchanged);
+			Auth("user/getDailyMissionReward", ClaimDailyMission);
+			Auth("user/getachievementreward", ClaimAchievement);
 			Auth("user/updateUnityAds", c => UserReply(c.acct, new JsonObject { ["result"] = "success" }));
 			Auth("team/edit", EditTeam);
 			Auth("footballer/sell", SellFootballers);
@@ -256,11 +256,13 @@ namespace GameServer
 		JsonObject FullData(Account a)
 		{
 			JsonObject data = new JsonObject { ["user"] = UserJson(a, true) };
-			foreach (string key in new[] { "login_reward", "news_arr", "facebook_share_url", "friend_gift_arr", "daily_mission_arr",
-				"achievement_arr", "banner_arr", "pvp_shop_item_arr", "chemistry_arr" })
+			foreach (string key in new[] { "login_reward", "news_arr", "facebook_share_url", "friend_gift_arr", "banner_arr",
+				"pvp_shop_item_arr", "chemistry_arr" })
 			{
 				data[key] = Clone(_master[key]);
 			}
+			data["daily_mission_arr"] = Clone(a.dailyMissions);
+			data["achievement_arr"] = Clone(a.achievements);
 			if (!a.tutorialDone)
 			{
 				data["tutor_team_footballer_arr"] = ToArray(a.tutorialTeam);
@@ -296,7 +298,7 @@ namespace GameServer
 			u["rand_friend_arr"] = RandomFriendArray(a);
 			u["used_friend_id_arr"] = new JsonArray();
 			u["quest_arr"] = QuestArray();
-			u["hard_quest_arr"] = new JsonArray();
+			u["hard_quest_arr"] = Clone(_master["hard_quest_arr"]) ?? new JsonArray();
 			u["event_quest_arr"] = new JsonArray();
 			u["gift_arr"] = ToArray(a.gifts);
 			u["pvp_record"] = PvpRecord(a);
@@ -339,6 +341,8 @@ namespace GameServer
 			a.user["shirt_color"] = color;
 			a.user["language"] = LanguageCode(language);
 			a.pvpRecord = (JsonObject)_master["pvp_record"].DeepClone();
+			a.dailyMissions = (JsonArray)_master["daily_mission_arr"].DeepClone();
+			a.achievements = (JsonObject)_master["achievement_arr"].DeepClone();
 
 			// The squad and its team: gk, m1..m4 and s1..s3, in the order of new_account.team.footballer_ids.
 			JsonObject teamDef = (JsonObject)defaults["team"];
@@ -910,6 +914,17 @@ namespace GameServer
 					}
 				}
 			}
+			// Hard quests' missions (master hard_quest_arr, in the form HardQuestData reads) by their instance id.
+			foreach (JsonNode q in (JsonArray)_master["hard_quest_arr"] ?? new JsonArray())
+			{
+				foreach (JsonNode m in (JsonArray)q["mission_arr"])
+				{
+					if ((int)m["instance_id"] == missionInstanceId)
+					{
+						return (JsonObject)m;
+					}
+				}
+			}
 			return null;
 		}
 
@@ -947,6 +962,13 @@ namespace GameServer
 				["reward_data"] = Clone(m["reward_data"]),
 				["team"] = teams,
 			};
+			if (m["hard_mission_id"] != null)
+			{
+				// A hard mission is told by its hard_mission_id and carries its conditions (MissionData).
+				mission.Remove("mission_id");
+				mission["hard_mission_id"] = Clone(m["hard_mission_id"]);
+				mission["condition"] = Clone(m["condition"]);
+			}
 			JsonObject team = a.teams.First(t => (int)t["team_id"] == c.Int("team_id", -1));
 			return UserReply(a, new JsonObject
 			{
@@ -1171,6 +1193,37 @@ namespace GameServer
 				}
 			}
 			return UserReply(a);
+		}
+
+		/// <summary>
+		/// A daily mission's reward claimed: that mission leaves the account's list (the reward itself is not
+		/// reckoned here: the user is answered unchanged).
+		/// </summary>
+		JsonNode ClaimDailyMission(Call c)
+		{
+			int id = c.Int("daily_mission_id", -1);
+			JsonNode m = c.acct.dailyMissions.FirstOrDefault(n => (int)n["daily_mission_id"] == id);
+			if (m != null)
+			{
+				c.acct.dailyMissions.Remove(m);
+			}
+			return UserReply(c.acct, new JsonObject { ["daily_mission_arr"] = Clone(c.acct.dailyMissions) });
+		}
+
+		/// <summary>
+		/// An achievement's reward claimed: it moves from achievement_arr.progress to .complete (user unchanged).
+		/// </summary>
+		JsonNode ClaimAchievement(Call c)
+		{
+			int id = c.Int("achievement_id", -1);
+			JsonArray progress = (JsonArray)c.acct.achievements["progress"];
+			JsonNode m = progress.FirstOrDefault(n => (int)n["achievement_id"] == id);
+			if (m != null)
+			{
+				progress.Remove(m);
+				((JsonArray)c.acct.achievements["complete"]).Add(m);
+			}
+			return UserReply(c.acct, new JsonObject { ["achievement_arr"] = Clone(c.acct.achievements) });
 		}
 
 		Relation FindRelation(int x, int y)
@@ -1444,6 +1497,8 @@ namespace GameServer
 			// The scalar `user` keys: name, language, emblem and kit, level, stamina, currencies, sizes, items.
 			public JsonObject user;
 			public JsonObject pvpRecord;
+			public JsonArray dailyMissions;
+			public JsonObject achievements;
 			public readonly List<JsonObject> footballers = new List<JsonObject>();
 			public readonly List<JsonObject> teams = new List<JsonObject>();
 			public readonly List<JsonObject> cores = new List<JsonObject>();
