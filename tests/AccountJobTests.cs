@@ -92,6 +92,92 @@ public class AccountJobTests
 	}
 
 	[Fact]
+	public void TutorialMatchPlaysToItsEndAndOpensTheStarterChoice()
+	{
+		CreateAccountThroughPages();
+		UnityEngine.Random.InitState(1);
+		MatchScenes.Register();
+		// The opening panel's messages; its last tap saves step 2 and loads the tutorial match.
+		for (int i = 0; i < 8 && Play.Scene != "MatchScene"; i++)
+		{
+			Play.Do("call Canvas/TutorialStart(Clone) TutorialStart.TutorialNext");
+			EngineHost.Run(0.5f);
+		}
+		Assert.Equal("MatchScene", Play.Scene);
+		Assert.Equal(2, PlayerPrefs.GetInt("TUTORIAL_STEP"));
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(EngineHost.exceptions.Count == 0, Errors());
+
+		// The match waits, time held, for the coach's two messages; the third tap lets it play at the saved speed.
+		string panel = "MatchScene/Canvas/TutorialMatch(Clone)";
+		for (int i = 0; i < 6 && Time.timeScale == 0f; i++)
+		{
+			Play.Do("call " + panel + " TutorialMatch.TutorialNext");
+			EngineHost.Run(0.5f);
+		}
+		Assert.Equal(2f, Time.timeScale);
+		Assert.Equal(3, Singleton<TutorialManager>.Instance.CurrentStep());
+		// Both halves run to "EndGame" (the shoot tutorial's pause comes only when a carrier nears the goal, within 26
+		// units, which these simulated matches have not reached).
+		string clips = PlayTutorialMatch();
+		Assert.Matches("^KickOff@00:00.*Half@45:00.*KickOff@00:00.*End@45:00", clips);
+		EngineHost.Run(2f);
+		Assert.Equal("TutorialSelectChar", Play.Scene);
+		Assert.Equal(3, PlayerPrefs.GetInt("TUTORIAL_STEP"));
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(EngineHost.exceptions.Count == 0, Errors());
+	}
+
+	// Plays the tutorial match as a person would: taps on its panel while it holds the match (time scale 0) and shows
+	// its coach; in the shoot tutorial, the shoot button held until the power bar's marker is in the excellent zone;
+	// otherwise the match runs with its message clips (MatchHost). Returns the message clips ended, in order.
+	static string PlayTutorialMatch()
+	{
+		string clips = "";
+		for (int i = 0; i < 200 && Play.Scene == "MatchScene"; i++)
+		{
+			TutorialMatch tutorial = Object.FindObjectOfType<TutorialMatch>();
+			if (Time.timeScale == 0f && tutorial != null)
+			{
+				EngineHost.frameStep = 1f / 30f;
+				string panel = PathOf(tutorial.transform);
+				if (GameHost.Find(panel + "/TalkingPanel") != null)
+				{
+					Play.Do("call " + panel + " TutorialMatch.TutorialNext");
+					EngineHost.Run(0.5f);
+					continue;
+				}
+				Play.Do("call MatchScene MatchScene.OnShootBtnDown");
+				ChargePowBarEffect bar = Object.FindObjectOfType<ChargePowBarEffect>();
+				for (int f = 0; f < 90 && bar != null && bar.currstate == ChargePowBarEffect.State.RUNNING && bar.GetResult() != 2; f++)
+				{
+					EngineHost.Step();
+				}
+				Play.Do("call MatchScene MatchScene.OnShootBtnUp");
+				EngineHost.Run(1f);
+				continue;
+			}
+			EngineHost.frameStep = 0.2f;
+			clips += " " + MatchScenes.PlayClips(2f);
+			if (GameHost.Find("MatchScene/Canvas/PanelHalfTime") != null)
+			{
+				Play.Do("call MatchScene MatchScene.OnContinueBtnClicked");
+			}
+		}
+		return clips.Trim();
+	}
+
+	static string PathOf(Transform t)
+	{
+		string path = t.name;
+		for (Transform p = t.parent; p != null; p = p.parent)
+		{
+			path = p.name + "/" + path;
+		}
+		return path;
+	}
+
+	[Fact]
 	public void SettingsSavePrefsAndEditProfile()
 	{
 		Play.ReturningPlayer();
