@@ -117,9 +117,11 @@ public class AccountJobTests
 		}
 		Assert.Equal(2f, Time.timeScale);
 		Assert.Equal(3, Singleton<TutorialManager>.Instance.CurrentStep());
-		// Both halves run to "EndGame" (the shoot tutorial's pause comes only when a carrier nears the goal, within 26
-		// units, which these simulated matches have not reached).
-		string clips = PlayTutorialMatch();
+		// Both halves run to "EndGame"; on the way the shoot tutorial holds the match once (a carrier within 26 units
+		// of the goal) until the shoot button is held and let go in the meter's excellent zone.
+		int shots;
+		string clips = PlayTutorialMatch(out shots);
+		Assert.Equal(1, shots);
 		Assert.Matches("^KickOff@00:00.*Half@45:00.*KickOff@00:00.*End@45:00", clips);
 		EngineHost.Run(2f);
 		Assert.Equal("TutorialSelectChar", Play.Scene);
@@ -131,8 +133,9 @@ public class AccountJobTests
 	// Plays the tutorial match as a person would: taps on its panel while it holds the match (time scale 0) and shows
 	// its coach; in the shoot tutorial, the shoot button held until the power bar's marker is in the excellent zone;
 	// otherwise the match runs with its message clips (MatchHost). Returns the message clips ended, in order.
-	static string PlayTutorialMatch()
+	static string PlayTutorialMatch(out int shots)
 	{
+		shots = 0;
 		string clips = "";
 		for (int i = 0; i < 200 && Play.Scene == "MatchScene"; i++)
 		{
@@ -147,14 +150,23 @@ public class AccountJobTests
 					EngineHost.Run(0.5f);
 					continue;
 				}
+				int started = FootballerClips.started.Count;
 				Play.Do("call MatchScene MatchScene.OnShootBtnDown");
 				ChargePowBarEffect bar = Object.FindObjectOfType<ChargePowBarEffect>();
-				for (int f = 0; f < 90 && bar != null && bar.currstate == ChargePowBarEffect.State.RUNNING && bar.GetResult() != 2; f++)
+				Assert.Equal(ChargePowBarEffect.State.RUNNING, bar.currstate);
+				for (int f = 0; f < 90 && bar.GetResult() != 2; f++)
 				{
 					EngineHost.Step();
 				}
 				Play.Do("call MatchScene MatchScene.OnShootBtnUp");
 				EngineHost.Run(1f);
+				// An excellent shot ends the shoot tutorial: the match plays on and the carrier shoots.
+				MatchInfo matchInfo = Object.FindObjectOfType<MatchInfo>();
+				Assert.Equal(2, bar.GetResult());
+				Assert.False(matchInfo.shootTutorial);
+				Assert.True(matchInfo._tutorialed);
+				Assert.Contains(FootballerClips.started.Skip(started), c => c.StartsWith("Shoot:"));
+				shots++;
 				continue;
 			}
 			EngineHost.frameStep = 0.2f;
@@ -287,7 +299,7 @@ public class AccountJobTests
 	}
 
 	[Fact]
-	public void TutorialTeamEditThenFirstMissionReachesPreMatch()
+	public void TutorialTeamEditThenFirstMissionMatchLeadsBackToMain()
 	{
 		// Step 4 on the title tap of a device whose starter is chosen: Main with the team-edit panel.
 		MidTutorialPlayer(4);
@@ -351,6 +363,34 @@ public class AccountJobTests
 		EngineHost.Run(2f);
 		Assert.Equal("PreMatchScene", Play.Scene);
 		Assert.Equal(1, Singleton<GameData>.Instance.matchMissionData.missionID);
+		Assert.True(EngineHost.exceptions.Count == 0, Errors());
+
+		// The mission's match, both halves, then the result pages: PostMatchScene saves step 6 after a win, step 5
+		// again otherwise (the match is to be replayed), and leads back to Main.
+		UnityEngine.Random.InitState(1);
+		MatchScenes.Register();
+		MatchHost.TapThroughPreMatch();
+		Assert.Equal("MatchScene", Play.Scene);
+		// The scene's first frame, before the kick-off places the footballers, is let through (see MatchJobTests).
+		Assert.All(EngineHost.exceptions, e => Assert.Contains("FootballerBase.Decision", e.StackTrace));
+		EngineHost.exceptions.Clear();
+		MatchInfo matchInfo = Object.FindObjectOfType<MatchInfo>();
+		Assert.Matches("^KickOff@00:00.*Half@45:00.*KickOff@00:00.*End@45:00", MatchHost.PlayToTheFinalWhistle());
+		// A match not won offers a continue (the account holds coins); declining it opens the results.
+		if (matchInfo.currentMatchState == MatchInfo.MatchState.RESULT_PLAYER_LOSE)
+		{
+			string popup = "MatchScene/Canvas/PopupYesNo(Clone)";
+			Play.Do("call " + popup + " Popup.OnButtonClick " + popup + "/AnimationContent/ButtonNo");
+		}
+		Play.Do("wait 2");
+		Assert.Equal("PostMatchScene", Play.Scene);
+		Assert.Equal(matchInfo.currentMatchState == MatchInfo.MatchState.RESULT_PLAYER_WIN ? 6 : 5, PlayerPrefs.GetInt("TUTORIAL_STEP"));
+		for (int i = 0; i < 8 && Play.Scene == "PostMatchScene"; i++)
+		{
+			Play.Do("call PostMatchScene PostMatchScene.OnNextClicked");
+			Play.Do("wait 1");
+		}
+		Assert.Equal("Main", Play.Scene);
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
 	}
 }

@@ -93,6 +93,12 @@ public static class MatchScenes
 			EngineHost.SceneObject(path + "/Fill Area/Fill/ImageEffectMask/PanelEffect/ImageEffect");
 			EngineHost.SceneObject(path, typeof(MatchSyncBar)).GetComponent<MatchSyncBar>().burningEffect = EngineHost.SceneObject(path + "/BurningEffect");
 		}
+		// The shoot meter's result images (art: blank sprites).
+		ChargePowBarEffect meter = EngineHost.SceneObject("MatchScene/CanvasMG/PanelBottom/PanelMatchControl/ChargePowBar", typeof(ChargePowBarEffect)).GetComponent<ChargePowBarEffect>();
+		foreach (System.Reflection.FieldInfo f in typeof(ChargePowBarEffect).GetFields().Where(f => f.FieldType == typeof(Sprite)))
+		{
+			f.SetValue(meter, new Sprite());
+		}
 	}
 
 	/// <summary>
@@ -145,9 +151,90 @@ public static class MatchScenes
 			EngineHost.SceneObject(root + "/Corner_Attack/Point" + i);
 			EngineHost.SceneObject(root + "/Corner_Defend/Point" + i);
 		}
+		ZonesOf(root);
 		EngineHost.SceneObject(root + "/AttackZoneController", typeof(AttackZoneController));
 		EngineHost.SceneObject(root + "/DefendZoneController", typeof(DefendZoneController));
 		return controller;
+	}
+
+	const int Lanes = 3;
+	const int Bands = 6;
+
+	/// <summary>
+	/// The zones under a side's zone controllers (made up: the pitch as a plain grid of 3 lanes by 6 bands, in the
+	/// side's own frame, +z towards the goal it attacks). With the ball in band b, an attacking side's forwards take
+	/// the two bands ahead of it, its midfielders b and b+1, its defenders the two behind; a defending side's
+	/// defenders drop between the ball and their goal, its midfielders hold b and b+1, its forwards wait further up.
+	/// A carrier in a zone moves on to the zone ahead in his lane or the centre lane's; in the last band, to its centre.
+	/// </summary>
+	static void ZonesOf(string root)
+	{
+		float w = HalfWidth * 2f / Lanes;
+		float h = HalfLength * 2f / Bands;
+		AttackZone[,] attack = new AttackZone[Bands, Lanes];
+		DefendZone[,] defend = new DefendZone[Bands, Lanes];
+		for (int b = 0; b < Bands; b++)
+		{
+			for (int l = 0; l < Lanes; l++)
+			{
+				Vector3 centre = new Vector3(-HalfWidth + w * (l + 0.5f), 0f, -HalfLength + h * (b + 0.5f));
+				attack[b, l] = EngineHost.SceneObject(root + "/AttackZoneController/Zone_" + b + "_" + l, typeof(AttackZone)).GetComponent<AttackZone>();
+				defend[b, l] = EngineHost.SceneObject(root + "/DefendZoneController/Zone_" + b + "_" + l, typeof(DefendZone)).GetComponent<DefendZone>();
+				attack[b, l].transform.localPosition = centre;
+				defend[b, l].transform.localPosition = centre;
+				attack[b, l].width = defend[b, l].width = w;
+				attack[b, l].height = defend[b, l].height = h;
+			}
+		}
+		for (int b = 0; b < Bands; b++)
+		{
+			for (int l = 0; l < Lanes; l++)
+			{
+				AttackZone a = attack[b, l];
+				a.listAttackZoneForPassToFW.AddRange(TwoBands(b + 1, attack).Select(z => new AttackZoneForPass { attackZone = z, forAttack = true, forNormal = true, forDefend = true, forCenter = true, forSide = true }));
+				a.listAttackZoneForPassToMF.AddRange(TwoBands(b, attack).Select(z => new AttackZoneForPass { attackZone = z, forAttack = true, forNormal = true, forDefend = true, forCenter = true, forSide = true }));
+				a.listAttackZoneForPassToDF.AddRange(TwoBands(b - 2, attack).Select(z => new AttackZoneForPass { attackZone = z, forAttack = true, forNormal = true, forDefend = true, forCenter = true, forSide = true }));
+				DefendZone d = defend[b, l];
+				d.listDefendZoneForMoveToFW.AddRange(TwoBands(b + 1, defend).Select(z => new DefendZoneForMove { defendZone = z, forAttack = true, forNormal = true, forDefend = true, forCenter = true, forSide = true }));
+				d.listDefendZoneForMoveToMF.AddRange(TwoBands(b, defend).Select(z => new DefendZoneForMove { defendZone = z, forAttack = true, forNormal = true, forDefend = true, forCenter = true, forSide = true }));
+				d.listDefendZoneForMoveToDF.AddRange(TwoBands(b - 1, defend).Select(z => new DefendZoneForMove { defendZone = z, forAttack = true, forNormal = true, forDefend = true, forCenter = true, forSide = true }));
+				// Where the carrier moves on: weights for all, for a centre and for a side footballer.
+				if (b == Bands - 1)
+				{
+					a.listMoveTo.Add(attack[b, Lanes / 2]);
+					a.listMoveToPercentage.Add(0.8f);
+					a.listMoveToCentrePercentage.Add(0.8f);
+					a.listMoveToSidePercentage.Add(0.8f);
+				}
+				else
+				{
+					a.listMoveTo.Add(attack[b + 1, l]);
+					a.listMoveToPercentage.Add(0.5f);
+					a.listMoveToCentrePercentage.Add(l == Lanes / 2 ? 0.8f : 0.3f);
+					a.listMoveToSidePercentage.Add(l == Lanes / 2 ? 0.8f : 0.5f);
+					if (l != Lanes / 2)
+					{
+						a.listMoveTo.Add(attack[b + 1, Lanes / 2]);
+						a.listMoveToPercentage.Add(0.3f);
+						a.listMoveToCentrePercentage.Add(0.5f);
+						a.listMoveToSidePercentage.Add(0.3f);
+					}
+				}
+			}
+		}
+	}
+
+	/// <summary>Every lane's zone of two bands from this one, kept on the pitch (six zones: enough for four footballers).</summary>
+	static IEnumerable<T> TwoBands<T>(int from, T[,] zones)
+	{
+		from = Mathf.Clamp(from, 0, Bands - 2);
+		for (int b = from; b < from + 2; b++)
+		{
+			for (int l = 0; l < Lanes; l++)
+			{
+				yield return zones[b, l];
+			}
+		}
 	}
 }
 
