@@ -72,9 +72,7 @@ public class MatchJobTests
 	public void QuestMatchPlaysToTheFinalWhistleAndTheResultPagesLeadBackToMain()
 	{
 		QuestPathToKickOff();
-		List<string> calls = new List<string>();
-		Func<string, Dictionary<string, string>, string> server = WWW.apiHandler;
-		WWW.apiHandler = (url, form) => { calls.Add(url.Substring(url.IndexOf("/api/") + 5) + (form != null && form.ContainsKey("s1") ? " " + form["s1"] + ":" + form["s2"] : "")); return server(url, form); };
+		List<string> calls = RecordCalls("s1", "s2");
 		MatchInfo matchInfo = UnityEngine.Object.FindObjectOfType<MatchInfo>();
 		string clips = MatchHost.PlayToTheFinalWhistle();
 		// Both halves kicked off and ran their 45 minutes; the footballers' clips played their events.
@@ -82,7 +80,7 @@ public class MatchJobTests
 		Assert.Contains(FootballerClips.started, c => c.StartsWith("Pass:"));
 		Assert.Contains(FootballerClips.started, c => c.StartsWith("ReceiveBall:"));
 		Assert.Empty(FootballerClips.missing);
-		string score = matchInfo.teamScore1 + ":" + matchInfo.teamScore2;
+		string score = matchInfo.teamScore1 + " " + matchInfo.teamScore2;
 		// A lost quest offers a continue (the account holds real coins); declining it opens the results.
 		if (matchInfo.currentMatchState == MatchInfo.MatchState.RESULT_PLAYER_LOSE)
 		{
@@ -232,9 +230,7 @@ public class MatchJobTests
 		OpenFromMatchMenu("BtnPvp");
 		Play.Do("call " + Pages + "PvpMatchPage(Clone) PvpMatchPage.OnBtnClicked " + Pages + "PvpMatchPage(Clone)/ButtonPvpShop");
 		Play.Do("wait 1");
-		List<string> calls = new List<string>();
-		Func<string, Dictionary<string, string>, string> server = WWW.apiHandler;
-		WWW.apiHandler = (url, form) => { calls.Add(url.Substring(url.IndexOf("/api/") + 5) + (form != null && form.ContainsKey("pvp_shop_item_id") ? " " + form["pvp_shop_item_id"] : "")); return server(url, form); };
+		List<string> calls = RecordCalls("pvp_shop_item_id");
 		string item = Pages + "PvpShopPage(Clone)/PvpShopBg/PvpShopContainer/TabFootballer/Scroll/VerticalLayout/PvpShopItem(Clone)";
 		Play.Do("tap " + item + "/IconBase");
 		Play.Do("wait 1");

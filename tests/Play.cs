@@ -41,6 +41,36 @@ public static class Play
 		EngineHost.Run(3f);
 	}
 
+	/// <summary>The API calls the game sends from now on, in order: the path after "api/", and the form.</summary>
+	public static List<KeyValuePair<string, Dictionary<string, string>>> RecordCalls()
+	{
+		List<KeyValuePair<string, Dictionary<string, string>>> calls = new List<KeyValuePair<string, Dictionary<string, string>>>();
+		Func<string, Dictionary<string, string>, string> server = WWW.apiHandler;
+		WWW.apiHandler = delegate(string url, Dictionary<string, string> form)
+		{
+			if (url.Contains("/api/"))
+			{
+				calls.Add(new KeyValuePair<string, Dictionary<string, string>>(url.Substring(url.IndexOf("/api/") + 5), form));
+			}
+			return server(url, form);
+		};
+		return calls;
+	}
+
+	/// <summary>The form of the last recorded call to that path, or null.</summary>
+	public static Dictionary<string, string> Sent(List<KeyValuePair<string, Dictionary<string, string>>> calls, string path)
+	{
+		Dictionary<string, string> form = null;
+		foreach (KeyValuePair<string, Dictionary<string, string>> call in calls)
+		{
+			if (call.Key == path)
+			{
+				form = call.Value;
+			}
+		}
+		return form;
+	}
+
 	public static string Do(string command)
 	{
 		return GameHost.Execute(command);

@@ -18,26 +18,18 @@ public class ShopFriendsJobTests
 	const string Home = "MainScene/SubPageContainer/HomePage(Clone)";
 
 	// The API calls the game sent, in order: path and form.
-	readonly List<KeyValuePair<string, Dictionary<string, string>>> calls = new List<KeyValuePair<string, Dictionary<string, string>>>();
+	List<KeyValuePair<string, Dictionary<string, string>>> calls;
 
 	// A returning player on Main, with the calls the game sends from now on recorded.
 	void StartOnMain()
 	{
 		Play.ReturningPlayer();
-		Func<string, Dictionary<string, string>, string> server = WWW.apiHandler;
-		WWW.apiHandler = (url, form) =>
-		{
-			if (url.Contains("/api/"))
-			{
-				calls.Add(new KeyValuePair<string, Dictionary<string, string>>(url.Substring(url.IndexOf("/api/") + 5), form));
-			}
-			return server(url, form);
-		};
+		calls = Play.RecordCalls();
 	}
 
 	Dictionary<string, string> Sent(string path)
 	{
-		return calls.Where(c => c.Key == path).Select(c => c.Value).LastOrDefault();
+		return Play.Sent(calls, path);
 	}
 
 	// A tap on a button wired in the scene to its page's OnBtnClicked (the button is made on the spot when missing).

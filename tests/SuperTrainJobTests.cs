@@ -13,22 +13,17 @@ public class SuperTrainJobTests
 	const string Page = Pages + "SuperTrainPage(Clone)";
 
 	// Every request the game sends to the server stand-in, in order: path and form.
-	readonly List<KeyValuePair<string, Dictionary<string, string>>> sent = new List<KeyValuePair<string, Dictionary<string, string>>>();
+	List<KeyValuePair<string, Dictionary<string, string>>> sent;
 
 	void Start()
 	{
 		Play.ReturningPlayer();
-		Func<string, Dictionary<string, string>, string> server = WWW.apiHandler;
-		WWW.apiHandler = (url, form) =>
-		{
-			sent.Add(new KeyValuePair<string, Dictionary<string, string>>(url.Substring(url.IndexOf("/api/", StringComparison.Ordinal) + 5), form));
-			return server(url, form);
-		};
+		sent = Play.RecordCalls();
 	}
 
 	Dictionary<string, string> Sent(string path)
 	{
-		return sent.Last(s => s.Key == path).Value;
+		return Play.Sent(sent, path);
 	}
 
 	static UserData User
