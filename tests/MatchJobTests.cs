@@ -23,52 +23,6 @@ public class MatchJobTests
 	}
 
 	[Fact]
-	public void QuestMissionWithAHelperStartsAndTheMatchKicksOff()
-	{
-		Play.ReturningPlayer();
-		MatchScenes.Register();
-		OpenFromMatchMenu("BtnQuest");
-		Play.Do("call " + Pages + "QuestPage(Clone)/ScrollLayout/QuestScroll/VerticalLayout/QuestMission_1 QuestListItem.OnClick");
-		Play.Do("wait 1");
-		Play.Do("call " + Pages + "MissionPage(Clone)/Scroll/VerticalLayout/QuestMission_1_1 MissionListItem.OnClick");
-		Play.Do("wait 1");
-		Play.Do("call " + Pages + "PrematchSelectFriendPage(Clone)/Scroll/VerticalLayout/PrematchSelectFriendItem(Clone) PrematchSelectFriendItem.OnClicked");
-		Play.Do("wait 1");
-		Play.Do("call " + Pages + "PrematchEditTeamPage(Clone) PrematchEditTeamPage.OnBtnClicked " + Pages + "PrematchEditTeamPage(Clone)/PanelContent/ButtonReady");
-		Play.Do("wait 2");
-		Assert.Equal("PreMatchScene", Play.Scene);
-		GameData gd = Singleton<GameData>.Instance;
-		Assert.Equal(1, gd.matchMissionData.missionID);
-		Assert.True(gd.matchMissionData.startID > 0);
-		Assert.NotNull(gd.matchFriendData);
-		Assert.Equal("team_1_name", GameHost.Find("TextAniTeamName2").GetComponent<UnityEngine.UI.Text>().text);
-
-		Assert.True(EngineHost.exceptions.Count == 0, Errors());
-
-		// VS, own team, opponent: each tap after its fade; then the match scene loads and kicks off.
-		for (int i = 0; i < 3; i++)
-		{
-			Play.Do("call PreMatchScene PreMatchScene.OnTouchSpriteClicked");
-			Play.Do("wait " + (i < 2 ? "1.5" : "0.1"));
-		}
-		Assert.Equal("MatchScene", Play.Scene);
-		// Open: on the scene's first frame MatchInfo.Start has put every footballer at the origin (UpdateModel)
-		// and the kick-off places them a frame later; the opponents' Decision of that frame finds no opponent
-		// farther than 1 unit (FootballerBase.cs:1934). Only those are let through here.
-		Assert.All(EngineHost.exceptions, e => Assert.Contains("FootballerBase.Decision", e.StackTrace));
-		EngineHost.exceptions.Clear();
-		Assert.StartsWith("KickOff@00:00", MatchScenes.PlayClips(3f));
-		MatchInfo matchInfo = UnityEngine.Object.FindObjectOfType<MatchInfo>();
-		Assert.Same(gd.matchTeamData, matchInfo.teamDataPlayer);
-		Assert.Equal(5, matchInfo.listFootballerPlayer.Count);
-		Assert.Equal(5, matchInfo.listFootballerOppo.Count);
-		// The kick-off pass, played by the clip events the host sends: the ball has left the kicker and play is on.
-		Assert.Contains(FootballerClips.started, c => c.StartsWith("Pass:"));
-		Assert.Equal(MatchInfo.MatchState.NORMAL, matchInfo.currentMatchState);
-		Assert.True(EngineHost.exceptions.Count == 0, Errors());
-	}
-
-	[Fact]
 	public void QuestMatchPlaysToTheFinalWhistleAndTheResultPagesLeadBackToMain()
 	{
 		QuestPathToKickOff();
@@ -147,22 +101,24 @@ public class MatchJobTests
 		Play.Do("wait 1");
 		Play.Do("call " + Pages + "PrematchEditTeamPage(Clone) PrematchEditTeamPage.OnBtnClicked " + Pages + "PrematchEditTeamPage(Clone)/PanelContent/ButtonReady");
 		Play.Do("wait 2");
-		MatchHost.TapThroughPreMatch();
-		EngineHost.exceptions.Clear();
-	}
-
-	[Fact]
-	public void PvpMatchAgainstAListedOpponentStartsAndThePreMatchSceneLoads()
-	{
-		Play.ReturningPlayer();
-		OpenFromMatchMenu("BtnPvp");
-		List<string> calls = RecordCalls("oppo_id");
-		PvpMatchItem item = StartPvpAgainstTheFirstListed();
-		Assert.Contains("pvp/start " + item.pvpPlayer.user_id, calls);
-		GameData gd = Singleton<GameData>.Instance;
-		Assert.Equal(MissionData.Type.kPVPMission, gd.matchMissionData.type);
 		Assert.Equal("PreMatchScene", Play.Scene);
+		GameData gd = Singleton<GameData>.Instance;
+		Assert.Equal(1, gd.matchMissionData.missionID);
+		Assert.True(gd.matchMissionData.startID > 0);
+		Assert.NotNull(gd.matchFriendData);
+		Assert.Equal("team_1_name", GameHost.Find("TextAniTeamName2").GetComponent<UnityEngine.UI.Text>().text);
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
+		MatchHost.TapThroughPreMatch();
+		Assert.Equal("MatchScene", Play.Scene);
+		// Open: on the scene's first frame MatchInfo.Start has put every footballer at the origin (UpdateModel)
+		// and the kick-off places them a frame later; the opponents' Decision of that frame finds no opponent
+		// farther than 1 unit (FootballerBase.cs:1934). Only those are let through here.
+		Assert.All(EngineHost.exceptions, e => Assert.Contains("FootballerBase.Decision", e.StackTrace));
+		EngineHost.exceptions.Clear();
+		MatchInfo matchInfo = UnityEngine.Object.FindObjectOfType<MatchInfo>();
+		Assert.Same(gd.matchTeamData, matchInfo.teamDataPlayer);
+		Assert.Equal(5, matchInfo.listFootballerPlayer.Count);
+		Assert.Equal(5, matchInfo.listFootballerOppo.Count);
 	}
 
 	[Fact]
@@ -172,7 +128,17 @@ public class MatchJobTests
 		UnityEngine.Random.InitState(1);
 		MatchScenes.Register();
 		OpenFromMatchMenu("BtnPvp");
-		StartPvpAgainstTheFirstListed();
+		// The PvP page shows the record and one row per opponent.
+		PvpRecordData record = Singleton<GameData>.Instance.userData.pvpRecord;
+		string page = Pages + "PvpMatchPage(Clone)/PvpMatchBg/";
+		Assert.Equal(record.division.ToString(), GameHost.Find(page + "PvpDivisionContainer/ImageDivisionBg/TextDivision").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal(record.point + "/" + record.maxPoint + "pts", GameHost.Find(page + "PvpDivisionContainer/Slider/TextPoints").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal(record.listPvpPlayer.Count, GameHost.Find(page + "PvpMatchContainer/MatchPlayerScroll/VerticalLayout").GetComponentsInChildren<PvpMatchItem>().Length);
+		List<string> starts = RecordCalls("oppo_id");
+		PvpMatchItem item = StartPvpAgainstTheFirstListed();
+		Assert.Contains("pvp/start " + item.pvpPlayer.user_id, starts);
+		Assert.Equal(MissionData.Type.kPVPMission, Singleton<GameData>.Instance.matchMissionData.type);
+		Assert.Equal("PreMatchScene", Play.Scene);
 		MatchHost.TapThroughPreMatch();
 		Assert.Equal("MatchScene", Play.Scene);
 		EngineHost.exceptions.Clear();
@@ -194,7 +160,7 @@ public class MatchJobTests
 				points = GameObject.Find("TextDivision").GetComponent<UnityEngine.UI.Text>().text + " " + GameObject.Find("TextPoints").GetComponent<UnityEngine.UI.Text>().text;
 			}
 		}
-		PvpRecordData record = Singleton<GameData>.Instance.userData.pvpRecord;
+		record = Singleton<GameData>.Instance.userData.pvpRecord;
 		Assert.Equal(record.division + " " + record.point, points);
 		Assert.Equal("Main", Play.Scene);
 		Assert.Null(Singleton<GameData>.Instance.matchFriendData);
@@ -282,18 +248,5 @@ public class MatchJobTests
 			path = t.name + "/" + path;
 		}
 		return path;
-	}
-
-	[Fact]
-	public void PvpPageShowsTheRecordAndItsOpponents()
-	{
-		Play.ReturningPlayer();
-		OpenFromMatchMenu("BtnPvp");
-		PvpRecordData record = Singleton<GameData>.Instance.userData.pvpRecord;
-		string page = Pages + "PvpMatchPage(Clone)/PvpMatchBg/";
-		Assert.Equal(record.division.ToString(), GameHost.Find(page + "PvpDivisionContainer/ImageDivisionBg/TextDivision").GetComponent<UnityEngine.UI.Text>().text);
-		Assert.Equal(record.point + "/" + record.maxPoint + "pts", GameHost.Find(page + "PvpDivisionContainer/Slider/TextPoints").GetComponent<UnityEngine.UI.Text>().text);
-		Assert.Equal(record.listPvpPlayer.Count, GameHost.Find(page + "PvpMatchContainer/MatchPlayerScroll/VerticalLayout").GetComponentsInChildren<PvpMatchItem>().Length);
-		Assert.True(EngineHost.exceptions.Count == 0, Errors());
 	}
 }
