@@ -30,16 +30,6 @@ public class PopupFootballerDetail : Popup
 		_imageIcon = transform.Find("AnimationContent/ImageIcon").GetComponent<Image>();
 	}
 
-	protected override void Start()
-	{
-		base.Start();
-	}
-
-	protected override void Update()
-	{
-		base.Update();
-	}
-
 	public void ActiveNoButton()
 	{
 		transform.Find("AnimationContent/ButtonContainer/ButtonNo").gameObject.SetActive(true);

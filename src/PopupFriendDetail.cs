@@ -21,16 +21,6 @@ public class PopupFriendDetail : Popup
 		_textUserLevel = transform.Find("AnimationContent/TextUserLevel").GetComponent<Text>();
 	}
 
-	protected override void Start()
-	{
-		base.Start();
-	}
-
-	protected override void Update()
-	{
-		base.Update();
-	}
-
 	/// <summary>
 	/// From a server "user" object.
 	/// </summary>

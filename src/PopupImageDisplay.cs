@@ -34,16 +34,6 @@ public class PopupImageDisplay : Popup
 		_rawImage = transform.Find("AnimationContent/RawImage").GetComponent<RawImage>();
 	}
 
-	protected override void Start()
-	{
-		base.Start();
-	}
-
-	protected override void Update()
-	{
-		base.Update();
-	}
-
 	public void SetPopupHeight(float height)
 	{
 		_animationContent.sizeDelta = new Vector2(_animationContent.sizeDelta.x, height);

@@ -10,18 +10,4 @@ public class PopupLinkAccount : Popup
 	public string currPageName = string.Empty;
 	public Action<Popup, int, string> resultCallback;
 
-	protected override void Awake()
-	{
-		base.Awake();
-	}
-
-	protected override void Start()
-	{
-		base.Start();
-	}
-
-	protected override void Update()
-	{
-		base.Update();
-	}
 }

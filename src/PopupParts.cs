@@ -27,16 +27,6 @@ public class PopupParts : Popup
 		_imageIcon = transform.Find("AnimationContent/ImageIcon").GetComponent<Image>();
 	}
 
-	protected override void Start()
-	{
-		base.Start();
-	}
-
-	protected override void Update()
-	{
-		base.Update();
-	}
-
 	private void UpdateContent()
 	{
 		if (_footballerData == null)

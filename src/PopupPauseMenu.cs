@@ -10,18 +10,4 @@ public class PopupPauseMenu : Popup
 	public List<HardQuestMissionData.ConditionData> listConditionData;
 	public List<int> listReward;
 
-	protected override void Awake()
-	{
-		base.Awake();
-	}
-
-	protected override void Start()
-	{
-		base.Start();
-	}
-
-	protected override void Update()
-	{
-		base.Update();
-	}
 }

@@ -39,16 +39,6 @@ public class PopupReplaceCore : Popup
 		_imageCoreIcon = transform.Find("AnimationContent/IconHLayout/ImageCoreIcon").GetComponent<Image>();
 	}
 
-	protected override void Start()
-	{
-		base.Start();
-	}
-
-	protected override void Update()
-	{
-		base.Update();
-	}
-
 	private void UpdateContent()
 	{
 		if (_coreData != null)
