@@ -31,6 +31,7 @@ public static class GameHost
 		EngineHost.RegisterScene("PreMatchScene", typeof(PreMatchScene));
 		// MatchInfo sets the teams up (Start) before MatchScene reads them.
 		EngineHost.RegisterScene("MatchScene", typeof(MatchInfo), typeof(MatchScene));
+		MatchScenes.Register();
 		EngineHost.RegisterScene("PostMatchScene", typeof(PostMatchScene));
 		EngineHost.RegisterScene("LuckyDrawScene", typeof(GachaScene));
 		Application.LoadLevel("DownloadContentScene");

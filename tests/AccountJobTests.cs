@@ -96,7 +96,6 @@ public class AccountJobTests
 	{
 		CreateAccountThroughPages();
 		UnityEngine.Random.InitState(1);
-		MatchScenes.Register();
 		// The opening panel's messages; its last tap saves step 2 and loads the tutorial match.
 		for (int i = 0; i < 8 && Play.Scene != "MatchScene"; i++)
 		{
@@ -132,17 +131,15 @@ public class AccountJobTests
 
 	// Plays the tutorial match as a person would: taps on its panel while it holds the match (time scale 0) and shows
 	// its coach; in the shoot tutorial, the shoot button held until the power bar's marker is in the excellent zone;
-	// otherwise the match runs with its message clips (MatchHost). Returns the message clips ended, in order.
+	// otherwise the match runs with its message clips. Returns the message clips ended, in order.
 	static string PlayTutorialMatch(out int shots)
 	{
 		shots = 0;
-		string clips = "";
 		for (int i = 0; i < 200 && Play.Scene == "MatchScene"; i++)
 		{
 			TutorialMatch tutorial = Object.FindObjectOfType<TutorialMatch>();
 			if (Time.timeScale == 0f && tutorial != null)
 			{
-				EngineHost.frameStep = 1f / 30f;
 				string panel = PathOf(tutorial.transform);
 				if (GameHost.Find(panel + "/TalkingPanel") != null)
 				{
@@ -169,14 +166,13 @@ public class AccountJobTests
 				shots++;
 				continue;
 			}
-			EngineHost.frameStep = 0.2f;
-			clips += " " + MatchScenes.PlayClips(2f);
+			Play.Do("wait 2");
 			if (GameHost.Find("MatchScene/Canvas/PanelHalfTime") != null)
 			{
 				Play.Do("call MatchScene MatchScene.OnContinueBtnClicked");
 			}
 		}
-		return clips.Trim();
+		return string.Join(" ", MatchScenes.ended);
 	}
 
 	static string PathOf(Transform t)
@@ -368,7 +364,6 @@ public class AccountJobTests
 		// The mission's match, both halves, then the result pages: PostMatchScene saves step 6 after a win, step 5
 		// again otherwise (the match is to be replayed), and leads back to Main.
 		UnityEngine.Random.InitState(1);
-		MatchScenes.Register();
 		MatchHost.TapThroughPreMatch();
 		Assert.Equal("MatchScene", Play.Scene);
 		// The scene's first frame, before the kick-off places the footballers, is let through (see MatchJobTests).

@@ -91,7 +91,6 @@ public class MatchJobTests
 	{
 		Play.ReturningPlayer();
 		UnityEngine.Random.InitState(1);
-		MatchScenes.Register();
 		OpenFromMatchMenu("BtnQuest");
 		Play.Do("call " + Pages + "QuestPage(Clone)/ScrollLayout/QuestScroll/VerticalLayout/QuestMission_1 QuestListItem.OnClick");
 		Play.Do("wait 1");
@@ -126,7 +125,6 @@ public class MatchJobTests
 	{
 		Play.ReturningPlayer();
 		UnityEngine.Random.InitState(1);
-		MatchScenes.Register();
 		OpenFromMatchMenu("BtnPvp");
 		// The PvP page shows the record and one row per opponent.
 		PvpRecordData record = Singleton<GameData>.Instance.userData.pvpRecord;

@@ -1,0 +1,251 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+// Stands for what the match scene file holds (scene files are not written): the objects that the game's code
+// finds by name and cannot make on the spot, the footballers (their component type is a subclass that a lookup
+// of the base type cannot guess) and the references between scene objects; and for the message clips of
+// MatchScene/CanvasFG, whose end event the host sends on its frames as the clips would.
+
+/// <summary>
+/// The match scene's contents and its message clips, registered by GameHost.Setup.
+/// </summary>
+public static class MatchScenes
+{
+	static readonly string[] Clips = { "KickOff", "goal3_ani", "goal_ani", "Foul", "Half", "End" };
+	static readonly Dictionary<string, float> shownSince = new Dictionary<string, float>();
+	/// <summary>The message clips ended, "clip@match time", in order (the start prints them).</summary>
+	public static readonly List<string> ended = new List<string>();
+
+	public static void Register()
+	{
+		EngineHost.RegisterSceneBuilder("MatchScene", BuildMatchScene);
+		shownSince.Clear();
+		ended.Clear();
+		EngineHost.onFrame -= EndClips;
+		EngineHost.onFrame += EndClips;
+		EngineHost.onFrame -= BallTriggers;
+		EngineHost.onFrame += BallTriggers;
+		FootballerClips.Start();
+	}
+
+	static void BuildMatchScene()
+	{
+		Football football = EngineHost.SceneObject("Football", typeof(Football)).GetComponent<Football>();
+		EngineHost.SceneObject("Main Camera", typeof(Camera), typeof(CameraFollow)).GetComponent<CameraFollow>().target = football.gameObject;
+		PositionController player = PositionControllerOf("Player", football);
+		PositionController oppo = PositionControllerOf("Oppo", football);
+		player.oppoPositionController = oppo;
+		oppo.oppoPositionController = player;
+		foreach (string side in new[] { "Player", "Oppo" })
+		{
+			Type type = side == "Player" ? typeof(FootballerPlayer) : typeof(FootballerOpponent);
+			foreach (string idx in new[] { "GK", "1", "2", "3", "4" })
+			{
+				FootballerBase footballer = (FootballerBase)EngineHost.SceneObject("Scene/" + side + "_" + idx, type).GetComponent(type);
+				string point = idx == "GK" ? "PositionControllerGK/Position_" + side + "_GK" : "PositionController" + side + "/Position_" + side + "_" + idx;
+				footballer.positionCheckPoint = EngineHost.SceneObject(point, typeof(PositionPoint)).GetComponent<PositionPoint>();
+				// Placed in their own half, as the scene places them before the kick-off moves them.
+				Vector3 spot = Spots[idx == "GK" ? 0 : int.Parse(idx)];
+				footballer.transform.localPosition = side == "Player" ? spot : new Vector3(-spot.x, 0f, -spot.z);
+			}
+		}
+		EngineHost.SceneObject("PositionControllerGK", typeof(PositionControllerGK));
+		// The opponents' formation is the players' turned round: they attack towards -z.
+		oppo.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
+		EngineHost.SceneObject("PositionControllerGK/Position_Player_GK").transform.localPosition = new Vector3(0f, 0f, -HalfLength + 3f);
+		EngineHost.SceneObject("PositionControllerGK/Position_Oppo_GK").transform.localPosition = new Vector3(0f, 0f, HalfLength - 3f);
+		// The pitch (its size is read from the renderer's bounds) and the goals at its ends.
+		GameObject pitch = EngineHost.SceneObject("FootballField/group1/FootballPitch", typeof(MeshFilter), typeof(MeshRenderer));
+		Mesh mesh = new Mesh();
+		mesh.bounds = new Bounds(Vector3.zero, new Vector3(HalfWidth * 2f, 0f, HalfLength * 2f));
+		pitch.GetComponent<MeshFilter>().mesh = mesh;
+		EngineHost.SceneObject("FootballField/Net_Player").transform.position = new Vector3(0f, 0f, -HalfLength);
+		EngineHost.SceneObject("FootballField/Net_Opponent").transform.position = new Vector3(0f, 0f, HalfLength);
+		// The triggers the ball enters: each net's goal area, the lines behind each goal either side of it, the touchlines.
+		foreach (string trigger in new[] { "Net_Player/GoalArea", "Net_Opponent/GoalArea", "Out_Player_Left", "Out_Player_Right", "Out_Opponent_Left", "Out_Opponent_Right", "Out_Side_Left", "Out_Side_Right" })
+		{
+			EngineHost.SceneObject("FootballField/" + trigger, typeof(BoxCollider));
+		}
+		EngineHost.SceneObject("PlayerGoalPos").transform.position = new Vector3(0f, 0f, -HalfLength);
+		EngineHost.SceneObject("OppoGoalPos").transform.position = new Vector3(0f, 0f, HalfLength);
+		// The sync bars: an effect image in each, and the fever (burning) effect.
+		foreach (string bar in new[] { "SyncBar", "ImageBG/SliderOppo" })
+		{
+			string path = "MatchScene/CanvasMG/PanelBottom/PanelMatchControl/" + bar;
+			EngineHost.SceneObject(path + "/Fill Area/Fill/ImageEffectMask/PanelEffect/ImageEffect");
+			EngineHost.SceneObject(path, typeof(MatchSyncBar)).GetComponent<MatchSyncBar>().burningEffect = EngineHost.SceneObject(path + "/BurningEffect");
+		}
+		// The shoot meter's result images (art: blank sprites).
+		ChargePowBarEffect meter = EngineHost.SceneObject("MatchScene/CanvasMG/PanelBottom/PanelMatchControl/ChargePowBar", typeof(ChargePowBarEffect)).GetComponent<ChargePowBarEffect>();
+		foreach (System.Reflection.FieldInfo f in typeof(ChargePowBarEffect).GetFields().Where(f => f.FieldType == typeof(Sprite)))
+		{
+			f.SetValue(meter, new Sprite());
+		}
+	}
+
+	/// <summary>
+	/// The message clips (kick-off, goal, foul, half time, end) play on unscaled time: one that has shown for a
+	/// second ends with its animation event (AnimationCallBack.OnAniComplete), as its clip would send it.
+	/// </summary>
+	static void EndClips()
+	{
+		if (Application.loadedLevelName != "MatchScene")
+		{
+			shownSince.Clear();
+			return;
+		}
+		foreach (string clip in Clips)
+		{
+			GameObject go = GameHost.Find("MatchScene/CanvasFG/" + clip);
+			if (go == null)
+			{
+				shownSince.Remove(clip);
+			}
+			else if (!shownSince.ContainsKey(clip))
+			{
+				shownSince[clip] = Time.unscaledTime;
+			}
+			else if (Time.unscaledTime - shownSince[clip] >= 1f)
+			{
+				shownSince.Remove(clip);
+				ended.Add(clip + "@" + GameObject.Find("TextTime").GetComponent<UnityEngine.UI.Text>().text);
+				go.GetComponent<AnimationCallBack>().OnAniComplete();
+			}
+		}
+	}
+
+	/// <summary>
+	/// The physics' part for the ball (the engine stand-in sends no trigger messages): a ball in play that reaches a
+	/// goal line enters that net's goal area inside the goal mouth, else the line behind the goal on its side; past
+	/// a touchline it enters that side's line (Football.OnTriggerEnter).
+	/// </summary>
+	static void BallTriggers()
+	{
+		Football ball = Application.loadedLevelName == "MatchScene" ? UnityEngine.Object.FindObjectOfType<Football>() : null;
+		if (ball == null || ball.currentState != Football.StateID.NORMAL)
+		{
+			return;
+		}
+		Vector3 p = ball.transform.position;
+		string side = p.x > 0f ? "Right" : "Left";
+		string trigger = null;
+		if (Mathf.Abs(p.z) >= HalfLength)
+		{
+			string end = p.z < 0f ? "Player" : "Opponent";
+			trigger = Mathf.Abs(p.x) <= GoalHalfWidth && p.y <= GoalHeight ? "Net_" + end + "/GoalArea" : "Out_" + end + "_" + side;
+		}
+		else if (Mathf.Abs(p.x) >= HalfWidth)
+		{
+			trigger = "Out_Side_" + side;
+		}
+		if (trigger != null)
+		{
+			ball.SendMessage("OnTriggerEnter", GameObject.Find("FootballField").transform.Find(trigger).GetComponent<BoxCollider>());
+		}
+	}
+
+	static readonly Vector3[] Spots = { new Vector3(0f, 0f, -42f), new Vector3(-12f, 0f, -5f), new Vector3(12f, 0f, -5f), new Vector3(0f, 0f, -15f), new Vector3(0f, 0f, -25f) };
+	const float HalfWidth = 30f;
+	const float HalfLength = 45f;
+	const float GoalHalfWidth = 4f;
+	const float GoalHeight = 2.5f;
+
+	static PositionController PositionControllerOf(string side, Football football)
+	{
+		string root = "PositionController" + side;
+		PositionController controller = EngineHost.SceneObject(root, typeof(PositionController)).GetComponent<PositionController>();
+		controller.football = football;
+		for (int i = 1; i <= 4; i++)
+		{
+			EngineHost.SceneObject(root + "/Position_" + side + "_" + i, typeof(PositionPoint));
+			EngineHost.SceneObject(root + "/Corner_Attack/Point" + i);
+			EngineHost.SceneObject(root + "/Corner_Defend/Point" + i);
+		}
+		ZonesOf(root);
+		EngineHost.SceneObject(root + "/AttackZoneController", typeof(AttackZoneController));
+		EngineHost.SceneObject(root + "/DefendZoneController", typeof(DefendZoneController));
+		return controller;
+	}
+
+	const int Lanes = 3;
+	const int Bands = 6;
+
+	/// <summary>
+	/// The zones under a side's zone controllers (made up: the pitch as a plain grid of 3 lanes by 6 bands, in the
+	/// side's own frame, +z towards the goal it attacks). With the ball in band b, an attacking side's forwards take
+	/// the two bands ahead of it, its midfielders b and b+1, its defenders the two behind; a defending side's
+	/// defenders drop between the ball and their goal, its midfielders hold b and b+1, its forwards wait further up.
+	/// A carrier in a zone moves on to the zone ahead in his lane or the centre lane's; in the last band, to its centre.
+	/// </summary>
+	static void ZonesOf(string root)
+	{
+		float w = HalfWidth * 2f / Lanes;
+		float h = HalfLength * 2f / Bands;
+		AttackZone[,] attack = new AttackZone[Bands, Lanes];
+		DefendZone[,] defend = new DefendZone[Bands, Lanes];
+		for (int b = 0; b < Bands; b++)
+		{
+			for (int l = 0; l < Lanes; l++)
+			{
+				Vector3 centre = new Vector3(-HalfWidth + w * (l + 0.5f), 0f, -HalfLength + h * (b + 0.5f));
+				attack[b, l] = EngineHost.SceneObject(root + "/AttackZoneController/Zone_" + b + "_" + l, typeof(AttackZone)).GetComponent<AttackZone>();
+				defend[b, l] = EngineHost.SceneObject(root + "/DefendZoneController/Zone_" + b + "_" + l, typeof(DefendZone)).GetComponent<DefendZone>();
+				attack[b, l].transform.localPosition = centre;
+				defend[b, l].transform.localPosition = centre;
+				attack[b, l].width = defend[b, l].width = w;
+				attack[b, l].height = defend[b, l].height = h;
+			}
+		}
+		for (int b = 0; b < Bands; b++)
+		{
+			for (int l = 0; l < Lanes; l++)
+			{
+				AttackZone a = attack[b, l];
+				a.listAttackZoneForPassToFW.AddRange(TwoBands(b + 1, attack).Select(z => new AttackZoneForPass { attackZone = z, forAttack = true, forNormal = true, forDefend = true, forCenter = true, forSide = true }));
+				a.listAttackZoneForPassToMF.AddRange(TwoBands(b, attack).Select(z => new AttackZoneForPass { attackZone = z, forAttack = true, forNormal = true, forDefend = true, forCenter = true, forSide = true }));
+				a.listAttackZoneForPassToDF.AddRange(TwoBands(b - 2, attack).Select(z => new AttackZoneForPass { attackZone = z, forAttack = true, forNormal = true, forDefend = true, forCenter = true, forSide = true }));
+				DefendZone d = defend[b, l];
+				d.listDefendZoneForMoveToFW.AddRange(TwoBands(b + 1, defend).Select(z => new DefendZoneForMove { defendZone = z, forAttack = true, forNormal = true, forDefend = true, forCenter = true, forSide = true }));
+				d.listDefendZoneForMoveToMF.AddRange(TwoBands(b, defend).Select(z => new DefendZoneForMove { defendZone = z, forAttack = true, forNormal = true, forDefend = true, forCenter = true, forSide = true }));
+				d.listDefendZoneForMoveToDF.AddRange(TwoBands(b - 1, defend).Select(z => new DefendZoneForMove { defendZone = z, forAttack = true, forNormal = true, forDefend = true, forCenter = true, forSide = true }));
+				// Where the carrier moves on: weights for all, for a centre and for a side footballer.
+				if (b == Bands - 1)
+				{
+					a.listMoveTo.Add(attack[b, Lanes / 2]);
+					a.listMoveToPercentage.Add(0.8f);
+					a.listMoveToCentrePercentage.Add(0.8f);
+					a.listMoveToSidePercentage.Add(0.8f);
+				}
+				else
+				{
+					a.listMoveTo.Add(attack[b + 1, l]);
+					a.listMoveToPercentage.Add(0.5f);
+					a.listMoveToCentrePercentage.Add(l == Lanes / 2 ? 0.8f : 0.3f);
+					a.listMoveToSidePercentage.Add(l == Lanes / 2 ? 0.8f : 0.5f);
+					if (l != Lanes / 2)
+					{
+						a.listMoveTo.Add(attack[b + 1, Lanes / 2]);
+						a.listMoveToPercentage.Add(0.3f);
+						a.listMoveToCentrePercentage.Add(0.5f);
+						a.listMoveToSidePercentage.Add(0.3f);
+					}
+				}
+			}
+		}
+	}
+
+	/// <summary>Every lane's zone of two bands from this one, kept on the pitch (six zones: enough for four footballers).</summary>
+	static IEnumerable<T> TwoBands<T>(int from, T[,] zones)
+	{
+		from = Mathf.Clamp(from, 0, Bands - 2);
+		for (int b = from; b < from + 2; b++)
+		{
+			for (int l = 0; l < Lanes; l++)
+			{
+				yield return zones[b, l];
+			}
+		}
+	}
+}
