@@ -46,15 +46,23 @@ public static class GameHost
 		switch (parts[0])
 		{
 			case "tap":
+				string refused = Refused(Require(rest));
+				if (refused != null)
+				{
+					return refused;
+				}
 				Tap(Require(rest));
 				EngineHost.Step();
+				return "";
+			case "drag":
+				Drag(rest);
 				return "";
 			case "call":
 				return Call(rest);
 			case "type":
 				string[] pathText = rest.Split(new[] { ' ' }, 2);
 				InputField field = Require(pathText[0]).GetComponent<InputField>();
-				field.text = pathText.Length > 1 ? pathText[1] : "";
+				field.text = pathText.Length > 1 ? Text(pathText[1]) : "";
 				field.onEndEdit.Invoke(field.text);
 				EngineHost.Step();
 				return "";
@@ -97,6 +105,63 @@ public static class GameHost
 		}
 	}
 
+	/// <summary>
+	/// Unity's input sends nothing to a Button that is not active or not interactable: what a tap on it says, or
+	/// null when it takes the tap.
+	/// </summary>
+	static string Refused(GameObject go)
+	{
+		Button button = go.GetComponents<Button>().Length > 0 ? go.GetComponents<Button>()[0] : null;
+		if (button == null || (button.IsActive() && button.IsInteractable()))
+		{
+			return null;
+		}
+		return (button.IsActive() ? "not interactable: " : "not active: ") + go.name + "\n";
+	}
+
+	/// <summary>
+	/// A finger drag: onto another object ("drag &lt;path&gt; &lt;target path&gt;": pointer down, begin drag, a drag over
+	/// the target as the raycast's result, pointer up, end drag), or by an offset in pixels and let go
+	/// ("drag &lt;path&gt; &lt;dx&gt; &lt;dy&gt;": begin drag with the offset as its move, drag by it, end drag where it stops).
+	/// </summary>
+	static void Drag(string rest)
+	{
+		string[] args = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		GameObject go = Require(args[0]);
+		PointerEventData e = new PointerEventData(EventSystem.current);
+		e.pointerPress = go;
+		float dx = 0f;
+		bool byOffset = args.Length == 3 && float.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dx);
+		// Onto a target: a move across, enough for a drag of any direction to begin.
+		e.delta = byOffset ? new Vector2(dx, float.Parse(args[2], CultureInfo.InvariantCulture)) : new Vector2(10f, 0f);
+		Send<IPointerDownHandler>(go, h => h.OnPointerDown(e));
+		Send<IBeginDragHandler>(go, h => h.OnBeginDrag(e));
+		e.position += e.delta;
+		if (!byOffset)
+		{
+			e.pointerCurrentRaycast = new RaycastResult { gameObject = Require(args[1]) };
+		}
+		Send<IDragHandler>(go, h => h.OnDrag(e));
+		e.delta = Vector2.zero;
+		Send<IPointerUpHandler>(go, h => h.OnPointerUp(e));
+		Send<IEndDragHandler>(go, h => h.OnEndDrag(e));
+		EngineHost.Run(1f);
+	}
+
+	static void Send<T>(GameObject go, Action<T> send)
+	{
+		foreach (T h in go.GetComponents<T>())
+		{
+			send(h);
+		}
+	}
+
+	/// <summary>A typed text: `""` stands for an empty one.</summary>
+	static string Text(string typed)
+	{
+		return typed == "\"\"" ? "" : typed;
+	}
+
 	static string Call(string rest)
 	{
 		string[] args = rest.Split(new[] { ' ' }, 3);
@@ -136,6 +201,12 @@ public static class GameHost
 			throw new ArgumentException("no " + methodName + " on " + typeName);
 		}
 		object[] values = literal == null ? new object[0] : new[] { Convert(literal, method.GetParameters()[0].ParameterType) };
+		// A page's button listener, called with the button, runs only when the button takes the tap.
+		string refused = values.Length == 1 && values[0] is GameObject && methodName.StartsWith("OnB") ? Refused((GameObject)values[0]) : null;
+		if (refused != null)
+		{
+			return refused;
+		}
 		method.Invoke(target, values);
 		EngineHost.Step();
 		return "";
@@ -162,10 +233,10 @@ public static class GameHost
 		{
 			return Enum.Parse(type, literal);
 		}
-		return System.Convert.ChangeType(literal, type, CultureInfo.InvariantCulture);
+		return System.Convert.ChangeType(Text(literal), type, CultureInfo.InvariantCulture);
 	}
 
-	/// <summary>The active object at a path "Root/child/child" of the scene.</summary>
+	/// <summary>The active object at a path "Root/child/child" of the scene; a child's name may end in "#n".</summary>
 	public static GameObject Find(string path)
 	{
 		string[] names = path.Split('/');
@@ -174,10 +245,13 @@ public static class GameHost
 			Transform t = root.name == names[0] ? root : null;
 			for (int i = 1; i < names.Length && t != null; i++)
 			{
+				// "name#n": the n-th active child of that name (list entries share their prefab's name).
+				string[] nameNth = names[i].Split('#');
+				int nth = nameNth.Length > 1 ? int.Parse(nameNth[1]) : 1;
 				Transform next = null;
 				foreach (Transform child in t)
 				{
-					if (next == null && child.name == names[i] && child.gameObject.activeSelf)
+					if (next == null && child.name == nameNth[0] && child.gameObject.activeSelf && --nth == 0)
 					{
 						next = child;
 					}
@@ -243,6 +317,11 @@ public static class GameHost
 		if (text != null && !string.IsNullOrEmpty(text.text))
 		{
 			sb.Append(": \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+		}
+		Button button = t.GetComponents<Button>().Length > 0 ? t.GetComponents<Button>()[0] : null;
+		if (button != null && !button.IsInteractable())
+		{
+			sb.Append(" (not interactable)");
 		}
 		sb.Append('\n');
 		foreach (Transform child in t)

@@ -20,10 +20,7 @@ public class AccountJobTests
 	// A finger drag across an AutoPositionScrollRect, let go: the list snaps to the nearest entry.
 	static void Drag(string path, float dx)
 	{
-		AutoPositionScrollRect scroll = GameHost.Find(path).GetComponent<AutoPositionScrollRect>();
-		scroll.OnBeginDrag(new PointerEventData(null) { delta = new Vector2(dx, 0) });
-		scroll.OnEndDrag(new PointerEventData(null) { delta = Vector2.zero });
-		EngineHost.Run(1f);
+		Play.Do("drag " + path + " " + dx + " 0");
 	}
 
 	// What the server stand-in answers a login with this device's session (its own state, not the client's).
@@ -58,12 +55,12 @@ public class AccountJobTests
 
 		// The emblem list is dragged two places to the left: the third emblem.
 		string icon = "Canvas/CreateIconPage(Clone)";
-		Drag(icon + "/VerticalLayout/AutoPositionScrollRect", -300);
+		Drag(icon + "/VerticalLayout/AutoPositionScrollRect", -150);
 		Press(icon, "CreateIconPage", "VerticalLayout/ButtonConfirm");
 		EngineHost.Run(1f);
 
 		string suit = "Canvas/CreateSuitPage(Clone)";
-		Drag(suit + "/AutoPositionScrollRect", -150);
+		Drag(suit + "/AutoPositionScrollRect", -75);
 		Press(suit, "CreateSuitPage", "ButtonColor4");
 		Press(suit, "CreateSuitPage", "ButtonConfirm");
 		EngineHost.Run(1f);
@@ -224,7 +221,7 @@ public class AccountJobTests
 		// Edit emblem: the list dragged one place on; edit kit: colour 5.
 		Press(pages + "EditProfilePage(Clone)", "EditProfilePage", "ButtonEditIcon");
 		EngineHost.Run(1f);
-		Drag(pages + "EditIconPage(Clone)/VerticalLayout/AutoPositionScrollRect", -150);
+		Drag(pages + "EditIconPage(Clone)/VerticalLayout/AutoPositionScrollRect", -75);
 		Press(pages + "EditIconPage(Clone)", "EditIconPage", "ButtonConfirm");
 		EngineHost.Run(1f);
 		Press(pages + "EditProfilePage(Clone)", "EditProfilePage", "ButtonEditShirt");
@@ -315,13 +312,7 @@ public class AccountJobTests
 		int starter = user.GetAllFootballerData().First(f => f.footballerID == 108).instanceID;
 		IconBase from = GameHost.Find("MainScene/SubPageContainer/TeamEditPage(Clone)/Scroll/VerticalLayout").GetComponentsInChildren<IconSwapable>().First(i => ((FootballerData)i.iconData).instanceID == starter);
 		IconBase to = GameHost.Find("MainScene/SubPageContainer/TeamPage(Clone)/EditTeamFootballFieldUI").GetComponentsInChildren<IconInfield>().First(i => ((FootballerData)i.iconData).footballerID == 196);
-		PointerEventData e = new PointerEventData(null) { delta = new Vector2(10f, 0f) };
-		from.OnPointerDown(e);
-		from.OnBeginDrag(e);
-		e.pointerCurrentRaycast = new RaycastResult { gameObject = to.gameObject };
-		from.OnDrag(e);
-		from.OnEndDrag(e);
-		EngineHost.Run(1f);
+		Play.Do("drag " + Play.PathOf(from) + " " + Play.PathOf(to));
 		Assert.True(user.GetSelectedTeamData().IsInTeam(starter));
 
 		// Taps through the explanations until the panel points at the Home button (step 5 is saved on the way).

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -69,6 +70,23 @@ public static class Play
 			}
 		}
 		return form;
+	}
+
+	/// <summary>The path of an active object as the commands take it, "#n" where siblings share its name.</summary>
+	public static string PathOf(Component c)
+	{
+		string path = null;
+		for (Transform t = c.transform; t != null; t = t.parent)
+		{
+			string name = t.name;
+			List<Transform> same = t.parent == null ? new List<Transform>() : t.parent.Cast<Transform>().Where(x => x.name == t.name && x.gameObject.activeSelf).ToList();
+			if (same.Count > 1)
+			{
+				name += "#" + (same.IndexOf(t) + 1);
+			}
+			path = path == null ? name : name + "/" + path;
+		}
+		return path;
 	}
 
 	public static string Do(string command)

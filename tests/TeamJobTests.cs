@@ -81,17 +81,10 @@ public class TeamJobTests
 		Play.Do("wait 0.5");
 	}
 
-	// What the event system sends for a drag of one icon that is dropped on another.
+	// A drag of one icon that is dropped on another.
 	static void Drag(IconBase from, IconBase to)
 	{
-		PointerEventData e = new PointerEventData(null);
-		e.delta = new Vector2(10f, 0f);
-		from.OnPointerDown(e);
-		from.OnBeginDrag(e);
-		e.pointerCurrentRaycast = new RaycastResult { gameObject = to.gameObject };
-		from.OnDrag(e);
-		from.OnEndDrag(e);
-		Play.Do("wait 0.5");
+		Play.Do("drag " + Play.PathOf(from) + " " + Play.PathOf(to));
 	}
 
 	static FootballerData Footballer(int footballerId)
