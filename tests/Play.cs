@@ -18,6 +18,7 @@ public static class Play
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+		Environment.SetEnvironmentVariable("GAME_SERVER_DATA_PATH", Path.Combine(dir, "Server"));
 		GameHost.Setup();
 		EngineHost.Run(1f);
 	}

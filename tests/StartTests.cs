@@ -28,11 +28,21 @@ public class StartTests
 	}
 
 	[Fact]
-	public void ReturningPlayerLogsInToMain()
+	public void ReturningPlayerLogsInToMainAgainOnTheNextStart()
 	{
 		Play.ReturningPlayer();
 		Assert.Equal("Main", Play.Scene);
 		Assert.NotNull(Singleton<GameData>.Instance.userData.pvpRecord);
+		NoExceptions();
+
+		// A new start on the same folders: the server stand-in has kept the account, so the title tap logs it in.
+		string userId = PlayerPrefs.GetString("USER_ID_PREF");
+		GameHost.Setup();
+		EngineHost.Run(1f);
+		Play.Do("call LandingScene LandingScene.OnBGClick");
+		EngineHost.Run(3f);
+		Assert.Equal("Main", Play.Scene);
+		Assert.Equal(userId, Singleton<GameData>.Instance.userData.userID.ToString());
 		NoExceptions();
 	}
 }

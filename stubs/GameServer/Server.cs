@@ -1,6 +1,7 @@
-// Stand-in for the game's server: plain, in memory, in process (no network, no port). The host plugs
+// Stand-in for the game's server: plain, in process (no network, no port). The host plugs
 // Handle into UnityEngine.WWW.apiHandler; every Request.API_* path the game calls is answered here with the
-// reply its caller reads (see /work/shared/GAPS.md section 5). It holds the accounts it creates in memory and
+// reply its caller reads (see /work/shared/GAPS.md section 5). It keeps the accounts it creates in a file
+// (ServerState.json in GAME_SERVER_DATA_PATH, read at the start, written after each change) and
 // changes them only as a request itself says (a new account; a new name, emblem, kit or language; the team's
 // positions; the starter chosen at the end of the tutorial; friend requests and replies; a gift sent or claimed;
 // footballers sold or locked; the leader; a core equipped; a footballer evolved into its master row's
@@ -15,7 +16,9 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
 
 namespace GameServer
 {
@@ -67,6 +70,13 @@ namespace GameServer
 		int _nextInstanceId = 1000;
 		int _nextTeamId = 1;
 		int _nextStartId = 1;
+		// The state file (fields, and the accounts' read-only lists filled in place) and its last written text.
+		static readonly JsonSerializerOptions StateOptions = new JsonSerializerOptions
+		{
+			IncludeFields = true, PreferredObjectCreationHandling = JsonObjectCreationHandling.Populate,
+		};
+		readonly string _statePath;
+		string _savedState;
 
 		public Server()
 		{
@@ -80,6 +90,25 @@ namespace GameServer
 				_skillRows[(int)row["id"]] = (JsonObject)row;
 			}
 			AddRoutes();
+
+			// The state kept by earlier starts: GAME_SERVER_DATA_PATH, else "ServerData" beside the program.
+			string dir = Environment.GetEnvironmentVariable("GAME_SERVER_DATA_PATH");
+			_statePath = Path.Combine(string.IsNullOrEmpty(dir) ? Path.Combine(AppContext.BaseDirectory, "ServerData") : dir, "ServerState.json");
+			if (File.Exists(_statePath))
+			{
+				State state = JsonSerializer.Deserialize<State>(File.ReadAllText(_statePath), StateOptions);
+				foreach (Account a in state.accounts)
+				{
+					_accounts[a.id] = a;
+				}
+				_relations.AddRange(state.relations);
+				_helperId = state.helperId;
+				_nextUserId = state.nextUserId;
+				_nextInstanceId = state.nextInstanceId;
+				_nextTeamId = state.nextTeamId;
+				_nextStartId = state.nextStartId;
+				return;
+			}
 
 			// One account that is there from the start, so that a single player has a helper to pick before a
 			// mission (rand_friend_arr), an opponent in the PvP list and someone to find with friend/search.
@@ -107,7 +136,26 @@ namespace GameServer
 				JsonNode reply = _routes.TryGetValue(path, out route)
 					? route(new Call(path, form ?? new Dictionary<string, string>()))
 					: Error(kUnknownPath, "unknown path: " + path);
+				Save();
 				return reply.ToJsonString();
+			}
+		}
+
+		/// <summary>
+		/// Writes the whole state (accounts, friendships, the next ids) to its file when a request has changed it.
+		/// </summary>
+		void Save()
+		{
+			string text = JsonSerializer.Serialize(new State
+			{
+				accounts = _accounts.Values.ToList(), relations = _relations, helperId = _helperId, nextUserId = _nextUserId,
+				nextInstanceId = _nextInstanceId, nextTeamId = _nextTeamId, nextStartId = _nextStartId,
+			}, StateOptions);
+			if (text != _savedState)
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(_statePath));
+				File.WriteAllText(_statePath, text);
+				_savedState = text;
 			}
 		}
 
@@ -1507,6 +1555,20 @@ namespace GameServer
 			public readonly List<JsonObject> starters = new List<JsonObject>();
 			// Friend id -> when this account last sent them a gift (unix seconds).
 			public readonly Dictionary<int, long> giftSent = new Dictionary<int, long>();
+		}
+
+		/// <summary>
+		/// What the state file holds.
+		/// </summary>
+		sealed class State
+		{
+			public List<Account> accounts;
+			public List<Relation> relations;
+			public int helperId;
+			public int nextUserId;
+			public int nextInstanceId;
+			public int nextTeamId;
+			public int nextStartId;
 		}
 
 		/// <summary>
