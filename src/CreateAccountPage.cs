@@ -89,6 +89,10 @@ public class CreateAccountPage : Page
         case "ButtonCreateAccount":
             NewAccountLogin ();
             break;
+        case "ButtonRetrieveAccount":
+            PageOut (0.5f, 0f);
+            AddSubPage ("Prefab/CreateAccount/AccountRetrievePage", 0.5f, 0f);
+            break;
         case "ButtonBack":
             Singleton<LoadLevelManager>.Instance.LoadLevel ("LandingScene");
             break;

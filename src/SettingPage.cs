@@ -201,6 +201,11 @@ public class SettingPage : Page
         {
             FacebookButtonClicked();
         }
+        else if (button.name == "ButtonTransferID")
+        {
+            // The id is shown as the message, to be typed on the retrieve page of another device.
+            Singleton<PopupManager>.Instance.ShowTransferID(K_Localization.Get("lbTransferIDTitle"), Singleton<GameData>.Instance.userData.transferId, Singleton<GameData>.Instance.userData.transferId, PopupTransferIDCallback);
+        }
         else if (button.name == "ButtonEdit")
         {
             PageOutForSubPage(0.5F, 0);
