@@ -45,6 +45,12 @@ public class MatchJobTests
 		Play.Do("wait 2");
 		Assert.Equal("PostMatchScene", Play.Scene);
 		Assert.Contains("mission/complete " + score, calls);
+		// A win adds the mission's 100 coins and 20 exp and its rewards (100 coins more), and opens mission 2; a
+		// loss adds nothing. The start spent the mission's 3 stamina.
+		UserData user = Singleton<GameData>.Instance.userData;
+		bool won = matchInfo.currentMatchState == MatchInfo.MatchState.RESULT_PLAYER_WIN;
+		Assert.Equal(won ? "10200 20 True" : "10000 0 False", user.coin + " " + user.exp + " " + user.GetAllQuestData()[0].missionList[1].isUnlocked);
+		Assert.Equal(27, user.stamina);
 		for (int i = 0; i < 8 && Play.Scene == "PostMatchScene"; i++)
 		{
 			Play.Do("call PostMatchScene PostMatchScene.OnNextClicked");
@@ -137,6 +143,7 @@ public class MatchJobTests
 		List<string> starts = RecordCalls("oppo_id");
 		PvpMatchItem item = StartPvpAgainstTheFirstListed();
 		Assert.Contains("pvp/start " + item.pvpPlayer.user_id, starts);
+		Assert.Equal(30 - record.requireTp, Singleton<GameData>.Instance.userData.stamina);
 		Assert.Equal(MissionData.Type.kPVPMission, Singleton<GameData>.Instance.matchMissionData.type);
 		Assert.Equal("PreMatchScene", Play.Scene);
 		MatchHost.TapThroughPreMatch();
@@ -157,10 +164,14 @@ public class MatchJobTests
 			Play.Do("wait 1");
 			if (GameHost.Find("PanelPage3") != null)
 			{
+				Play.Do("wait 2");
 				points = GameObject.Find("TextDivision").GetComponent<UnityEngine.UI.Text>().text + " " + GameObject.Find("TextPoints").GetComponent<UnityEngine.UI.Text>().text;
 			}
 		}
+		// The result's points (master pvp_points: a win 10, a draw 3, a loss 0) added to the new account's 0.
 		record = Singleton<GameData>.Instance.userData.pvpRecord;
+		int won = matchInfo.teamScore1 > matchInfo.teamScore2 ? 10 : matchInfo.teamScore1 == matchInfo.teamScore2 ? 3 : 0;
+		Assert.Equal("1 " + won, points);
 		Assert.Equal(record.division + " " + record.point, points);
 		Assert.Equal("Main", Play.Scene);
 		Assert.Null(Singleton<GameData>.Instance.matchFriendData);
@@ -204,9 +215,10 @@ public class MatchJobTests
 		Play.Do("call " + popup + " Popup.OnButtonClick " + popup + "/AnimationContent/ButtonContainer/ButtonConfirm");
 		Play.Do("wait 1");
 		Assert.Equal(new[] { "pvp/purchaseShopItem 2" }, calls);
-		// The exchange's result popup, and the metal the server holds (its stand-in answers the account unchanged).
+		// The exchange's result popup; the price (10 of the new account's 20 metal) paid and the footballer delivered (the account held two of it).
 		Assert.Equal("X 1", GameHost.Find("Canvas/PopupDailyMissionReward(Clone)/AnimationContent/VerticalLayout/RewardLayout(Clone)/TextAmount").GetComponent<UnityEngine.UI.Text>().text);
-		Assert.Equal(Singleton<GameData>.Instance.userData.numMetal.ToString(), GameHost.Find(Pages + "PvpShopPage(Clone)/Title/MedalBg/TextMedal").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal(3, Singleton<GameData>.Instance.userData.GetAllFootballerData().Count(f => f.footballerID == 11));
+		Assert.Equal("10", GameHost.Find(Pages + "PvpShopPage(Clone)/Title/MedalBg/TextMedal").GetComponent<UnityEngine.UI.Text>().text);
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
 	}
 
@@ -237,6 +249,8 @@ public class MatchJobTests
 		Assert.Equal(new[] { 2 }, gd.listCompleteAchievement.Select(a => a.id));
 		Assert.Equal(new[] { 2 }, GameHost.Find(page + "/AchievementContent/CompleteScroll/VerticalLayout").GetComponentsInChildren<AchievementItem>(true).Select(a => a.achievementData.id));
 		Assert.Equal(new[] { 1 }, GameHost.Find(page + "/AchievementContent/CurrScroll/VerticalLayout").GetComponentsInChildren<AchievementItem>(true).Select(a => a.achievementData.id));
+		// Both rewards credited: 10 friend points and 500 coins.
+		Assert.Equal("110 10500", gd.userData.friendPoint + " " + gd.userData.coin);
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
 	}
 

@@ -116,10 +116,12 @@ public class ShopFriendsJobTests
 		Play.Do("wait 1");
 		Answer("PopupYesNo", "ButtonYes");
 		Play.Do("wait 1");
-		// Billing answers unpaid: the failure popup, no receipt to verify, the real coin as it was.
+		// Billing answers unpaid: the failure popup, no receipt to verify. The two slot purchases took one real
+		// coin each and added five slots each.
 		Assert.Equal("LbRequestError", PopupTitle("PopupConfirm"));
 		Assert.Null(Sent("payment/verifyReceipt"));
-		Assert.Equal(10, GameData.Instance.userData.realCoin);
+		UserData user = GameData.Instance.userData;
+		Assert.Equal("8 105 25", user.realCoin + " " + user.inventorySize + " " + user.friendSize);
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
 	}
 
@@ -136,6 +138,17 @@ public class ShopFriendsJobTests
 		Assert.Equal(WWW.EscapeURL("{\"orderId\":\"order-1\"}"), verify["recepit_data"]);
 		Assert.Equal("c2ln", verify["signature"]);
 		Assert.Contains("order-1", StandardPurchasingModule.ConfirmedTransactionsForTest);
+		// The product's 24 real coins credited once: the same transaction again is confirmed and credits nothing.
+		Assert.Equal(34, GameData.Instance.userData.realCoin);
+		StandardPurchasingModule.DeliverPurchaseForTest(IAPProductConfig.PACK_24_PRODUCT_ID, "order-1", "{\"orderId\":\"order-1\"}", "c2ln");
+		Play.Do("wait 1");
+		Assert.Equal(34, GameData.Instance.userData.realCoin);
+		// A receipt whose order is not the transaction is refused (-11): the failure popup, the purchase unconfirmed.
+		StandardPurchasingModule.DeliverPurchaseForTest(IAPProductConfig.PACK_24_PRODUCT_ID, "order-2", "{\"orderId\":\"order-1\"}", "c2ln");
+		Play.Do("wait 1");
+		Assert.Equal("lbLinkAccountFailMsg-11", PopupTitle("PopupConfirm"));
+		Assert.DoesNotContain("order-2", StandardPurchasingModule.ConfirmedTransactionsForTest);
+		Assert.Equal(34, GameData.Instance.userData.realCoin);
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
 	}
 

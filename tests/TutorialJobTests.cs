@@ -21,7 +21,18 @@ public class TutorialJobTests
 		JSONNode user = JSON.Parse(GameHost.server.Handle(Request.API_USER_CREATE, form))["data"]["user"];
 		form = new Dictionary<string, string> { { "user_id", user["user_id"] }, { "token", Util.MD5("SALT_PREFIX" + user["pwd"] + "SALT_SUFFIX") }, { "select", "0" } };
 		GameHost.server.Handle(Request.API_COMPLETE_TUTORIAL, form);
-		JSONNode mine = JSON.Parse(GameHost.server.Handle(Request.API_USER_LOGIN, form))["data"]["user"]["footballer_arr"];
+		JSONNode me = JSON.Parse(GameHost.server.Handle(Request.API_USER_LOGIN, form))["data"]["user"];
+		JSONNode mine = me["footballer_arr"];
+		if (step >= 6)
+		{
+			// Step 5 won the first mission, 1-0.
+			form["team_id"] = me["team_arr"][0]["team_id"];
+			form["mission_instance_id"] = "1";
+			form["mission_start_id"] = JSON.Parse(GameHost.server.Handle(Request.API_MISSION_START, form))["data"]["mission"]["mission_start_id"];
+			form["s1"] = "1";
+			form["s2"] = "0";
+			GameHost.server.Handle(Request.API_MISSION_COMPLETE, form);
+		}
 		if (step >= 8)
 		{
 			// Step 7 evolved the starter with the tutorial's evolution material.
@@ -178,6 +189,17 @@ public class TutorialJobTests
 		Assert.Equal(9, SavedStep);
 		Menu("Home");
 		Assert.NotNull(GameHost.Find("Canvas/TutorialSecondMission(Clone)"));
+
+		// Step 9: the first mission's win opened the second, which leads on to the helper choice.
+		Tap("HomePage(Clone)", "HomePage", "BtnMatch");
+		Tap("MatchPage(Clone)", "MatchPage", "BtnContainer/BtnQuest");
+		Play.Do("call " + Pages + "QuestPage(Clone)/ScrollLayout/QuestScroll/VerticalLayout/QuestMission_1 QuestListItem.OnClick");
+		EngineHost.Run(1f);
+		string second = Pages + "MissionPage(Clone)/Scroll/VerticalLayout/QuestMission_1_2";
+		Assert.True(GameHost.Find(second).GetComponent<MissionListItem>().questMissionData.isUnlocked);
+		Play.Do("call " + second + " MissionListItem.OnClick");
+		EngineHost.Run(1f);
+		Assert.NotNull(GameHost.Find(Pages + "PrematchSelectFriendPage(Clone)"));
 		AssertNoExceptions();
 	}
 

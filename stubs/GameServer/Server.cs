@@ -1,12 +1,13 @@
 // Stand-in for the game's server: plain, in memory, in process (no network, no port). The host plugs
 // Handle into UnityEngine.WWW.apiHandler; every Request.API_* path the game calls is answered here with the
-// reply its caller reads (see /work/shared/GAPS.md section 5). It holds the accounts it creates in memory and
-// changes them only as a request itself says (a new account; a new name, emblem, kit or language; the team's
-// positions; the starter chosen at the end of the tutorial; friend requests and replies; a gift sent or claimed;
-// footballers sold or locked; the leader; a core equipped; a footballer evolved into its master row's
-// evolution_to; a linked sign-in token; a device transfer). It does not
-// rebuild the server's game rules: where a reply needs a result it cannot know (training, match
-// rewards, purchases, draws) it answers the state unchanged, or refuses when the caller cannot take that.
+// reply its caller reads (the paths, params and reply keys of src/Request.cs and its callers). It holds the
+// accounts it creates in memory and answers each job with its result, computed from the request, the account
+// and the master data by the plainest rule, mostly the one the client's own pages show or send: stamina spent
+// on a match start and won back over time, a won mission's coins, exp and rewards (its next mission unlocked),
+// PvP points, continues, slots and stamina bought with an item or a real coin, the PvP shop, daily mission and
+// achievement rewards, a verified receipt's real coins, and the profile, team, friend, gift, sale, evolution
+// and core jobs as the request says. A job the account cannot pay for is refused with a negative code. It does
+// not rebuild the real server's finer rules.
 // The small master data (skills, footballers, formulas, one quest, one gacha, ...) is MasterData.json beside it.
 using System;
 using System.Collections.Generic;
@@ -31,6 +32,9 @@ namespace GameServer
 		const int kFriendListFull = -7;
 		const int kTargetFriendListFull = -8;
 		const int kGiftTooOften = -9;
+		// The account lacks what the job costs (stamina, coins, an item, metal); a receipt that does not check out.
+		const int kLacking = -10;
+		const int kBadReceipt = -11;
 		// A refusal of this stand-in (a result it cannot know); callers only act on 0, negative codes show no retry.
 		const int kNotAvailable = -100;
 		// Positive: 9 = password invalid / account moved (the client wipes its prefs and goes to LandingScene).
@@ -146,9 +150,9 @@ namespace GameServer
 			Auth("user/updateUserToken", UpdateUserToken);
 			Auth("user/updateNotificationToken", Unchanged);
 			Auth("user/setteamleader", SetTeamLeader);
-			Auth("user/buyinventorysize", Unchanged);
-			Auth("user/buyfriendsize", Unchanged);
-			Auth("user/buyrecoverstamina", Unchanged);
+			Auth("user/buyinventorysize", Buy);
+			Auth("user/buyfriendsize", Buy);
+			Auth("user/buyrecoverstamina", Buy);
 			Auth("user/getDailyMissionReward", ClaimDailyMission);
 			Auth("user/getachievementreward", ClaimAchievement);
 			Auth("user/updateUnityAds", c => UserReply(c.acct, new JsonObject { ["result"] = "success" }));
@@ -161,22 +165,22 @@ namespace GameServer
 			Auth("footballer/superTrainConfirm", Unchanged);
 			Auth("mission/start", StartMission);
 			Auth("hardMission/start", StartMission);
-			Auth("eventMission/start", c => Error(kNotAvailable, "no event quest is open"));
+			Auth("eventMission/start", StartMission);
 			Auth("eventMission/unlock", c => Error(kNotAvailable, "no event quest is open"));
 			Auth("mission/complete", CompleteMission);
 			Auth("hardMission/complete", CompleteMission);
 			Auth("eventMission/complete", CompleteMission);
-			Auth("mission/continue", Unchanged);
-			Auth("hardMission/continue", Unchanged);
-			Auth("eventMission/continue", Unchanged);
+			Auth("mission/continue", ContinueMission);
+			Auth("hardMission/continue", ContinueMission);
+			Auth("eventMission/continue", ContinueMission);
 			Auth("pvp/start", StartPvp);
 			Auth("pvp/complete", CompletePvp);
-			Auth("pvp/purchaseShopItem", Unchanged);
+			Auth("pvp/purchaseShopItem", PurchasePvpItem);
 			Auth("gacha/draw", c => Error(kNotAvailable, "the draw is not available here"));
 			Auth("gift/claim", ClaimGifts);
 			Auth("core/create", c => Error(kNotAvailable, "core creation is not available here"));
 			Auth("core/equip", EquipCore);
-			Auth("payment/verifyReceipt", Unchanged);
+			Auth("payment/verifyReceipt", VerifyReceipt);
 			Auth("redeem/redeemgift", c => Error(kNotAvailable, "no code can be redeemed here"));
 			Auth("friend/search", SearchFriend);
 			Auth("friend/request", RequestFriend);
@@ -204,6 +208,7 @@ namespace GameServer
 					return Error(kSessionInvalid, "invalid session");
 				}
 				c.acct = a;
+				RecoverStamina(a);
 				return handler(c);
 			};
 		}
@@ -289,6 +294,7 @@ namespace GameServer
 			}
 			u["last_login"] = a.lastLogin;
 			u["required_exp_to_next_lv"] = ExpToNext((int)u["level"]);
+			u["stamina_remain_time"] = (int)u["stamina"] < (int)u["stamina_max"] ? (int)u["stamina_recover_time"] - (Now() - a.staminaAt) : 0;
 			u["selected_team"] = a.selectedTeam;
 			u["team_leader"] = Clone(Leader(a));
 			u["footballer_arr"] = ToArray(a.footballers);
@@ -297,12 +303,66 @@ namespace GameServer
 			u["friend_arr"] = FriendArray(a);
 			u["rand_friend_arr"] = RandomFriendArray(a);
 			u["used_friend_id_arr"] = new JsonArray();
-			u["quest_arr"] = QuestArray();
-			u["hard_quest_arr"] = Clone(_master["hard_quest_arr"]) ?? new JsonArray();
+			u["quest_arr"] = Cleared(a, "mission", QuestArray(), "mission_id");
+			u["hard_quest_arr"] = Cleared(a, "hardMission", (JsonArray)Clone(_master["hard_quest_arr"]) ?? new JsonArray(), "instance_id");
 			u["event_quest_arr"] = new JsonArray();
 			u["gift_arr"] = ToArray(a.gifts);
 			u["pvp_record"] = PvpRecord(a);
 			return u;
+		}
+
+		/// <summary>
+		/// Stamina comes back one point per stamina_recover_time since it was spent (MainTitle's countdown), up to
+		/// stamina_max; at the maximum the clock waits.
+		/// </summary>
+		void RecoverStamina(Account a)
+		{
+			int stamina = (int)a.user["stamina"];
+			int step = (int)a.user["stamina_recover_time"];
+			if (stamina >= (int)a.user["stamina_max"] || step <= 0)
+			{
+				a.staminaAt = Now();
+				return;
+			}
+			long n = Math.Min((int)a.user["stamina_max"] - stamina, (Now() - a.staminaAt) / step);
+			a.user["stamina"] = stamina + (int)n;
+			a.staminaAt += n * step;
+		}
+
+		/// <summary>
+		/// Takes amount of that `user` key (stamina, coin, real_coin, an item, metal); false when the account holds
+		/// less.
+		/// </summary>
+		static bool Spend(Account a, string key, int amount)
+		{
+			if ((int)a.user[key] < amount)
+			{
+				return false;
+			}
+			a.user[key] = (int)a.user[key] - amount;
+			return true;
+		}
+
+		/// <summary>
+		/// A reward line {i, t, a} (RewardData: t 1 a footballer, else an item) added to the account, as a gift's claim
+		/// adds it: an item to its count, a footballer as new instances.
+		/// </summary>
+		void Credit(Account a, JsonNode reward)
+		{
+			int what = (int)reward["i"];
+			int amount = (int)reward["a"];
+			string key;
+			if ((int)reward["t"] == 1)
+			{
+				for (int i = 0; i < Math.Max(1, amount) && _footballerRows.ContainsKey(what); i++)
+				{
+					a.footballers.Add(NewFootballer(what, _nextInstanceId++, a.id));
+				}
+			}
+			else if (ItemKeys.TryGetValue(what, out key))
+			{
+				a.user[key] = (int)a.user[key] + amount;
+			}
 		}
 
 		/// <summary>
@@ -544,6 +604,7 @@ namespace GameServer
 				return Error(kSessionInvalid, "invalid session");
 			}
 			a.lastLogin = Now();
+			RecoverStamina(a);
 			return Ok(FullData(a));
 		}
 
@@ -865,7 +926,7 @@ namespace GameServer
 
 		/// <summary>
 		/// quest_arr of the master data in the form QuestData reads; a mission's instance id is its mission id.
-		/// Every reward still carries "r" (none claimed), so the first mission is the open one.
+		/// Every reward still carries "r" (none claimed) until Cleared takes it off a won mission's rewards.
 		/// </summary>
 		JsonArray QuestArray()
 		{
@@ -902,41 +963,49 @@ namespace GameServer
 			return quests;
 		}
 
-		JsonObject FindMission(int missionInstanceId)
+		/// <summary>
+		/// The account's own quest state: the rewards of the missions it has won lose their "r" (claimed), so that
+		/// QuestData opens the next mission (the first one with no claimed reward).
+		/// </summary>
+		static JsonArray Cleared(Account a, string kind, JsonArray quests, string idKey)
 		{
-			foreach (JsonNode q in (JsonArray)_master["quest_arr"])
+			foreach (JsonNode m in quests.SelectMany(q => (JsonArray)q["mission_arr"]))
 			{
-				foreach (JsonNode m in (JsonArray)q["missions"])
+				if (a.cleared.Contains(kind + ":" + (int)m[idKey]))
 				{
-					if ((int)m["mission_id"] == missionInstanceId)
+					foreach (JsonNode r in (JsonArray)m["reward_data"])
 					{
-						return (JsonObject)m;
+						((JsonObject)r).Remove("r");
 					}
 				}
 			}
-			// Hard quests' missions (master hard_quest_arr, in the form HardQuestData reads) by their instance id.
-			foreach (JsonNode q in (JsonArray)_master["hard_quest_arr"] ?? new JsonArray())
-			{
-				foreach (JsonNode m in (JsonArray)q["mission_arr"])
-				{
-					if ((int)m["instance_id"] == missionInstanceId)
-					{
-						return (JsonObject)m;
-					}
-				}
-			}
-			return null;
+			return quests;
+		}
+
+		/// <summary>
+		/// A master mission by kind (the path's first part) and id: quests' missions by mission id, hard quests' by
+		/// instance id, event quests' (master event_quest_arr, as EventQuestData reads it) by mission id.
+		/// </summary>
+		JsonObject FindMission(string kind, int id)
+		{
+			string[] where = kind == "hardMission" ? new[] { "hard_quest_arr", "mission_arr", "instance_id" }
+				: kind == "eventMission" ? new[] { "event_quest_arr", "mission_arr", "mission_id" } : new[] { "quest_arr", "missions", "mission_id" };
+			return ((JsonArray)_master[where[0]] ?? new JsonArray()).SelectMany(q => (JsonArray)q[where[1]])
+				.FirstOrDefault(m => (int)m[where[2]] == id) as JsonObject;
 		}
 
 		/// <summary>
 		/// PrematchEditTeamPage: the team params are saved, and the reply holds the mission (MissionData: the
 		/// opponents as footballer instances of the master rows), the team as saved and the helper's footballer.
-		/// Stamina, drops (reward_array is empty) and results stay the server's rules.
+		/// The mission's required_stamina is spent; reward_array gives each goal's ball one of the mission's rewards
+		/// (MatchScene reads the index of goal n at n - 1).
 		/// </summary>
 		JsonNode StartMission(Call c)
 		{
 			Account a = c.acct;
-			JsonObject m = FindMission(c.Int("mission_instance_id", -1));
+			string kind = c.path.Split('/')[0];
+			int id = c.Int(kind == "eventMission" ? "mission_id" : "mission_instance_id", -1);
+			JsonObject m = FindMission(kind, id);
 			if (m == null)
 			{
 				return Error(kNotAvailable, "no such mission");
@@ -945,7 +1014,12 @@ namespace GameServer
 			{
 				return Error(kNotAvailable, "not a team of this account");
 			}
+			if (!Spend(a, "stamina", (int)m["required_stamina"]))
+			{
+				return Error(kLacking, "not enough stamina");
+			}
 			int startId = _nextStartId++;
+			a.starts[startId] = kind + ":" + id;
 			JsonArray teams = new JsonArray();
 			foreach (JsonNode t in (JsonArray)m["team"])
 			{
@@ -978,7 +1052,7 @@ namespace GameServer
 					["team"] = Clone(team),
 					["friend_footballer"] = HelperFootballer(c.Int("friend_id", -1), c.Int("friend_footballer_instance_id", -1)),
 				},
-				["reward_array"] = new JsonArray(),
+				["reward_array"] = new JsonArray(Enumerable.Range(0, ((JsonArray)m["reward_data"]).Count).Select(i => (JsonNode)i).ToArray()),
 			});
 		}
 
@@ -1051,7 +1125,7 @@ namespace GameServer
 
 		/// <summary>
 		/// user.pvp_record: the account's division and points (master pvp_record) and, as the match list, up to three
-		/// other accounts, all still to play.
+		/// other accounts with the result against each (0 still to play).
 		/// </summary>
 		JsonObject PvpRecord(Account a)
 		{
@@ -1059,9 +1133,10 @@ namespace GameServer
 			JsonArray list = new JsonArray();
 			foreach (Account o in PvpOpponents(a))
 			{
+				int result;
 				list.Add(new JsonObject
 				{
-					["s"] = 0,
+					["s"] = a.pvpResults.TryGetValue(o.id, out result) ? result : 0,
 					["d"] = new JsonObject
 					{
 						["user_id"] = o.id,
@@ -1078,7 +1153,7 @@ namespace GameServer
 
 		/// <summary>
 		/// PvpMatchPage: the selected team's params are saved; the mission's opponent is oppo_id (-1, the play-off:
-		/// the first of the list).
+		/// the first of the list); pvp_record.required_stamina is spent.
 		/// </summary>
 		JsonNode StartPvp(Call c)
 		{
@@ -1093,6 +1168,11 @@ namespace GameServer
 			{
 				return Error(kNotAvailable, "not a team of this account");
 			}
+			if (!Spend(a, "stamina", (int)a.pvpRecord["required_stamina"]))
+			{
+				return Error(kLacking, "not enough stamina");
+			}
+			a.starts[_nextStartId] = "pvp:" + o.id;
 			JsonObject mission = new JsonObject
 			{
 				["title"] = Clone(o.user["user_name"]),
@@ -1108,54 +1188,214 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// reward_data of a finished match with nothing won: no items, one level band that stays where it is.
+		/// reward_data of a finished match (PostMatchScene): the items won (indexes into the mission's reward_data),
+		/// the exp and coins, and the level bands the exp runs through: one a level, by the exp formula
+		/// (exp_formula[level] to the next level; req -1 at the last level).
 		/// </summary>
-		JsonObject NoReward(Account a)
+		JsonObject RewardData(Account a, int exp, int coin, JsonArray items)
 		{
+			JsonArray bands = new JsonArray();
 			int level = (int)a.user["level"];
-			int exp = (int)a.user["exp"];
-			int next = ExpToNext(level);
-			return new JsonObject
+			int from = (int)a.user["exp"];
+			for (int gain = exp; ; level++)
 			{
-				["item"] = new JsonArray(),
-				["levelup_exp_arr"] = new JsonArray(new JsonObject
+				int req = ExpToNext(level);
+				bool up = req > 0 && from + gain >= req;
+				int to = up ? req : req > 0 ? from + gain : from;
+				bands.Add(new JsonObject
 				{
-					["from"] = exp,
-					["to"] = exp,
-					["req"] = next > 0 ? next : -1,
+					["from"] = from,
+					["to"] = to,
+					["req"] = req > 0 ? req : -1,
 					["stamina_f"] = Clone(a.user["stamina_max"]),
 					["teamcost_f"] = Clone(a.user["team_cost"]),
 					["stamina_t"] = Clone(a.user["stamina_max"]),
 					["teamcost_t"] = Clone(a.user["team_cost"]),
 					["lv"] = level,
-				}),
-				["super_train_data"] = new JsonObject(),
-				["exp"] = 0,
-				["coin"] = 0,
-			};
+				});
+				if (!up)
+				{
+					from = to;
+					break;
+				}
+				gain -= req - from;
+				from = 0;
+			}
+			a.user["level"] = level;
+			a.user["exp"] = from;
+			a.user["coin"] = (int)a.user["coin"] + coin;
+			return new JsonObject { ["item"] = items, ["levelup_exp_arr"] = bands, ["super_train_data"] = new JsonObject(), ["exp"] = exp, ["coin"] = coin };
 		}
 
 		/// <summary>
-		/// PostMatchScene: the match's rewards, exp and quest progress are the server's rules: nothing is won.
+		/// The match started under this request's mission_start_id (event_mission_start_id), taken off the open
+		/// starts; null when there is none.
+		/// </summary>
+		static string TakeStart(Call c)
+		{
+			string key;
+			int id = c.Int(c.path.StartsWith("eventMission") ? "event_mission_start_id" : "mission_start_id", -1);
+			return c.acct.starts.Remove(id, out key) ? key : null;
+		}
+
+		/// <summary>
+		/// The result from the last of the scores sent (s1, s2: a resumed match's scores, comma separated):
+		/// 3 a win, 2 a draw, 1 a loss (PvP match_data's s).
+		/// </summary>
+		static int Result(Call c)
+		{
+			int s1 = c.Last("s1");
+			int s2 = c.Last("s2");
+			return s1 > s2 ? 3 : s1 == s2 ? 2 : 1;
+		}
+
+		/// <summary>
+		/// PostMatchScene: a win adds the mission's reward_money and reward_exp; the first win also credits its
+		/// rewards, claims them in the account's quest state (the next mission opens: unlock_mission 1). A draw or
+		/// a loss gains nothing.
 		/// </summary>
 		JsonNode CompleteMission(Call c)
 		{
-			return UserReply(c.acct, new JsonObject { ["reward_data"] = NoReward(c.acct), ["unlock_mission"] = 0 });
+			Account a = c.acct;
+			string key = TakeStart(c);
+			if (key == null || key.StartsWith("pvp:"))
+			{
+				return Error(kNotExist, "no such match");
+			}
+			bool win = Result(c) == 3;
+			JsonObject m = FindMission(key.Split(':')[0], int.Parse(key.Split(':')[1]));
+			JsonArray items = new JsonArray();
+			bool first = win && a.cleared.Add(key);
+			JsonArray rewards = (JsonArray)m["reward_data"];
+			for (int i = 0; first && i < rewards.Count; i++)
+			{
+				Credit(a, rewards[i]);
+				items.Add(i);
+			}
+			JsonObject reward = RewardData(a, win ? (int)m["reward_exp"] : 0, win ? (int)m["reward_money"] : 0, items);
+			return UserReply(a, new JsonObject { ["reward_data"] = reward, ["unlock_mission"] = first ? 1 : 0 });
 		}
 
+		/// <summary>
+		/// PostMatchScene: the result against the opponent is kept (their row's s), and the points of master
+		/// pvp_points for it are added; reaching max_point moves up a division with the rest of the points.
+		/// </summary>
 		JsonNode CompletePvp(Call c)
 		{
 			Account a = c.acct;
+			string key = TakeStart(c);
+			if (key == null || !key.StartsWith("pvp:"))
+			{
+				return Error(kNotExist, "no such match");
+			}
+			int result = Result(c);
+			a.pvpResults[int.Parse(key.Substring(4))] = result;
+			JsonObject r = a.pvpRecord;
 			JsonObject mission = new JsonObject
 			{
-				["reward_data"] = NoReward(a),
-				["old_point"] = Clone(a.pvpRecord["point"]),
-				["new_point"] = Clone(a.pvpRecord["point"]),
-				["old_division"] = Clone(a.pvpRecord["division"]),
-				["new_division"] = Clone(a.pvpRecord["division"]),
-				["new_status"] = 0,
+				["reward_data"] = RewardData(a, 0, 0, new JsonArray()),
+				["old_point"] = Clone(r["point"]),
+				["old_division"] = Clone(r["division"]),
 			};
+			int point = (int)r["point"] + (int)_master["pvp_points"][result.ToString(CultureInfo.InvariantCulture)];
+			if (point >= (int)r["max_point"])
+			{
+				point -= (int)r["max_point"];
+				r["division"] = (int)r["division"] + 1;
+			}
+			r["point"] = point;
+			mission["new_point"] = point;
+			mission["new_division"] = Clone(r["division"]);
+			mission["new_status"] = 0;
 			return UserReply(a, new JsonObject { ["mission"] = mission });
+		}
+
+		/// <summary>
+		/// MatchInfo: a continue costs a continue coupon (use_item 1) or one real coin (0).
+		/// </summary>
+		JsonNode ContinueMission(Call c)
+		{
+			return Spend(c.acct, c.Str("use_item") == "1" ? "continue_coupon" : "real_coin", 1)
+				? UserReply(c.acct) : Error(kLacking, "nothing to pay the continue with");
+		}
+
+		/// <summary>
+		/// PvpShopItem: the item's price (real_price where it differs from original_price) in metal; the item, or
+		/// the footballer, delivered amount times.
+		/// </summary>
+		JsonNode PurchasePvpItem(Call c)
+		{
+			Account a = c.acct;
+			JsonNode item = ((JsonArray)_master["pvp_shop_item_arr"]).FirstOrDefault(x => (int)x["id"] == c.Int("pvp_shop_item_id", -1));
+			if (item == null)
+			{
+				return Error(kNotExist, "no such item");
+			}
+			if (!Spend(a, "metal", (int)item["real_price"] != (int)item["original_price"] ? (int)item["real_price"] : (int)item["original_price"]))
+			{
+				return Error(kLacking, "not enough metal");
+			}
+			bool footballer = (string)item["item_type"] == "footballer";
+			Credit(a, new JsonObject { ["i"] = footballer ? Clone(item["footballer"]["footballer_id"]) : Clone(item["item_id"]), ["t"] = footballer ? 1 : 2, ["a"] = Clone(item["amount"]) });
+			return UserReply(a);
+		}
+
+		#endregion
+
+		#region Purchases
+
+		/// <summary>
+		/// ShopPage, MainScene, AddFriendPage, PostMatchScene, MissionPage, PvpMatchPage: one item (use_item 1: its
+		/// add_inventory_size, add_friend_size or stamina_recover) or one real coin (-1) buys inventory or friend
+		/// slots (master size_step more) or fills stamina to stamina_max.
+		/// </summary>
+		JsonNode Buy(Call c)
+		{
+			Account a = c.acct;
+			string size = c.path == "user/buyinventorysize" ? "inventory_size" : c.path == "user/buyfriendsize" ? "friend_size" : null;
+			if (!Spend(a, c.Str("use_item") == "1" ? (size == null ? "stamina_recover" : "add_" + size) : "real_coin", 1))
+			{
+				return Error(kLacking, "nothing to pay with");
+			}
+			if (size == null)
+			{
+				a.user["stamina"] = Math.Max((int)a.user["stamina"], (int)a.user["stamina_max"]);
+			}
+			else
+			{
+				a.user[size] = (int)a.user[size] + (int)_master["size_step"][size];
+			}
+			return UserReply(a);
+		}
+
+		/// <summary>
+		/// IAPManager: a Google Play receipt (recepit_data, the purchase JSON, URL-escaped) checks out when item_code
+		/// is a product of master products, its orderId is transaction_id and a signature is there. The first use of
+		/// a transaction credits the product's real coins; a repeat credits nothing. A bad receipt answers -11.
+		/// </summary>
+		JsonNode VerifyReceipt(Call c)
+		{
+			Account a = c.acct;
+			JsonNode coins = _master["products"][c.Str("item_code") ?? ""];
+			JsonObject receipt = null;
+			try
+			{
+				receipt = JsonNode.Parse(Uri.UnescapeDataString(c.Str("recepit_data") ?? "")) as JsonObject;
+			}
+			catch (System.Text.Json.JsonException)
+			{
+			}
+			string transaction = c.Str("transaction_id");
+			if (coins == null || receipt == null || string.IsNullOrEmpty(transaction) || receipt["orderId"]?.ToString() != transaction
+				|| string.IsNullOrEmpty(c.Str("signature")))
+			{
+				return Error(kBadReceipt, "receipt not valid");
+			}
+			if (a.transactions.Add(transaction))
+			{
+				a.user["real_coin"] = (int)a.user["real_coin"] + (int)coins;
+			}
+			return UserReply(a);
 		}
 
 		#endregion
@@ -1177,27 +1417,13 @@ namespace GameServer
 					continue;
 				}
 				a.gifts.Remove(gift);
-				int what = (int)gift["gift_id"];
-				int amount = (int)gift["amount"];
-				string key;
-				if ((string)gift["type"] == "footballer")
-				{
-					for (int i = 0; i < Math.Max(1, amount) && _footballerRows.ContainsKey(what); i++)
-					{
-						a.footballers.Add(NewFootballer(what, _nextInstanceId++, a.id));
-					}
-				}
-				else if (ItemKeys.TryGetValue(what, out key))
-				{
-					a.user[key] = (int)a.user[key] + amount;
-				}
+				Credit(a, new JsonObject { ["i"] = Clone(gift["gift_id"]), ["t"] = (string)gift["type"] == "footballer" ? 1 : 2, ["a"] = Clone(gift["amount"]) });
 			}
 			return UserReply(a);
 		}
 
 		/// <summary>
-		/// A daily mission's reward claimed: that mission leaves the account's list (the reward itself is not
-		/// reckoned here: the user is answered unchanged).
+		/// A daily mission's reward claimed: that mission leaves the account's list and its reward_data is credited.
 		/// </summary>
 		JsonNode ClaimDailyMission(Call c)
 		{
@@ -1206,12 +1432,17 @@ namespace GameServer
 			if (m != null)
 			{
 				c.acct.dailyMissions.Remove(m);
+				foreach (JsonNode r in (JsonArray)m["reward_data"])
+				{
+					Credit(c.acct, r);
+				}
 			}
 			return UserReply(c.acct, new JsonObject { ["daily_mission_arr"] = Clone(c.acct.dailyMissions) });
 		}
 
 		/// <summary>
-		/// An achievement's reward claimed: it moves from achievement_arr.progress to .complete (user unchanged).
+		/// An achievement's reward claimed: it moves from achievement_arr.progress to .complete; its reward_data is
+		/// credited.
 		/// </summary>
 		JsonNode ClaimAchievement(Call c)
 		{
@@ -1222,6 +1453,10 @@ namespace GameServer
 			{
 				progress.Remove(m);
 				((JsonArray)c.acct.achievements["complete"]).Add(m);
+				foreach (JsonNode r in (JsonArray)m["reward_data"])
+				{
+					Credit(c.acct, r);
+				}
 			}
 			return UserReply(c.acct, new JsonObject { ["achievement_arr"] = Clone(c.acct.achievements) });
 		}
@@ -1467,6 +1702,16 @@ namespace GameServer
 			}
 
 			/// <summary>
+			/// The last number of a csv ("1,0,2" -> 2), or 0.
+			/// </summary>
+			public int Last(string key)
+			{
+				string s = Str(key) ?? string.Empty;
+				int v;
+				return int.TryParse(s.Substring(s.LastIndexOf(',') + 1).Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : 0;
+			}
+
+			/// <summary>
 			/// A csv of ids ("12,15,20"); blanks and non-numbers are skipped.
 			/// </summary>
 			public List<int> Ids(string key)
@@ -1507,6 +1752,16 @@ namespace GameServer
 			public readonly List<JsonObject> starters = new List<JsonObject>();
 			// Friend id -> when this account last sent them a gift (unix seconds).
 			public readonly Dictionary<int, long> giftSent = new Dictionary<int, long>();
+			// When the stamina clock last gave a point (unix seconds).
+			public long staminaAt;
+			// Matches started and not yet completed: mission_start_id -> "mission:1", "hardMission:101", "pvp:<opponent>".
+			public readonly Dictionary<int, string> starts = new Dictionary<int, string>();
+			// Missions won at least once ("mission:1", "hardMission:101"): their rewards are claimed.
+			public readonly HashSet<string> cleared = new HashSet<string>();
+			// PvP opponent id -> the result against them (match_data s: 1 lose, 2 draw, 3 win).
+			public readonly Dictionary<int, int> pvpResults = new Dictionary<int, int>();
+			// Receipts' transaction ids already credited.
+			public readonly HashSet<string> transactions = new HashSet<string>();
 		}
 
 		/// <summary>

@@ -1,6 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine): GameObject, its components, activation and lookups by name.
 // Scene contents are not written, so GameObject.Find of a missing name and GetComponent<T>() of a concrete
-// component type that the object lacks make the missing thing on the spot (see /work/shared/DESIGN.md).
+// component type that the object lacks make the missing thing on the spot, standing in for what the scene file holds.
 using System;
 using System.Collections.Generic;
 
