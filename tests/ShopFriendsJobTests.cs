@@ -140,37 +140,24 @@ public class ShopFriendsJobTests
 	}
 
 	[Fact]
-	public void GachaDrawRefusedByTheServerKeepsTheShopAndTheCoins()
+	public void GachaDrawPaysRevealsTheDrawnFootballersAndReturnsToTheShop()
 	{
 		StartOnMain();
 		Play.Do("call MainScene MainScene.OnShopBtnClicked");
 		Play.Do("wait 2");
-		Press(Gacha, "GachaItem2", "ButtonDrawA");
+		Press(Gacha, "GachaItem2", "ButtonDrawB");
 		Assert.Equal("gacha_1_title", PopupTitle("PopupYesNo"));
 		Answer("PopupYesNo", "ButtonYes");
 		Assert.Equal("1", Sent("gacha/draw")["gacha_id"]);
-		Assert.Equal("0", Sent("gacha/draw")["gacha_idx"]);
-		// The drop is the server's rule: the stand-in refuses (-100) and the game stays on the gacha list.
-		Play.Do("wait 2");
-		Assert.Equal("Main", Play.Scene);
-		Assert.NotNull(GameHost.Find(Gacha));
-		Assert.Empty(GameData.Instance.listGachaFootballer);
-		Assert.Equal(10000, GameData.Instance.userData.coin);
-		Assert.True(EngineHost.exceptions.Count == 0, Errors());
-	}
-
-	[Fact]
-	public void LuckyDrawRevealsTheDrawnFootballersAndReturnsToTheShop()
-	{
-		StartOnMain();
-		// What GachaItem2.OnGachaCallback does with a draw the server answered (the stand-in refuses draws): the
-		// drawn footballers (here two of the player's own), the page to come back to, then the draw scene.
-		GameData.Instance.listGachaFootballer.AddRange(GameData.Instance.userData.GetAllFootballerData().Take(2));
-		GameData.Instance.pageCache = new GameData.PageCacheData(typeof(GachaItem2), string.Empty);
-		LoadLevelManager.Instance.LoadLevel("LuckyDrawScene");
+		Assert.Equal("1", Sent("gacha/draw")["gacha_idx"]);
+		// Ten draws for 9000 coins: the drawn footballers join the player's own, and the draw scene lines them up.
 		Play.Do("wait 1");
 		Assert.Equal("LuckyDrawScene", Play.Scene);
-		Assert.Equal(2, GameHost.Find("GridLayout").transform.childCount);
+		List<FootballerData> drawn = GameData.Instance.listGachaFootballer;
+		Assert.Equal(10, drawn.Count);
+		Assert.All(drawn, f => Assert.Contains(GameData.Instance.userData.GetAllFootballerData(), m => m.instanceID == f.instanceID));
+		Assert.Equal(1000, GameData.Instance.userData.coin);
+		Assert.Equal(10, GameHost.Find("GridLayout").transform.childCount);
 
 		// The box animation's event, then the swipe that opens it.
 		Play.Do("call boxbg_field GachaAnimationCallback.ReadyForDraw");
@@ -184,7 +171,7 @@ public class ShopFriendsJobTests
 		Play.Do("call model GachaAnimationCallback.OnFootballerAnimationStartRun");
 		Play.Do("call model GachaAnimationCallback.OnFootballerAnimationComplete");
 		Play.Do("wait 1");
-		Assert.Equal(GameData.Instance.listGachaFootballer[0].name, GameHost.Find("Canvas/PopupFootballerDetail(Clone)/AnimationContent/TextName").GetComponent<Text>().text);
+		Assert.Equal(drawn[0].name, GameHost.Find("Canvas/PopupFootballerDetail(Clone)/AnimationContent/TextName").GetComponent<Text>().text);
 		// Closing the detail brings on the next footballer, whose run may be skipped to the result page.
 		Answer("PopupFootballerDetail", "ButtonClose");
 		Play.Do("call GachaScene GachaScene.OnSkipBtnClick");
@@ -193,8 +180,14 @@ public class ShopFriendsJobTests
 		Play.Do("wait 3");
 		Assert.Equal("Main", Play.Scene);
 		Assert.IsType<ShopPage>(GameHost.Find("MainScene").GetComponent<MainScene>().currentPage);
+
+		// Another ten draws cost more than the 1000 coins left: the shop says so and asks the server nothing.
+		Press(Gacha, "GachaItem2", "ButtonDrawB");
+		Assert.Equal("SilverCoinsNotEnough", PopupTitle("PopupConfirm"));
+		Assert.Single(calls, c => c.Key == "gacha/draw");
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
 	}
+
 	[Fact]
 	public void FriendsJobAcceptsARequestSendsAGiftAndRemovesTheFriend()
 	{

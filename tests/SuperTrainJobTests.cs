@@ -87,13 +87,17 @@ public class SuperTrainJobTests
 		Assert.Equal("-", Row(2, "TextSign"));
 		Assert.Equal((trainee.totalBasicPower - 1).ToString(), Row(2, "TextTotal"));
 
-		// The roll and its confirm: the server stand-in cannot know a roll, so it answers the state unchanged.
+		// A new roll for the cost shown, then its confirm: the roll is added to the stats and the use is spent.
 		Tap("RandomBtn");
 		Assert.Equal(trainee.instanceID.ToString(), Sent("footballer/superTrain")["footballer_instance_id"]);
+		Assert.Equal(9000, User.coin);
+		FootballerData.TempSuperTrainData roll = User.GetFootballerData(trainee.instanceID).tempSuperTrainData;
+		Assert.Equal((trainee.totalStamina + roll.stamina).ToString(), Row(1, "TextTotal"));
 		Tap("ConfirmBtn");
 		Assert.Equal(trainee.instanceID.ToString(), Sent("footballer/superTrainConfirm")["footballer_instance_id"]);
-		Assert.Equal("0/1", Shown(Page + "/_trainCountText").text);
-		Assert.Equal(10000, User.coin);
+		Assert.Equal("1/1", Shown(Page + "/_trainCountText").text);
+		Assert.Equal(trainee.totalStamina + roll.stamina, User.GetFootballerData(trainee.instanceID).totalStamina);
+		Assert.True(User.GetFootballerData(trainee.instanceID).isTempSuperTrainDataEmpty);
 
 		// Back: the page leaves and the footballer's detail opens on its super-train tab.
 		Tap("ButtonBack");

@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using Xunit;
 
 // The team jobs from the main menu: the team (view, detail, lock, edit, leader, sell), training, evolution
-// and cores (equip; the server refuses to create one).
+// and cores (equip, create).
 public class TeamJobTests
 {
 	const string Pages = "MainScene/SubPageContainer/";
@@ -176,29 +176,44 @@ public class TeamJobTests
 	}
 
 	[Fact]
-	public void TrainingJobSendsTheMaterialAndShowsTheResult()
+	public void TrainingJobUsesTheMaterialsAndLevelsUpByTheExpShown()
 	{
 		Start();
 		FootballerData trained = User.GetSelectedTeamData().listInFieldFootballer[1].footballerData;
-		FootballerData material = Footballer(108);
+		FootballerData[] materials = { Footballer(108), Footballer(8005) };
 		OpenTeamPage("ButtonTrain");
 		TapIcon(trained);
 		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
 		Play.Do("wait 1");
-		Tap("TrainPage(Clone)", "TrainPage", "ImageBG/Material/MaterialHLayout/ButtonMaterial1");
-		TapIcon(material);
-		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
-		Play.Do("wait 1");
-		Assert.Equal(material.expValue.ToString(), GameHost.Find(Pages + "TrainPage(Clone)/ImageBG/Material/TextExp").GetComponent<UnityEngine.UI.Text>().text);
+		for (int i = 0; i < 2; i++)
+		{
+			Tap("TrainPage(Clone)", "TrainPage", "ImageBG/Material/MaterialHLayout/ButtonMaterial" + (i + 1));
+			TapIcon(materials[i]);
+			TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
+			Play.Do("wait 1");
+		}
+		// Exp 300 x level 1 and 1000 x level 1; two materials at 100 x the level-1 footballer's level.
+		Assert.Equal("1300", GameHost.Find(Pages + "TrainPage(Clone)/ImageBG/Material/TextExp").GetComponent<UnityEngine.UI.Text>().text);
 		Tap("TrainPage(Clone)", "TrainPage", "ImageBottomBg/ButtonTrain");
 		Assert.Equal(trained.instanceID.ToString(), Sent("footballer/train")["footballer_instance_id"]);
-		Assert.Equal(material.instanceID.ToString(), Sent("footballer/train")["resource_instance_id"]);
-		Assert.NotNull(GameHost.Find(Pages + "LevelUpPage(Clone)"));
+		Assert.Equal(materials[0].instanceID + "," + materials[1].instanceID, Sent("footballer/train")["resource_instance_id"]);
+
+		// The level-up page: its effect ends (the clip's event), a tap fills the bar to level 6 (100 + 150 + 200 + 250
+		// + 300 exp), the next closes it.
+		Play.Do("call " + Pages + "LevelUpPage(Clone)/ImageBG/Success_en AnimationCallBack.OnAniComplete");
+		Tap("LevelUpPage(Clone)", "LevelUpPage", "ImageBG");
+		Assert.Equal("LV  6", GameHost.Find(Pages + "LevelUpPage(Clone)/ImageBG/ImageSubBg/TextAfterLv").GetComponent<UnityEngine.UI.Text>().text);
+		Tap("LevelUpPage(Clone)", "LevelUpPage", "ImageBG");
+		Assert.Null(GameHost.Find(Pages + "LevelUpPage(Clone)"));
+		Assert.Equal(6, ById(trained.instanceID).level);
+		Assert.Equal(300, ById(trained.instanceID).exp);
+		Assert.DoesNotContain(User.GetAllFootballerData(), f => f.instanceID == materials[0].instanceID || f.instanceID == materials[1].instanceID);
+		Assert.Equal(9800, User.coin);
 		AssertNoExceptions();
 	}
 
 	[Fact]
-	public void EvolutionJobSendsTheFootballerAndItsMaterial()
+	public void EvolutionJobSendsTheFootballerAndItsMaterialAndPaysTheCoinsShown()
 	{
 		Start();
 		FootballerData ready = User.GetAllFootballerData().First(f => f.footballerID == 11 && f.level == f.max_level);
@@ -208,9 +223,12 @@ public class TeamJobTests
 		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
 		Play.Do("wait 1");
 		Assert.Equal("<color=#00FF00>1</color>/1", GameHost.Find(Pages + "EvoDetailPage(Clone)/ImageBG/MaterialLayout/ImageMaterial1/TextAmount").GetComponent<UnityEngine.UI.Text>().text);
+		// 100 x max level 20 x one material.
+		Assert.Equal("2000", GameHost.Find(Pages + "EvoDetailPage(Clone)/ImageBG/CoinLayout/ImageCoinBorder/TextCoin").GetComponent<UnityEngine.UI.Text>().text);
 		Tap("EvoDetailPage(Clone)", "EvoDetailPage", "ImageBG/ButtonEvo");
 		Assert.Equal(ready.instanceID.ToString(), Sent("footballer/evolution")["footballer_instance_id"]);
 		Assert.Equal(material.instanceID.ToString(), Sent("footballer/evolution")["resource_instance_id"]);
+		Assert.Equal(8000, User.coin);
 		Assert.NotNull(GameHost.Find(Pages + "EvoPage(Clone)"));
 		AssertNoExceptions();
 	}
@@ -267,7 +285,7 @@ public class TeamJobTests
 	}
 
 	[Fact]
-	public void CoreCreationRefusedByTheServerKeepsThePartsAndThePage()
+	public void CoreCreationUsesThePartsAndMakesTheCoreShown()
 	{
 		Start();
 		OpenCorePage("ButtonCoreCombine");
@@ -278,13 +296,17 @@ public class TeamJobTests
 			TapPopup("PopupParts", "ButtonYes");
 			Play.Do("wait 1");
 		}
+		// Five parts of rarity 2 at 2000 coins each; part A adds 3 power.
+		Assert.Equal("10000", GameHost.Find(Pages + "CoreCombinePage(Clone)/ImageBG/CoinLayout/TextCoin").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal("+3", GameHost.Find(Pages + "CoreCombinePage(Clone)/ImageBG/GridLayout/AbilityLayout/TextPower").GetComponent<UnityEngine.UI.Text>().text);
 		int parts = User.GetAllFootballerData().Count;
 		Tap("CoreCombinePage(Clone)", "CoreCombinePage", "ImageBG/ButtonContainer/ButtonCombine");
 		Assert.Equal(5, Sent("core/create")["resource_instance_id"].Split(',').Length);
-		Assert.Equal(parts, User.GetAllFootballerData().Count);
-		Assert.Equal(2, User.GetAllCoreData().Count);
-		Assert.NotNull(GameHost.Find(Pages + "CoreCombinePage(Clone)"));
-		Assert.Null(GameHost.Find(Pages + "CoreCreatePage(Clone)"));
+		Assert.NotNull(GameHost.Find(Pages + "CoreCreatePage(Clone)"));
+		Assert.Equal(parts - 5, User.GetAllFootballerData().Count);
+		Assert.Equal(0, User.coin);
+		CoreData made = User.GetNotEquipCoreData().Last();
+		Assert.Equal(new Dictionary<string, int> { { "sta", 2 }, { "pow", 3 }, { "sht", 3 }, { "blk", 2 }, { "spd", 2 } }, made.dictCoreDeatil);
 		AssertNoExceptions();
 	}
 

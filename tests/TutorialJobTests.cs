@@ -142,8 +142,10 @@ public class TutorialJobTests
 		Tap("TrainPage(Clone)", "TrainPage", "ImageBottomBg/ButtonTrain");
 		Assert.Null(GameHost.Find("Canvas/TutorialTrain(Clone)"));
 		Assert.Equal(7, SavedStep);
-		// The level-up page's effect ends (its clip's event), a tap closes it, and the evolution panel opens.
+		// The level-up page's effect ends (its clip's event), a tap fills the bar to the level reached, the next
+		// closes it, and the evolution panel opens.
 		Play.Do("call " + Pages + "LevelUpPage(Clone)/ImageBG/Success_en AnimationCallBack.OnAniComplete");
+		Tap("LevelUpPage(Clone)", "LevelUpPage", "ImageBG");
 		Tap("LevelUpPage(Clone)", "LevelUpPage", "ImageBG");
 		Assert.Equal(1, Step);
 

@@ -31,6 +31,8 @@ namespace GameServer
 		const int kFriendListFull = -7;
 		const int kTargetFriendListFull = -8;
 		const int kGiftTooOften = -9;
+		// A payment the account lacks (coins, keys): refused, nothing taken.
+		const int kNotEnough = -10;
 		// A refusal of this stand-in (a result it cannot know); callers only act on 0, negative codes show no retry.
 		const int kNotAvailable = -100;
 		// Positive: 9 = password invalid / account moved (the client wipes its prefs and goes to LandingScene).
@@ -47,6 +49,12 @@ namespace GameServer
 			{ 6, "stamina_recover" }, { 7, "add_inventory_size" }, { 8, "add_friend_size" }, { 9, "red_coupon" },
 			{ 10, "yellow_coupon" }, { 11, "green_coupon" }, { 12, "continue_coupon" }, { 13, "key" },
 		};
+
+		// GachaData.GACHA_TYPE (a draw's `t`) -> the user key it is paid with.
+		static readonly string[] GachaPayKeys = { null, "coin", "real_coin", "friend_point", "red_coupon", "yellow_coupon", "green_coupon" };
+
+		// CoreCombinePage: the coins a part of each rarity (1-5) adds to a core's price.
+		static readonly int[] CorePartCoins = { 0, 1000, 2000, 4000, 8000, 12000 };
 
 		// The client's language names (K_Localization.language) and the server's codes (UserData.Update).
 		static readonly Dictionary<string, string> LanguageCodes = new Dictionary<string, string>
@@ -157,12 +165,12 @@ namespace GameServer
 			Auth("footballer/lock", LockFootballers);
 			Auth("footballer/train", TrainFootballer);
 			Auth("footballer/evolution", EvolveFootballer);
-			Auth("footballer/superTrain", Unchanged);
-			Auth("footballer/superTrainConfirm", Unchanged);
+			Auth("footballer/superTrain", SuperTrain);
+			Auth("footballer/superTrainConfirm", ConfirmSuperTrain);
 			Auth("mission/start", StartMission);
 			Auth("hardMission/start", StartMission);
 			Auth("eventMission/start", c => Error(kNotAvailable, "no event quest is open"));
-			Auth("eventMission/unlock", c => Error(kNotAvailable, "no event quest is open"));
+			Auth("eventMission/unlock", UnlockEventQuest);
 			Auth("mission/complete", CompleteMission);
 			Auth("hardMission/complete", CompleteMission);
 			Auth("eventMission/complete", CompleteMission);
@@ -172,9 +180,9 @@ namespace GameServer
 			Auth("pvp/start", StartPvp);
 			Auth("pvp/complete", CompletePvp);
 			Auth("pvp/purchaseShopItem", Unchanged);
-			Auth("gacha/draw", c => Error(kNotAvailable, "the draw is not available here"));
+			Auth("gacha/draw", DrawGacha);
 			Auth("gift/claim", ClaimGifts);
-			Auth("core/create", c => Error(kNotAvailable, "core creation is not available here"));
+			Auth("core/create", CreateCore);
 			Auth("core/equip", EquipCore);
 			Auth("payment/verifyReceipt", Unchanged);
 			Auth("redeem/redeemgift", c => Error(kNotAvailable, "no code can be redeemed here"));
@@ -299,7 +307,7 @@ namespace GameServer
 			u["used_friend_id_arr"] = new JsonArray();
 			u["quest_arr"] = QuestArray();
 			u["hard_quest_arr"] = Clone(_master["hard_quest_arr"]) ?? new JsonArray();
-			u["event_quest_arr"] = new JsonArray();
+			u["event_quest_arr"] = EventQuestArray(a);
 			u["gift_arr"] = ToArray(a.gifts);
 			u["pvp_record"] = PvpRecord(a);
 			return u;
@@ -436,6 +444,28 @@ namespace GameServer
 		static JsonObject FindFootballer(Account a, int instanceId)
 		{
 			return a.footballers.FirstOrDefault(f => (int)f["instance_id"] == instanceId);
+		}
+
+		/// <summary>
+		/// The master row of a footballer instance.
+		/// </summary>
+		JsonObject Row(JsonObject f)
+		{
+			return _footballerRows[(int)f["footballer_id"]];
+		}
+
+		/// <summary>
+		/// Takes that amount of a user key (coin, real_coin, key, ...); false, with nothing taken, when the account
+		/// holds less.
+		/// </summary>
+		static bool Pay(Account a, string key, int amount)
+		{
+			if ((int)a.user[key] < amount)
+			{
+				return false;
+			}
+			a.user[key] = (int)a.user[key] - amount;
+			return true;
 		}
 
 		JsonObject SelectedTeam(Account a)
@@ -767,21 +797,52 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// TrainPage: the outcome of training is a server rule, so the footballer comes back as it was.
+		/// TrainPage: as the page shows, the materials (resource_instance_id, none in a team) give exp_value x their
+		/// level and cost 100 x the footballer's level each; they are used up and the footballer levels by the exp
+		/// formula up to its max_level. level_up_info holds the footballer at each level the bar fills, then as it
+		/// ends (LevelUpPage).
 		/// </summary>
 		JsonNode TrainFootballer(Call c)
 		{
-			JsonObject f = FindFootballer(c.acct, c.Int("footballer_instance_id", -1));
-			if (f == null)
+			Account a = c.acct;
+			JsonObject f = FindFootballer(a, c.Int("footballer_instance_id", -1));
+			List<JsonObject> materials = c.Ids("resource_instance_id").Distinct().Select(id => FindFootballer(a, id)).ToList();
+			if (f == null || materials.Count == 0 || materials.Any(m => m == null || m == f || InAnyTeam(a, (int)m["instance_id"])))
 			{
-				return Error(kNotExist, "no such footballer");
+				return Error(kNotExist, "no such footballer or material");
 			}
-			return UserReply(c.acct, new JsonObject
+			if (!Pay(a, "coin", 100 * (int)f["level"] * materials.Count))
+			{
+				return Error(kNotEnough, "not enough coins");
+			}
+			JsonObject before = Clone(f);
+			int maxLevel = (int)Row(f)["max_level"];
+			int level = (int)f["level"];
+			int exp = (int)f["exp"] + materials.Sum(m => (int)Row(m)["exp_value"] * (int)m["level"]);
+			JsonArray levels = new JsonArray();
+			for (; level < maxLevel && exp >= ExpToNext(level); level++)
+			{
+				JsonObject full = Clone(f);
+				full["level"] = level;
+				full["exp"] = ExpToNext(level);
+				full["required_exp_to_next_lv"] = ExpToNext(level);
+				levels.Add(full);
+				exp -= ExpToNext(level);
+			}
+			f["level"] = level;
+			f["exp"] = level < maxLevel ? exp : 0;
+			f["required_exp_to_next_lv"] = ExpToNext(level);
+			levels.Add(Clone(f));
+			foreach (JsonObject m in materials)
+			{
+				a.footballers.Remove(m);
+			}
+			return UserReply(a, new JsonObject
 			{
 				["train_data"] = new JsonObject
 				{
-					["level_up_info"] = new JsonArray(),
-					["original_footballer_instance"] = Clone(f),
+					["level_up_info"] = levels,
+					["original_footballer_instance"] = before,
 					["footballer_instance"] = Clone(f),
 					["breakthroght"] = 0,
 					["success_level"] = 0,
@@ -792,7 +853,8 @@ namespace GameServer
 		/// <summary>
 		/// EvoDetailPage: the footballer becomes its master row's evolution_to (the tutorial's step 8 looks for the
 		/// evolved starter), a fresh level-1 record under the same instance id that keeps its lock and core, and
-		/// the materials sent (resource_instance_id) are used up. A row without evolution_to comes back as it was.
+		/// the materials sent (resource_instance_id) are used up, and the coins the page shows are paid (100 x
+		/// max_level x each evolution_resources amount). A row without evolution_to comes back as it was.
 		/// </summary>
 		JsonNode EvolveFootballer(Call c)
 		{
@@ -803,9 +865,15 @@ namespace GameServer
 				return Error(kNotExist, "no such footballer");
 			}
 			JsonObject after = f;
-			int to = (int)_footballerRows[(int)f["footballer_id"]]["evolution_to"];
+			JsonObject row = _footballerRows[(int)f["footballer_id"]];
+			int to = (int)row["evolution_to"];
 			if (to != 0 && _footballerRows.ContainsKey(to))
 			{
+				int coins = ((JsonObject)row["evolution_resources"]).Sum(r => 100 * (int)row["max_level"] * int.Parse((string)r.Value, CultureInfo.InvariantCulture));
+				if (!Pay(a, "coin", coins))
+				{
+					return Error(kNotEnough, "not enough coins");
+				}
 				after = NewFootballer(to, (int)f["instance_id"], a.id);
 				after["is_lock"] = Clone(f["is_lock"]);
 				after["core_instance_id"] = Clone(f["core_instance_id"]);
@@ -823,6 +891,87 @@ namespace GameServer
 			{
 				["evo_data"] = new JsonObject { ["original_footballer_instance"] = Clone(f), ["footballer_instance"] = Clone(after) },
 			});
+		}
+
+		/// <summary>
+		/// SuperTrainPage: the cost the page shows (super_train_cost_formula by the times trained) is paid and each
+		/// stat gets a signed roll within super_train_range, pending (super_train_data) until confirmed.
+		/// </summary>
+		JsonNode SuperTrain(Call c)
+		{
+			Account a = c.acct;
+			JsonObject f = FindFootballer(a, c.Int("footballer_instance_id", -1));
+			if (f == null || (int)f["trained_time"] >= (int)f["availabel_train_time"])
+			{
+				return Error(kNotExist, "no super training left");
+			}
+			JsonArray costs = (JsonArray)_master["formula_arr"]["super_train_cost_formula"];
+			if (!Pay(a, "coin", (int)costs[Math.Min((int)f["trained_time"], costs.Count - 1)]))
+			{
+				return Error(kNotEnough, "not enough coins");
+			}
+			int range = (int)_master["super_train_range"];
+			JsonObject roll = new JsonObject();
+			foreach (string s in Stats)
+			{
+				roll[s + "_train"] = _random.Next(-range, range + 1);
+			}
+			f["super_train_data"] = roll;
+			return UserReply(a);
+		}
+
+		/// <summary>
+		/// SuperTrainPage: the pending roll is added to the stats' _trained values and counts one training used.
+		/// </summary>
+		JsonNode ConfirmSuperTrain(Call c)
+		{
+			JsonObject f = FindFootballer(c.acct, c.Int("footballer_instance_id", -1));
+			if (f == null || f["super_train_data"] == null || (int)f["trained_time"] >= (int)f["availabel_train_time"])
+			{
+				return Error(kNotExist, "no pending super training");
+			}
+			foreach (string s in Stats)
+			{
+				f[s + "_trained"] = (int)f[s + "_trained"] + ((int?)f["super_train_data"][s + "_train"] ?? 0);
+			}
+			f.Remove("super_train_data");
+			f["trained_time"] = (int)f["trained_time"] + 1;
+			return UserReply(c.acct);
+		}
+
+		/// <summary>
+		/// CoreCombinePage: five parts (PARTS_A..E) are used up for the coins the page shows by their rarity, and make
+		/// a new core (master created_core) worn by nobody that adds what the parts add, each stat summed.
+		/// </summary>
+		JsonNode CreateCore(Call c)
+		{
+			Account a = c.acct;
+			List<JsonObject> parts = c.Ids("resource_instance_id").Distinct().Select(id => FindFootballer(a, id)).ToList();
+			if (parts.Count != 5 || parts.Any(p => p == null || !((string)Row(p)["display_position"]).StartsWith("PARTS_", StringComparison.Ordinal)))
+			{
+				return Error(kNotExist, "five parts are needed");
+			}
+			if (!Pay(a, "coin", parts.Sum(p => CorePartCoins[Math.Min((int)Row(p)["rarity"], 5)])))
+			{
+				return Error(kNotEnough, "not enough coins");
+			}
+			JsonObject core = Clone((JsonObject)_master["created_core"]);
+			core["instance_id"] = _nextInstanceId++;
+			core["footballer_instance_id"] = -1;
+			foreach (string s in Stats)
+			{
+				int sum = parts.Sum(p => Math.Max(0, (int)p[s] + (int)p[s + "_add"] + (int)p[s + "_core"] + (int)p[s + "_trained"]));
+				if (sum > 0)
+				{
+					core[s] = sum;
+				}
+			}
+			a.cores.Add(core);
+			foreach (JsonObject p in parts)
+			{
+				a.footballers.Remove(p);
+			}
+			return UserReply(a, new JsonObject { ["core_data"] = Clone(core) });
 		}
 
 		/// <summary>
@@ -1156,6 +1305,84 @@ namespace GameServer
 				["new_status"] = 0,
 			};
 			return UserReply(a, new JsonObject { ["mission"] = mission });
+		}
+
+		/// <summary>
+		/// event_quest_arr: the master event quests, each with unlock_remain_time, the seconds its unlock has left (-1
+		/// while locked).
+		/// </summary>
+		JsonArray EventQuestArray(Account a)
+		{
+			JsonArray list = new JsonArray();
+			foreach (JsonNode q in (JsonArray)_master["event_quest_arr"])
+			{
+				JsonObject e = (JsonObject)q.DeepClone();
+				long until;
+				e["unlock_remain_time"] = a.eventUnlocks.TryGetValue((int)q["id"], out until) && until > Now() ? until - Now() : -1;
+				list.Add(e);
+			}
+			return list;
+		}
+
+		/// <summary>
+		/// QuestPage: the event quest opens for the hours of the type sent (unlock_hours): "free" once
+		/// (user.free_unlock), keyN for N keys.
+		/// </summary>
+		JsonNode UnlockEventQuest(Call c)
+		{
+			Account a = c.acct;
+			string type = c.Str("type") ?? string.Empty;
+			JsonNode quest = ((JsonArray)_master["event_quest_arr"]).FirstOrDefault(q => (int)q["id"] == c.Int("quest_id", -1));
+			JsonNode hours = quest == null ? null : quest["unlock_hours"][type];
+			if (hours == null)
+			{
+				return Error(kNotExist, "no such event quest or unlock");
+			}
+			if (type == "free" ? !(bool)a.user["free_unlock"] : !Pay(a, "key", int.Parse(type.Substring(3), CultureInfo.InvariantCulture)))
+			{
+				return Error(kNotEnough, "no free unlock or not enough keys");
+			}
+			if (type == "free")
+			{
+				a.user["free_unlock"] = false;
+			}
+			a.eventUnlocks[(int)quest["id"]] = Now() + 3600 * (int)hours;
+			return UserReply(a);
+		}
+
+		#endregion
+
+		#region Shop
+
+		/// <summary>
+		/// GachaItem, GachaItem2: the row require[gacha_idx] (t the currency, a the price of g draws; a friend draw
+		/// sends no_of_draw) is paid, and that many footballers drawn at random from the gacha's pool join the
+		/// account; gacha_data holds them.
+		/// </summary>
+		JsonNode DrawGacha(Call c)
+		{
+			Account a = c.acct;
+			JsonNode gacha = ((JsonArray)_master["gacha_list"]).FirstOrDefault(g => (int)g["id"] == c.Int("gacha_id", -1));
+			int idx = c.Int("gacha_idx", -1);
+			if (gacha == null || idx < 0 || idx >= ((JsonArray)gacha["require"]).Count)
+			{
+				return Error(kNotExist, "no such gacha");
+			}
+			JsonNode row = gacha["require"][idx];
+			int draws = Math.Min(c.Int("no_of_draw", (int)row["g"]), 10);
+			if (draws < 1 || !Pay(a, GachaPayKeys[(int)row["t"]], (int)row["a"] * draws / (int)row["g"]))
+			{
+				return Error(kNotEnough, "not enough to pay the draw");
+			}
+			JsonArray pool = (JsonArray)gacha["pool"];
+			JsonArray drawn = new JsonArray();
+			for (int i = 0; i < draws; i++)
+			{
+				JsonObject f = NewFootballer((int)pool[_random.Next(pool.Count)], _nextInstanceId++, a.id);
+				a.footballers.Add(f);
+				drawn.Add(Clone(f));
+			}
+			return UserReply(a, new JsonObject { ["gacha_data"] = drawn });
 		}
 
 		#endregion
@@ -1507,6 +1734,8 @@ namespace GameServer
 			public readonly List<JsonObject> starters = new List<JsonObject>();
 			// Friend id -> when this account last sent them a gift (unix seconds).
 			public readonly Dictionary<int, long> giftSent = new Dictionary<int, long>();
+			// Event quest id -> when its unlock runs out (unix seconds).
+			public readonly Dictionary<int, long> eventUnlocks = new Dictionary<int, long>();
 		}
 
 		/// <summary>
