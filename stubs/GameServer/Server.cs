@@ -5,8 +5,8 @@
 // positions; the starter chosen at the end of the tutorial; friend requests and replies; a gift sent or claimed;
 // footballers sold or locked; the leader; a core equipped; a footballer evolved into its master row's
 // evolution_to; a linked sign-in token; a device transfer). It does not
-// rebuild the server's game rules: where a reply needs a result it cannot know (training, match
-// rewards, purchases, draws) it answers the state unchanged, or refuses when the caller cannot take that.
+// rebuild the server's game rules: where a reply needs a result it cannot know (match rewards,
+// purchases) it answers the state unchanged, or refuses when the caller cannot take that.
 // The small master data (skills, footballers, formulas, one quest, one gacha, ...) is MasterData.json beside it.
 using System;
 using System.Collections.Generic;
@@ -865,7 +865,7 @@ namespace GameServer
 				return Error(kNotExist, "no such footballer");
 			}
 			JsonObject after = f;
-			JsonObject row = _footballerRows[(int)f["footballer_id"]];
+			JsonObject row = Row(f);
 			int to = (int)row["evolution_to"];
 			if (to != 0 && _footballerRows.ContainsKey(to))
 			{
