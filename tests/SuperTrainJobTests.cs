@@ -2,11 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// The super-train job from the team page: the page of one footballer, a roll (footballer/superTrain) and its
-// confirm (footballer/superTrainConfirm), and back to the footballer's detail.
+// The super-train job from a footballer's detail (its super-train tab): the page of that footballer, a roll
+// (footballer/superTrain) and its confirm (footballer/superTrainConfirm), and back to the footballer's detail.
 public class SuperTrainJobTests
 {
 	const string Pages = "MainScene/SubPageContainer/";
@@ -50,14 +51,28 @@ public class SuperTrainJobTests
 		Assert.True(EngineHost.exceptions.Count == 0, string.Join("\n----\n", EngineHost.exceptions.Select(e => string.Join("\n", e.ToString().Split('\n').Take(8)))));
 	}
 
-	// Team, then its super-train button (wired in the scene to TeamPage.OnSuperTrainButtonClicked).
-	static SuperTrainPage OpenSuperTrainPage()
+	const string Detail = "Canvas/PopupFootballerDetail(Clone)";
+
+	// Team → View → the footballer's icon → Detail → the detail's super-train tab (its toggle, wired in the prefab
+	// to TabContainer.ToggleChanged) → its super-train button (wired to Popup.OnButtonClick).
+	static FootballerData OpenSuperTrainPage()
 	{
+		FootballerData trainee = User.GetAllFootballerData().First(f => f.availabelTrainedTime > f.superTrainedTime);
 		Play.Do("call MainScene MainScene.OnTeamBtnClicked");
 		Play.Do("wait 1.5");
-		Play.Do("call " + Pages + "TeamPage(Clone) TeamPage.OnSuperTrainButtonClicked");
+		Play.Do("call " + Pages + "TeamPage(Clone) TeamPage.OnBtnClicked " + Pages + "TeamPage(Clone)/VerticalLayoutLeftButtons/ButtonView");
 		Play.Do("wait 1.5");
-		return GameHost.Find(Page).GetComponent<SuperTrainPage>();
+		PointerEventData e = new PointerEventData(null);
+		trainee.GetIcon(false).OnPointerDown(e);
+		trainee.GetIcon(false).OnPointerClick(e);
+		Play.Do("wait 0.5");
+		Play.Do("call Canvas/PopupSelectMenu(Clone) Popup.OnButtonClick Canvas/PopupSelectMenu(Clone)/AnimationContent/ButtonContainer/ButtonDetail");
+		Play.Do("wait 0.5");
+		Play.Do("call " + Detail + "/AnimationContent/TabContainer TabContainer.ToggleChanged 3");
+		Play.Do("wait 1");
+		Play.Do("call " + Detail + " Popup.OnButtonClick " + Detail + "/AnimationContent/TabSuperTrain/ButtonSuperTrain");
+		Play.Do("wait 1.5");
+		return trainee;
 	}
 
 	static string Row(int row, string text)
@@ -65,21 +80,11 @@ public class SuperTrainJobTests
 		return Shown(Page + "/ImageBg/AbilityLayout/Ability" + row + "/" + text).text;
 	}
 
-	// The super-train page's footballer: handed on by the footballer detail's super-train tab (tab 3, where Back
-	// returns), a part src/ does not hold; nothing in src/ sets SuperTrainPage.footballerData.
-	static FootballerData Choose(SuperTrainPage page)
-	{
-		FootballerData trainee = User.GetAllFootballerData().First(f => f.availabelTrainedTime > f.superTrainedTime);
-		page.footballerData = trainee;
-		Play.Do("wait 0.5");
-		return trainee;
-	}
-
 	[Fact]
 	public void SuperTrainJobRollsConfirmsAndGoesBackToTheDetail()
 	{
 		Start();
-		FootballerData trainee = Choose(OpenSuperTrainPage());
+		FootballerData trainee = OpenSuperTrainPage();
 		// The starting account's pending roll: stamina +2, power -1; one use earned, none spent.
 		Assert.Equal("0/1", Shown(Page + "/_trainCountText").text);
 		Assert.Equal("1000", Shown(Page + "/_costText").text);
@@ -98,9 +103,8 @@ public class SuperTrainJobTests
 		// Back: the page leaves and the footballer's detail opens on its super-train tab.
 		Tap("ButtonBack");
 		Assert.Null(GameHost.Find(Page));
-		PopupFootballerDetail detail = GameHost.Find("Canvas/PopupFootballerDetail(Clone)").GetComponent<PopupFootballerDetail>();
-		Assert.Equal(3, detail.beginTabId);
-		Assert.Equal(trainee.instanceID, detail.footballerData.instanceID);
+		Assert.Equal(trainee.instanceID, GameHost.Find(Detail).GetComponent<PopupFootballerDetail>().footballerData.instanceID);
+		Assert.NotNull(GameHost.Find(Detail + "/AnimationContent/TabSuperTrain/ButtonSuperTrain"));
 		AssertNoExceptions();
 	}
 
@@ -108,7 +112,7 @@ public class SuperTrainJobTests
 	public void SuperTrainWithTooFewCoinsSendsNothingAndSaysSo()
 	{
 		Start();
-		Choose(OpenSuperTrainPage());
+		OpenSuperTrainPage();
 		User.coin = 999;
 		Tap("RandomBtn");
 		Assert.DoesNotContain(sent, s => s.Key == "footballer/superTrain");
