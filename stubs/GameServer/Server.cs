@@ -4,7 +4,7 @@
 // changes them only as a request itself says (a new account; a new name, emblem, kit or language; the team's
 // positions; the starter chosen at the end of the tutorial; friend requests and replies; a gift sent or claimed;
 // footballers sold or locked; the leader; a core equipped; a footballer evolved into its master row's
-// evolution_to; a linked sign-in token; a device transfer). It does not
+// evolution_to; a linked sign-in token; a device transfer; the day's login reward; a redeem code's gift). It does not
 // rebuild the server's game rules: where a reply needs a result it cannot know (training, match
 // rewards, purchases, draws) it answers the state unchanged, or refuses when the caller cannot take that.
 // The small master data (skills, footballers, formulas, one quest, one gacha, ...) is MasterData.json beside it.
@@ -31,6 +31,7 @@ namespace GameServer
 		const int kFriendListFull = -7;
 		const int kTargetFriendListFull = -8;
 		const int kGiftTooOften = -9;
+		const int kCodeUsed = -10;
 		// A refusal of this stand-in (a result it cannot know); callers only act on 0, negative codes show no retry.
 		const int kNotAvailable = -100;
 		// Positive: 9 = password invalid / account moved (the client wipes its prefs and goes to LandingScene).
@@ -177,7 +178,7 @@ namespace GameServer
 			Auth("core/create", c => Error(kNotAvailable, "core creation is not available here"));
 			Auth("core/equip", EquipCore);
 			Auth("payment/verifyReceipt", Unchanged);
-			Auth("redeem/redeemgift", c => Error(kNotAvailable, "no code can be redeemed here"));
+			Auth("redeem/redeemgift", RedeemCode);
 			Auth("friend/search", SearchFriend);
 			Auth("friend/request", RequestFriend);
 			Auth("friend/replyrequest", ReplyFriend);
@@ -261,6 +262,7 @@ namespace GameServer
 			{
 				data[key] = Clone(_master[key]);
 			}
+			data["login_reward"]["progress"] = a.loginRewardProgress;
 			data["daily_mission_arr"] = Clone(a.dailyMissions);
 			data["achievement_arr"] = Clone(a.achievements);
 			if (!a.tutorialDone)
@@ -544,7 +546,43 @@ namespace GameServer
 				return Error(kSessionInvalid, "invalid session");
 			}
 			a.lastLogin = Now();
-			return Ok(FullData(a));
+			JsonObject claimed = ClaimLoginReward(a);
+			JsonObject data = FullData(a);
+			if (claimed != null)
+			{
+				data["login_reward"]["claimed_reward_data"] = claimed;
+			}
+			return Ok(data);
+		}
+
+		/// <summary>
+		/// The first login of a day (UTC) claims the next day of login_reward.rewards: it is credited to the account
+		/// (an item to its count, a footballer as a new instance) and answered as claimed_reward_data, as
+		/// DailyLoginData reads it. Later logins that day, and those after the last day, claim and send none.
+		/// </summary>
+		JsonObject ClaimLoginReward(Account a)
+		{
+			JsonArray rewards = (JsonArray)_master["login_reward"]["rewards"];
+			if (a.loginRewardDay == Now() / 86400 || a.loginRewardProgress >= rewards.Count)
+			{
+				return null;
+			}
+			a.loginRewardDay = Now() / 86400;
+			JsonNode reward = rewards[a.loginRewardProgress++];
+			int id = (int)reward["i"];
+			JsonObject claimed = new JsonObject { ["id"] = id };
+			if ((int)reward["t"] == 1)
+			{
+				claimed = NewFootballer(id, _nextInstanceId++, a.id);
+				a.footballers.Add(Clone(claimed));
+			}
+			else
+			{
+				a.user[ItemKeys[id]] = (int)a.user[ItemKeys[id]] + (int)reward["a"];
+			}
+			claimed["claimed_reward_type"] = Clone(reward["t"]);
+			claimed["claimed_reward_amount"] = Clone(reward["a"]);
+			return claimed;
 		}
 
 		/// <summary>
@@ -1226,6 +1264,31 @@ namespace GameServer
 			return UserReply(c.acct, new JsonObject { ["achievement_arr"] = Clone(c.acct.achievements) });
 		}
 
+		/// <summary>
+		/// PopupRedeemCode: a code of redeem_codes puts its gift in the account's mail (reason 13, a redeem code),
+		/// once an account; -4 for a code not in the table, -10 for one this account has used.
+		/// </summary>
+		JsonNode RedeemCode(Call c)
+		{
+			string code = c.Str("redeem_code") ?? string.Empty;
+			JsonNode gift = ((JsonObject)_master["redeem_codes"])[code];
+			if (gift == null)
+			{
+				return Error(kNotExist, "no such code");
+			}
+			if (!c.acct.redeemedCodes.Add(code))
+			{
+				return Error(kCodeUsed, "code already used");
+			}
+			JsonObject g = (JsonObject)gift.DeepClone();
+			g["instance_id"] = _nextInstanceId++;
+			g["user_id"] = c.acct.id.ToString(CultureInfo.InvariantCulture);
+			g["claimed_at"] = 0;
+			g["reason"] = 13;
+			c.acct.gifts.Add(g);
+			return UserReply(c.acct);
+		}
+
 		Relation FindRelation(int x, int y)
 		{
 			return _relations.FirstOrDefault(r => (r.from == x && r.to == y) || (r.from == y && r.to == x));
@@ -1507,6 +1570,11 @@ namespace GameServer
 			public readonly List<JsonObject> starters = new List<JsonObject>();
 			// Friend id -> when this account last sent them a gift (unix seconds).
 			public readonly Dictionary<int, long> giftSent = new Dictionary<int, long>();
+			// The daily login reward: days claimed, and the day (unix days) of the last claim.
+			public int loginRewardProgress;
+			public long loginRewardDay;
+			// The redeem codes this account has used.
+			public readonly HashSet<string> redeemedCodes = new HashSet<string>();
 		}
 
 		/// <summary>
