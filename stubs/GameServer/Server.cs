@@ -7,7 +7,7 @@
 // on a match start and won back over time, a won mission's coins, exp and rewards (its next mission unlocked),
 // PvP points, continues, slots and stamina bought with an item or a real coin, the PvP shop, daily mission and
 // achievement rewards, a verified receipt's real coins, and the profile, team, friend, gift, sale, evolution
-// and core jobs as the request says. A job the account cannot pay for is refused with a negative code. It does
+// and core jobs as the request says, the day's login reward and a redeem code's gift. A job the account cannot pay for is refused with a negative code. It does
 // not rebuild the real server's finer rules.
 // The small master data (skills, footballers, formulas, one quest, one gacha, ...) is MasterData.json beside it.
 using System;
@@ -38,6 +38,8 @@ namespace GameServer
 		// The account lacks what the job costs (stamina, coins, an item, metal); a receipt that does not check out.
 		const int kLacking = -10;
 		const int kBadReceipt = -11;
+		// A redeem code this account has used already.
+		const int kCodeUsed = -10;
 		// A refusal of this stand-in (a result it cannot know); callers only act on 0, negative codes show no retry.
 		const int kNotAvailable = -100;
 		// Positive: 9 = password invalid / account moved (the client wipes its prefs and goes to LandingScene).
@@ -235,7 +237,7 @@ namespace GameServer
 			Auth("core/create", CreateCore);
 			Auth("core/equip", EquipCore);
 			Auth("payment/verifyReceipt", VerifyReceipt);
-			Auth("redeem/redeemgift", c => Error(kNotAvailable, "no code can be redeemed here"));
+			Auth("redeem/redeemgift", RedeemCode);
 			Auth("friend/search", SearchFriend);
 			Auth("friend/request", RequestFriend);
 			Auth("friend/replyrequest", ReplyFriend);
@@ -320,6 +322,7 @@ namespace GameServer
 			{
 				data[key] = Clone(_master[key]);
 			}
+			data["login_reward"]["progress"] = a.loginRewardProgress;
 			data["daily_mission_arr"] = Clone(a.dailyMissions);
 			data["achievement_arr"] = Clone(a.achievements);
 			if (!a.tutorialDone)
@@ -667,7 +670,43 @@ namespace GameServer
 			}
 			a.lastLogin = Now();
 			RecoverStamina(a);
-			return Ok(FullData(a));
+			JsonObject claimed = ClaimLoginReward(a);
+			JsonObject data = FullData(a);
+			if (claimed != null)
+			{
+				data["login_reward"]["claimed_reward_data"] = claimed;
+			}
+			return Ok(data);
+		}
+
+		/// <summary>
+		/// The first login of a day (UTC) claims the next day of login_reward.rewards: it is credited to the account
+		/// (an item to its count, a footballer as a new instance) and answered as claimed_reward_data, as
+		/// DailyLoginData reads it. Later logins that day, and those after the last day, claim and send none.
+		/// </summary>
+		JsonObject ClaimLoginReward(Account a)
+		{
+			JsonArray rewards = (JsonArray)_master["login_reward"]["rewards"];
+			if (a.loginRewardDay == Now() / 86400 || a.loginRewardProgress >= rewards.Count)
+			{
+				return null;
+			}
+			a.loginRewardDay = Now() / 86400;
+			JsonNode reward = rewards[a.loginRewardProgress++];
+			int id = (int)reward["i"];
+			JsonObject claimed = new JsonObject { ["id"] = id };
+			if ((int)reward["t"] == 1)
+			{
+				claimed = NewFootballer(id, _nextInstanceId++, a.id);
+				a.footballers.Add(Clone(claimed));
+			}
+			else
+			{
+				a.user[ItemKeys[id]] = (int)a.user[ItemKeys[id]] + (int)reward["a"];
+			}
+			claimed["claimed_reward_type"] = Clone(reward["t"]);
+			claimed["claimed_reward_amount"] = Clone(reward["a"]);
+			return claimed;
 		}
 
 		/// <summary>
@@ -1720,6 +1759,31 @@ namespace GameServer
 			return UserReply(c.acct, new JsonObject { ["achievement_arr"] = Clone(c.acct.achievements) });
 		}
 
+		/// <summary>
+		/// PopupRedeemCode: a code of redeem_codes puts its gift in the account's mail (reason 13, a redeem code),
+		/// once an account; -4 for a code not in the table, -10 for one this account has used.
+		/// </summary>
+		JsonNode RedeemCode(Call c)
+		{
+			string code = c.Str("redeem_code") ?? string.Empty;
+			JsonNode gift = ((JsonObject)_master["redeem_codes"])[code];
+			if (gift == null)
+			{
+				return Error(kNotExist, "no such code");
+			}
+			if (!c.acct.redeemedCodes.Add(code))
+			{
+				return Error(kCodeUsed, "code already used");
+			}
+			JsonObject g = (JsonObject)gift.DeepClone();
+			g["instance_id"] = _nextInstanceId++;
+			g["user_id"] = c.acct.id.ToString(CultureInfo.InvariantCulture);
+			g["claimed_at"] = 0;
+			g["reason"] = 13;
+			c.acct.gifts.Add(g);
+			return UserReply(c.acct);
+		}
+
 		Relation FindRelation(int x, int y)
 		{
 			return _relations.FirstOrDefault(r => (r.from == x && r.to == y) || (r.from == y && r.to == x));
@@ -2023,6 +2087,11 @@ namespace GameServer
 			public readonly HashSet<string> transactions = new HashSet<string>();
 			// Event quest id -> when its unlock runs out (unix seconds).
 			public readonly Dictionary<int, long> eventUnlocks = new Dictionary<int, long>();
+			// The daily login reward: days claimed, and the day (unix days) of the last claim.
+			public int loginRewardProgress;
+			public long loginRewardDay;
+			// The redeem codes this account has used.
+			public readonly HashSet<string> redeemedCodes = new HashSet<string>();
 		}
 
 		/// <summary>
