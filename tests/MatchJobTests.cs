@@ -228,6 +228,8 @@ public class MatchJobTests
 		Play.Do("wait 1");
 		List<string> calls = RecordCalls("daily_mission_id", "achievement_id");
 		GameData gd = Singleton<GameData>.Instance;
+		int friendPoints = gd.userData.friendPoint;
+		int coins = gd.userData.coin;
 		string page = Pages + "DailyMissionPage(Clone)";
 		// The new account's first listed daily mission is done (progress 1/1): its claim button is live.
 		DailyMissionItem daily = GameHost.Find(page + "/DailyContent/Scroll/VerticalLayout").GetComponentsInChildren<DailyMissionItem>().Single(d => d.dailyMissionData.id == 2);
@@ -248,7 +250,7 @@ public class MatchJobTests
 		Assert.Equal(new[] { 2 }, GameHost.Find(page + "/AchievementContent/CompleteScroll/VerticalLayout").GetComponentsInChildren<AchievementItem>(true).Select(a => a.achievementData.id));
 		Assert.Equal(new[] { 1 }, GameHost.Find(page + "/AchievementContent/CurrScroll/VerticalLayout").GetComponentsInChildren<AchievementItem>(true).Select(a => a.achievementData.id));
 		// Both rewards credited: 10 friend points and 500 coins.
-		Assert.Equal("110 10500", gd.userData.friendPoint + " " + gd.userData.coin);
+		Assert.Equal((friendPoints + 10) + " " + (coins + 500), gd.userData.friendPoint + " " + gd.userData.coin);
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
 	}
 

@@ -73,9 +73,7 @@ public class PopupJobTests
 	{
 		Play.ReturningPlayer();
 		List<KeyValuePair<string, Dictionary<string, string>>> calls = Play.RecordCalls();
-		// A locked event quest and a free unlock, as the server's event quest would give them; no keys.
-		GameData.Instance.userData.ReplaceAllEventQuestData(JSON.Parse("[{\"id\":1,\"title\":\"event_1\",\"banner_url\":\"http://publish.game.example/images/quest/event_1.png\",\"remain_time\":3600,\"unlock_remain_time\":-1,\"mission_arr\":[]}]"));
-		GameData.Instance.userData.numFreeLimitMissionKey = 1;
+		// The server's event quest is locked; the new account holds a free unlock and no keys.
 		Play.Do("call " + Pages + "HomePage(Clone) HomePage.OnBtnClicked " + Pages + "HomePage(Clone)/BtnMatch");
 		Play.Do("wait 1");
 		Play.Do("call " + Pages + "MatchPage(Clone) MatchPage.OnBtnClicked " + Pages + "MatchPage(Clone)/BtnContainer/BtnEvent");
@@ -92,6 +90,7 @@ public class PopupJobTests
 		Answer("PopupUnlockEventMission", "ButtonContainer/ButtonFree");
 		Assert.Equal("1", Play.Sent(calls, "eventMission/unlock")["quest_id"]);
 		Assert.Equal("free", Play.Sent(calls, "eventMission/unlock")["type"]);
+		Assert.InRange(GameData.Instance.userData.GetAllEventQuestData()[0].unlockTimeRemaining, 3590f, 3600f);
 		AssertNoExceptions();
 	}
 
