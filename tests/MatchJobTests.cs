@@ -115,9 +115,10 @@ public class MatchJobTests
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
 		MatchHost.TapThroughPreMatch();
 		Assert.Equal("MatchScene", Play.Scene);
-		// Open: on the scene's first frame MatchInfo.Start has put every footballer at the origin (UpdateModel)
-		// and the kick-off places them a frame later; the opponents' Decision of that frame finds no opponent
-		// farther than 1 unit (FootballerBase.cs:1934). Only those are let through here.
+		// The game's own, in Unity's order too (every Start of the scene before its first Update): MatchInfo.Start
+		// puts every footballer at the origin (UpdateModel) and the kick-off places them a frame later; meanwhile the
+		// first to decide takes the ball and the other side's guards find no opponent farther than 1 unit
+		// (FootballerBase.cs:1934). Only those are let through here.
 		Assert.All(EngineHost.exceptions, e => Assert.Contains("FootballerBase.Decision", e.StackTrace));
 		EngineHost.exceptions.Clear();
 		MatchInfo matchInfo = UnityEngine.Object.FindObjectOfType<MatchInfo>();
