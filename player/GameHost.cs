@@ -19,6 +19,12 @@ public static class GameHost
 	public static void Setup()
 	{
 		EngineHost.Reset();
+		// UNITY_RANDOM_SEED: the same draws on every start (a session replayed from a command file).
+		int seed;
+		if (int.TryParse(Environment.GetEnvironmentVariable("UNITY_RANDOM_SEED"), out seed))
+		{
+			UnityEngine.Random.InitState(seed);
+		}
 		server = new GameServer.Server();
 		WWW.apiHandler = server.Handle;
 		EngineHost.RegisterScene("DownloadContentScene", typeof(DownloadContentScene));
@@ -74,7 +80,7 @@ public static class GameHost
 			case "":
 				return "";
 			default:
-				return "unknown command: " + parts[0];
+				return "unknown command: " + parts[0] + "\n";
 		}
 	}
 

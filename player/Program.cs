@@ -28,10 +28,18 @@ public static class Program
 		return 0;
 	}
 
-	/// <summary>Prints the scene that is loaded and the errors the game's code threw since the last command.</summary>
+	/// <summary>
+	/// Prints the scene that is loaded, the match's message clips that ended (kick-off, goal, half time, ...) and the
+	/// errors the game's code threw since the last command.
+	/// </summary>
 	static void Report()
 	{
 		Console.WriteLine("[scene " + Application.loadedLevelName + "]");
+		foreach (string clip in MatchScenes.ended)
+		{
+			Console.WriteLine("message clip ended: " + clip);
+		}
+		MatchScenes.ended.Clear();
 		foreach (Exception e in EngineHost.exceptions)
 		{
 			Console.WriteLine("exception: " + e.GetType().Name + ": " + e.Message);
