@@ -52,12 +52,13 @@ public static class GameHost
 		switch (parts[0])
 		{
 			case "tap":
-				string refused = Refused(Require(rest));
+				GameObject tapped = Require(rest);
+				string refused = Refused(tapped);
 				if (refused != null)
 				{
 					return refused;
 				}
-				Tap(Require(rest));
+				Tap(tapped);
 				EngineHost.Step();
 				return "";
 			case "drag":
@@ -90,9 +91,9 @@ public static class GameHost
 	/// </summary>
 	static void Tap(GameObject go)
 	{
-		if (go.GetComponents<Button>().Length > 0)
+		if (ButtonOf(go) != null)
 		{
-			go.GetComponents<Button>()[0].onClick.Invoke();
+			ButtonOf(go).onClick.Invoke();
 			return;
 		}
 		PointerEventData data = new PointerEventData(EventSystem.current);
@@ -111,13 +112,20 @@ public static class GameHost
 		}
 	}
 
+	/// <summary>The object's Button (a lookup that makes none on the spot), or null.</summary>
+	static Button ButtonOf(GameObject go)
+	{
+		Button[] buttons = go.GetComponents<Button>();
+		return buttons.Length > 0 ? buttons[0] : null;
+	}
+
 	/// <summary>
 	/// Unity's input sends nothing to a Button that is not active or not interactable: what a tap on it says, or
 	/// null when it takes the tap.
 	/// </summary>
 	static string Refused(GameObject go)
 	{
-		Button button = go.GetComponents<Button>().Length > 0 ? go.GetComponents<Button>()[0] : null;
+		Button button = ButtonOf(go);
 		if (button == null || (button.IsActive() && button.IsInteractable()))
 		{
 			return null;
@@ -324,7 +332,7 @@ public static class GameHost
 		{
 			sb.Append(": \"").Append(text.text.Replace("\n", "\\n")).Append('"');
 		}
-		Button button = t.GetComponents<Button>().Length > 0 ? t.GetComponents<Button>()[0] : null;
+		Button button = ButtonOf(t.gameObject);
 		if (button != null && !button.IsInteractable())
 		{
 			sb.Append(" (not interactable)");

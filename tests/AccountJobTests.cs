@@ -138,7 +138,7 @@ public class AccountJobTests
 			TutorialMatch tutorial = Object.FindObjectOfType<TutorialMatch>();
 			if (Time.timeScale == 0f && tutorial != null)
 			{
-				string panel = PathOf(tutorial.transform);
+				string panel = Play.PathOf(tutorial.transform);
 				if (GameHost.Find(panel + "/TalkingPanel") != null)
 				{
 					Play.Do("call " + panel + " TutorialMatch.TutorialNext");
@@ -171,16 +171,6 @@ public class AccountJobTests
 			}
 		}
 		return string.Join(" ", MatchScenes.ended);
-	}
-
-	static string PathOf(Transform t)
-	{
-		string path = t.name;
-		for (Transform p = t.parent; p != null; p = p.parent)
-		{
-			path = p.name + "/" + path;
-		}
-		return path;
 	}
 
 	[Fact]

@@ -194,7 +194,7 @@ public class MatchJobTests
 	static PvpMatchItem StartPvpAgainstTheFirstListed()
 	{
 		PvpMatchItem item = GameHost.Find(Pages + "PvpMatchPage(Clone)/PvpMatchBg/PvpMatchContainer/MatchPlayerScroll/VerticalLayout").GetComponentsInChildren<PvpMatchItem>()[0];
-		Play.Do("call " + PathOf(item) + " PvpMatchItem.ButtonClick");
+		Play.Do("call " + Play.PathOf(item) + " PvpMatchItem.ButtonClick");
 		Play.Do("wait 2");
 		return item;
 	}
@@ -235,7 +235,7 @@ public class MatchJobTests
 		// The new account's first listed daily mission is done (progress 1/1): its claim button is live.
 		DailyMissionItem daily = GameHost.Find(page + "/DailyContent/Scroll/VerticalLayout").GetComponentsInChildren<DailyMissionItem>().Single(d => d.dailyMissionData.id == 2);
 		Assert.True(daily.transform.Find("ButtonGet").GetComponent<UnityEngine.UI.Button>().interactable);
-		Play.Do("call " + PathOf(daily) + " DailyMissionItem.OnBtnClicked " + PathOf(daily) + "/ButtonGet");
+		Play.Do("call " + Play.PathOf(daily) + " DailyMissionItem.OnBtnClicked " + Play.PathOf(daily) + "/ButtonGet");
 		Play.Do("wait 1");
 		Assert.Equal("X 10", GameHost.Find("Canvas/PopupDailyMissionReward(Clone)/AnimationContent/VerticalLayout/RewardLayout(Clone)/TextAmount").GetComponent<UnityEngine.UI.Text>().text);
 		Assert.Equal(new[] { 1 }, GameHost.Find(page + "/DailyContent/Scroll/VerticalLayout").GetComponentsInChildren<DailyMissionItem>().Select(d => d.dailyMissionData.id));
@@ -244,7 +244,7 @@ public class MatchJobTests
 		Play.Do("call " + page + " DailyMissionPage.OnBtnClicked " + page + "/Title/ButtonAchievement");
 		Play.Do("wait 1");
 		AchievementItem achievement = GameHost.Find(page + "/AchievementContent/CurrScroll/VerticalLayout").GetComponentsInChildren<AchievementItem>().Single(a => a.achievementData.id == 2);
-		Play.Do("call " + PathOf(achievement) + " AchievementItem.GetReward");
+		Play.Do("call " + Play.PathOf(achievement) + " AchievementItem.GetReward");
 		Play.Do("wait 1");
 		Assert.Equal(new[] { "user/getDailyMissionReward 2", "user/getachievementreward 2" }, calls);
 		Assert.Equal(new[] { 2 }, gd.listCompleteAchievement.Select(a => a.id));
@@ -253,15 +253,5 @@ public class MatchJobTests
 		// Both rewards credited: 10 friend points and 500 coins.
 		Assert.Equal((friendPoints + 10) + " " + (coins + 500), gd.userData.friendPoint + " " + gd.userData.coin);
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
-	}
-
-	static string PathOf(Component c)
-	{
-		string path = c.name;
-		for (Transform t = c.transform.parent; t != null; t = t.parent)
-		{
-			path = t.name + "/" + path;
-		}
-		return path;
 	}
 }

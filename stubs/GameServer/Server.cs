@@ -40,7 +40,8 @@ namespace GameServer
 		const int kBadReceipt = -11;
 		// A redeem code this account has used already.
 		const int kCodeUsed = -10;
-		// A refusal of this stand-in (a result it cannot know); callers only act on 0, negative codes show no retry.
+		// A request that names what the account does not have (a mission, team, starter, friend gift); callers only act
+		// on 0, negative codes show no retry.
 		const int kNotAvailable = -100;
 		// Positive: 9 = password invalid / account moved (the client wipes its prefs and goes to LandingScene).
 		const int kSessionInvalid = 9;
