@@ -216,7 +216,8 @@ public static class GameHost
 		}
 		object[] values = literal == null ? new object[0] : new[] { Convert(literal, method.GetParameters()[0].ParameterType) };
 		// A page's button listener, called with the button, runs only when the button takes the tap.
-		string refused = values.Length == 1 && values[0] is GameObject && methodName.StartsWith("OnB") ? Refused((GameObject)values[0]) : null;
+		GameObject pressed = values.Length == 1 && methodName.StartsWith("OnB") ? (values[0] as GameObject ?? (values[0] is Component ? ((Component)values[0]).gameObject : null)) : null;
+		string refused = pressed != null ? Refused(pressed) : null;
 		if (refused != null)
 		{
 			return refused;
@@ -293,7 +294,8 @@ public static class GameHost
 		}
 		string[] names = path.Split(new[] { '/' }, 2);
 		GameObject root = Find(names[0]);
-		if (root == null || names.Length < 2)
+		// List entries ("name#n") are never made on the spot.
+		if (root == null || names.Length < 2 || path.Contains("#"))
 		{
 			throw new ArgumentException("no active object at " + path);
 		}

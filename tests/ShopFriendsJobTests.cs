@@ -254,12 +254,14 @@ public class ShopFriendsJobTests
 		Press(Friend, "FriendPage", "ButtonAdd");
 		// -4: nobody has that id.
 		Play.Do("type " + AddFriend + "/Popup/InputField 99999");
+		Play.Do("call " + AddFriend + " AddFriendPage.OnEndEdit 99999");
 		Press(AddFriend, "AddFriendPage", "Popup/ButtonContainer/ButtonConfirm");
 		Assert.Equal("idDontExist", PopupTitle("PopupConfirm"));
 		Answer("PopupConfirm", "ButtonOk");
 
 		// The built-in Guest account: its detail, then the request.
 		Play.Do("type " + AddFriend + "/Popup/InputField 10000");
+		Play.Do("call " + AddFriend + " AddFriendPage.OnEndEdit 10000");
 		Press(AddFriend, "AddFriendPage", "Popup/ButtonContainer/ButtonConfirm");
 		Assert.Equal("Guest", GameHost.Find("Canvas/PopupFriendDetail(Clone)/AnimationContent/TextUserName").GetComponent<Text>().text);
 		Answer("PopupFriendDetail", "ButtonYes");
@@ -270,6 +272,7 @@ public class ShopFriendsJobTests
 
 		// -3: a request is already out to Guest.
 		Play.Do("type " + AddFriend + "/Popup/InputField 10000");
+		Play.Do("call " + AddFriend + " AddFriendPage.OnEndEdit 10000");
 		Press(AddFriend, "AddFriendPage", "Popup/ButtonContainer/ButtonConfirm");
 		Assert.Equal("alreadySendRequest", PopupTitle("PopupConfirm"));
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());

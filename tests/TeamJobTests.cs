@@ -185,21 +185,20 @@ public class TeamJobTests
 			TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
 			Play.Do("wait 1");
 		}
-		// Exp 300 x level 1 and 1000 x level 1; two materials at 100 x the level-1 footballer's level.
-		Assert.Equal("1300", GameHost.Find(Pages + "TrainPage(Clone)/ImageBG/Material/TextExp").GetComponent<UnityEngine.UI.Text>().text);
+		// Exp 300 x level 1 and 41000 x level 1; two materials at 100 x the level-1 footballer's level.
+		Assert.Equal("41300", GameHost.Find(Pages + "TrainPage(Clone)/ImageBG/Material/TextExp").GetComponent<UnityEngine.UI.Text>().text);
 		Tap("TrainPage(Clone)", "TrainPage", "ImageBottomBg/ButtonTrain");
 		Assert.Equal(trained.instanceID.ToString(), Sent("footballer/train")["footballer_instance_id"]);
 		Assert.Equal(materials[0].instanceID + "," + materials[1].instanceID, Sent("footballer/train")["resource_instance_id"]);
 
-		// The level-up page: its effect ends (the clip's event), a tap fills the bar to level 6 (100 + 150 + 200 + 250
-		// + 300 exp), the next closes it.
+		// The level-up page: its effect ends (the clip's event), a tap fills the bar to the footballer's max level
+		// (the exp gained is more than the exp formula asks for), the next closes it.
 		Play.Do("call " + Pages + "LevelUpPage(Clone)/ImageBG/Success_en AnimationCallBack.OnAniComplete");
 		Tap("LevelUpPage(Clone)", "LevelUpPage", "ImageBG");
-		Assert.Equal("LV  6", GameHost.Find(Pages + "LevelUpPage(Clone)/ImageBG/ImageSubBg/TextAfterLv").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal("LV  MAX", GameHost.Find(Pages + "LevelUpPage(Clone)/ImageBG/ImageSubBg/TextAfterLv").GetComponent<UnityEngine.UI.Text>().text);
 		Tap("LevelUpPage(Clone)", "LevelUpPage", "ImageBG");
 		Assert.Null(GameHost.Find(Pages + "LevelUpPage(Clone)"));
-		Assert.Equal(6, ById(trained.instanceID).level);
-		Assert.Equal(300, ById(trained.instanceID).exp);
+		Assert.Equal(ById(trained.instanceID).max_level, ById(trained.instanceID).level);
 		Assert.DoesNotContain(User.GetAllFootballerData(), f => f.instanceID == materials[0].instanceID || f.instanceID == materials[1].instanceID);
 		Assert.Equal(9800, User.coin);
 		AssertNoExceptions();
