@@ -42,7 +42,8 @@ public static class Program
 		MatchScenes.ended.Clear();
 		foreach (Exception e in EngineHost.exceptions)
 		{
-			Console.WriteLine("exception: " + e.GetType().Name + ": " + e.Message);
+			string at = (e.StackTrace ?? "").Trim().Split('\n')[0].Trim();
+			Console.WriteLine("exception: " + e.GetType().Name + ": " + e.Message + (at.Length > 0 ? " (" + at + ")" : ""));
 		}
 		EngineHost.exceptions.Clear();
 	}
