@@ -288,15 +288,15 @@ public class TeamJobTests
 			TapPopup("PopupParts", "ButtonYes");
 			Play.Do("wait 1");
 		}
-		// Five parts of rarity 2 at 2000 coins each; part A adds 3 power.
-		Assert.Equal("10000", GameHost.Find(Pages + "CoreCombinePage(Clone)/ImageBG/CoinLayout/TextCoin").GetComponent<UnityEngine.UI.Text>().text);
+		// Five parts of rarity 1 at 1000 coins each; part A adds 3 power.
+		Assert.Equal("5000", GameHost.Find(Pages + "CoreCombinePage(Clone)/ImageBG/CoinLayout/TextCoin").GetComponent<UnityEngine.UI.Text>().text);
 		Assert.Equal("+3", GameHost.Find(Pages + "CoreCombinePage(Clone)/ImageBG/GridLayout/AbilityLayout/TextPower").GetComponent<UnityEngine.UI.Text>().text);
 		int parts = User.GetAllFootballerData().Count;
 		Tap("CoreCombinePage(Clone)", "CoreCombinePage", "ImageBG/ButtonContainer/ButtonCombine");
 		Assert.Equal(5, Sent("core/create")["resource_instance_id"].Split(',').Length);
 		Assert.NotNull(GameHost.Find(Pages + "CoreCreatePage(Clone)"));
 		Assert.Equal(parts - 5, User.GetAllFootballerData().Count);
-		Assert.Equal(0, User.coin);
+		Assert.Equal(5000, User.coin);
 		CoreData made = User.GetNotEquipCoreData().Last();
 		Assert.Equal(new Dictionary<string, int> { { "sta", 2 }, { "pow", 3 }, { "sht", 3 }, { "blk", 2 }, { "spd", 2 } }, made.dictCoreDeatil);
 		AssertNoExceptions();

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// The later tutorial steps (6 to 14: train, evolve, the footballer detail, equip a core, super train, the end),
+// The later tutorial steps (6 to 14: train, evolve, the footballer detail, make and equip a core, super train, the end),
 // each driven from a device that resumes at its saved step. The matches between them (steps 9 and 12) are not
 // played here.
 public class TutorialJobTests
@@ -125,6 +125,15 @@ public class TutorialJobTests
 		EngineHost.Run(0.5f);
 	}
 
+	// Taps the coach's panel while it talks.
+	static void Talk(string panel)
+	{
+		for (int i = 0; i < 12 && GameHost.Find("Canvas/" + panel + "(Clone)/TalkingPanel") != null; i++)
+		{
+			Next(panel);
+		}
+	}
+
 	static void Menu(string button)
 	{
 		Play.Do("call MainScene MainScene.On" + button + "BtnClicked");
@@ -202,6 +211,37 @@ public class TutorialJobTests
 		Play.Do("call " + second + " MissionListItem.OnClick");
 		EngineHost.Run(1f);
 		Assert.NotNull(GameHost.Find(Pages + "PrematchSelectFriendPage(Clone)"));
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TutorialCoreCombineStepMakesACoreFromItsFiveParts()
+	{
+		// Step 10 follows the second mission's win in the same session: PostMatchScene saves it and loads Main (a
+		// restart would pass it by, as the account holds cores).
+		ResumeAt(9);
+		PlayerPrefs.SetInt("TUTORIAL_STEP", 10);
+		Singleton<LoadLevelManager>.Instance.LoadLevel("Main", true);
+		EngineHost.Run(3f);
+		Talk("TutorialCoreCombine");
+		Menu("Team");
+		Tap("TeamPage(Clone)", "TeamPage", "VerticalLayoutLeftButtons/ButtonCore");
+		Tap("TeamCorePage(Clone)", "TeamCorePage", "ButtonCoreCombine");
+		Talk("TutorialCoreCombine");
+		int cores = ServerUser()["core_arr"].Count;
+		// The slots open one at a time, B, A, C, E, D, and the part list holds that slot's part.
+		foreach (char slot in "BACED")
+		{
+			Tap("CoreCombinePage(Clone)", "CoreCombinePage", "ImageBG/ButtonContainer/ButtonParts" + slot);
+			Play.Do("tap " + Pages + "PartsSelectPage(Clone)/Scroll/GridLayout/IconBase(Clone)");
+			EngineHost.Run(0.5f);
+			TapPopup("PopupParts", "ButtonYes");
+			Talk("TutorialCoreCombine");
+		}
+		// The five parts cost less than the coins the tutorial leaves, so Combine takes the tap.
+		Tap("CoreCombinePage(Clone)", "CoreCombinePage", "ImageBG/ButtonContainer/ButtonCombine");
+		Assert.Equal(11, SavedStep);
+		Assert.Equal(cores + 1, ServerUser()["core_arr"].Count);
 		AssertNoExceptions();
 	}
 
