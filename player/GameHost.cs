@@ -37,9 +37,11 @@ public static class GameHost
 		EngineHost.RegisterScene("PreMatchScene", typeof(PreMatchScene));
 		// MatchInfo sets the teams up (Start) before MatchScene reads them.
 		EngineHost.RegisterScene("MatchScene", typeof(MatchInfo), typeof(MatchScene));
+		EffectClips.Register();
 		MatchScenes.Register();
 		EngineHost.RegisterScene("PostMatchScene", typeof(PostMatchScene));
 		EngineHost.RegisterScene("LuckyDrawScene", typeof(GachaScene));
+		LuckyDrawScenes.Register();
 		Application.LoadLevel("DownloadContentScene");
 		EngineHost.Step();
 	}
@@ -215,9 +217,9 @@ public static class GameHost
 			throw new ArgumentException("no " + methodName + " on " + typeName);
 		}
 		object[] values = literal == null ? new object[0] : new[] { Convert(literal, method.GetParameters()[0].ParameterType) };
-		// A page's button listener, called with the button, runs only when the button takes the tap.
-		GameObject pressed = values.Length == 1 && methodName.StartsWith("OnB") ? (values[0] as GameObject ?? (values[0] is Component ? ((Component)values[0]).gameObject : null)) : null;
-		string refused = pressed != null ? Refused(pressed) : null;
+		// A listener handed a Button runs only when the button takes the tap.
+		Button pressed = values.Length == 1 ? values[0] as Button : null;
+		string refused = pressed != null ? Refused(pressed.gameObject) : null;
 		if (refused != null)
 		{
 			return refused;
@@ -236,13 +238,6 @@ public static class GameHost
 		if (typeof(Component).IsAssignableFrom(type))
 		{
 			return Require(literal).GetComponent(type);
-		}
-		if (type == typeof(AnimationEvent))
-		{
-			// An animation event hands its method an AnimationEvent carrying the event's string.
-			AnimationEvent e = new AnimationEvent();
-			e.stringParameter = literal;
-			return e;
 		}
 		if (type.IsEnum)
 		{

@@ -5,26 +5,21 @@ using UnityEngine;
 
 // Stands for what the match scene file holds (scene files are not written): the objects that the game's code
 // finds by name and cannot make on the spot, the footballers (their component type is a subclass that a lookup
-// of the base type cannot guess) and the references between scene objects; and for the message clips of
-// MatchScene/CanvasFG, whose end event the host sends on its frames as the clips would.
+// of the base type cannot guess) and the references between scene objects. The message clips of
+// MatchScene/CanvasFG end as every effect clip does (EffectClips).
 
 /// <summary>
-/// The match scene's contents and its message clips, registered by GameHost.Setup.
+/// The match scene's contents, registered by GameHost.Setup.
 /// </summary>
 public static class MatchScenes
 {
-	static readonly string[] Clips = { "KickOff", "goal3_ani", "goal_ani", "Foul", "Half", "End" };
-	static readonly Dictionary<string, float> shownSince = new Dictionary<string, float>();
 	/// <summary>The message clips ended, "clip@match time", in order (the start prints them).</summary>
 	public static readonly List<string> ended = new List<string>();
 
 	public static void Register()
 	{
 		EngineHost.RegisterSceneBuilder("MatchScene", BuildMatchScene);
-		shownSince.Clear();
 		ended.Clear();
-		EngineHost.onFrame -= EndClips;
-		EngineHost.onFrame += EndClips;
 		EngineHost.onFrame -= BallTriggers;
 		EngineHost.onFrame += BallTriggers;
 		FootballerClips.Start();
@@ -82,37 +77,6 @@ public static class MatchScenes
 		foreach (System.Reflection.FieldInfo f in typeof(ChargePowBarEffect).GetFields().Where(f => f.FieldType == typeof(Sprite)))
 		{
 			f.SetValue(meter, new Sprite());
-		}
-	}
-
-	/// <summary>
-	/// The message clips (kick-off, goal, foul, half time, end) play on unscaled time: one that has shown for a
-	/// second ends with its animation event (AnimationCallBack.OnAniComplete), as its clip would send it.
-	/// </summary>
-	static void EndClips()
-	{
-		if (Application.loadedLevelName != "MatchScene")
-		{
-			shownSince.Clear();
-			return;
-		}
-		foreach (string clip in Clips)
-		{
-			GameObject go = GameHost.Find("MatchScene/CanvasFG/" + clip);
-			if (go == null)
-			{
-				shownSince.Remove(clip);
-			}
-			else if (!shownSince.ContainsKey(clip))
-			{
-				shownSince[clip] = Time.unscaledTime;
-			}
-			else if (Time.unscaledTime - shownSince[clip] >= 1f)
-			{
-				shownSince.Remove(clip);
-				ended.Add(clip + "@" + GameObject.Find("TextTime").GetComponent<UnityEngine.UI.Text>().text);
-				go.GetComponent<AnimationCallBack>().OnAniComplete();
-			}
 		}
 	}
 

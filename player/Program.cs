@@ -29,8 +29,8 @@ public static class Program
 	}
 
 	/// <summary>
-	/// Prints the scene that is loaded, the match's message clips that ended (kick-off, goal, half time, ...) and the
-	/// errors the game's code threw since the last command.
+	/// Prints the scene that is loaded, the match's message clips that ended (kick-off, goal, half time, ...), the
+	/// other animation events the host sent and the errors the game's code threw since the last command.
 	/// </summary>
 	static void Report()
 	{
@@ -40,6 +40,11 @@ public static class Program
 			Console.WriteLine("message clip ended: " + clip);
 		}
 		MatchScenes.ended.Clear();
+		foreach (string sent in EffectClips.sent)
+		{
+			Console.WriteLine("animation event: " + sent);
+		}
+		EffectClips.sent.Clear();
 		foreach (Exception e in EngineHost.exceptions)
 		{
 			string at = (e.StackTrace ?? "").Trim().Split('\n')[0].Trim();

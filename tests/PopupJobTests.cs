@@ -91,6 +91,11 @@ public class PopupJobTests
 		Assert.Equal("1", Play.Sent(calls, "eventMission/unlock")["quest_id"]);
 		Assert.Equal("free", Play.Sent(calls, "eventMission/unlock")["type"]);
 		Assert.InRange(GameData.Instance.userData.GetAllEventQuestData()[0].unlockTimeRemaining, 3590f, 3600f);
+		// The lock's unlock clip ends (its "End" event, sent by the start): the quest can be entered.
+		Assert.False(GameHost.Find(item + "/ButtonEnter").GetComponent<Button>().interactable);
+		Play.Do("wait 1");
+		Assert.Null(GameHost.Find(item + "/LockAnimation"));
+		Assert.True(GameHost.Find(item + "/ButtonEnter").GetComponent<Button>().interactable);
 		AssertNoExceptions();
 	}
 

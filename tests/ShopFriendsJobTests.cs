@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SimpleJSON;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
@@ -172,18 +171,15 @@ public class ShopFriendsJobTests
 		Assert.Equal(1000, GameData.Instance.userData.coin);
 		Assert.Equal(10, GameHost.Find("GridLayout").transform.childCount);
 
-		// The box animation's event, then the swipe that opens it.
-		Play.Do("call boxbg_field GachaAnimationCallback.ReadyForDraw");
+		// The box's clip drops it and holds the time (its event, sent by the start); two swipes open it.
+		Play.Do("wait 2");
 		Assert.Equal(0f, Time.timeScale);
-		GachaScene scene = GameHost.Find("GachaScene").GetComponent<GachaScene>();
-		scene.OnPanelDrag(new PointerEventData(null) { delta = new Vector2(40, 0) });
-		scene.OnPanelDrag(new PointerEventData(null) { delta = new Vector2(40, 0) });
+		Play.Do("drag PanelDrag 40 0");
+		Play.Do("drag PanelDrag 40 0");
 		Assert.Equal(1f, Time.timeScale);
 
 		// The first footballer's run ends in its detail.
-		Play.Do("call model GachaAnimationCallback.OnFootballerAnimationStartRun");
-		Play.Do("call model GachaAnimationCallback.OnFootballerAnimationComplete");
-		Play.Do("wait 1");
+		Play.Do("wait 3");
 		Assert.Equal(drawn[0].name, GameHost.Find("Canvas/PopupFootballerDetail(Clone)/AnimationContent/TextName").GetComponent<Text>().text);
 		// Closing the detail brings on the next footballer, whose run may be skipped to the result page.
 		Answer("PopupFootballerDetail", "ButtonClose");

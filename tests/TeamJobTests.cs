@@ -191,9 +191,9 @@ public class TeamJobTests
 		Assert.Equal(trained.instanceID.ToString(), Sent("footballer/train")["footballer_instance_id"]);
 		Assert.Equal(materials[0].instanceID + "," + materials[1].instanceID, Sent("footballer/train")["resource_instance_id"]);
 
-		// The level-up page: its effect ends (the clip's event), a tap fills the bar to the footballer's max level
-		// (the exp gained is more than the exp formula asks for), the next closes it.
-		Play.Do("call " + Pages + "LevelUpPage(Clone)/ImageBG/Success_en AnimationCallBack.OnAniComplete");
+		// The level-up page: its effect ends (the clip's event, sent by the start), a tap fills the bar to the
+		// footballer's max level (the exp gained is more than the exp formula asks for), the next closes it.
+		Play.Do("wait 1");
 		Tap("LevelUpPage(Clone)", "LevelUpPage", "ImageBG");
 		Assert.Equal("LV  MAX", GameHost.Find(Pages + "LevelUpPage(Clone)/ImageBG/ImageSubBg/TextAfterLv").GetComponent<UnityEngine.UI.Text>().text);
 		Tap("LevelUpPage(Clone)", "LevelUpPage", "ImageBG");

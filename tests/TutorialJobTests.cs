@@ -162,9 +162,9 @@ public class TutorialJobTests
 		Tap("TrainPage(Clone)", "TrainPage", "ImageBottomBg/ButtonTrain");
 		Assert.Null(GameHost.Find("Canvas/TutorialTrain(Clone)"));
 		Assert.Equal(7, SavedStep);
-		// The level-up page's effect ends (its clip's event), a tap fills the bar to the level reached, the next
-		// closes it, and the evolution panel opens.
-		Play.Do("call " + Pages + "LevelUpPage(Clone)/ImageBG/Success_en AnimationCallBack.OnAniComplete");
+		// The level-up page's effect ends (its clip's event, sent by the start), a tap fills the bar to the level
+		// reached, the next closes it, and the evolution panel opens.
+		Play.Do("wait 1");
 		Tap("LevelUpPage(Clone)", "LevelUpPage", "ImageBG");
 		Tap("LevelUpPage(Clone)", "LevelUpPage", "ImageBG");
 		Assert.Equal(1, Step);
@@ -181,7 +181,8 @@ public class TutorialJobTests
 		Assert.NotNull(Instance(footballers, 193));
 		Assert.Null(Instance(footballers, 108));
 		Assert.Null(Instance(footballers, 9037));
-		Play.Do("call " + Pages + "EvoPage(Clone)/ImageBG/Awaken_en AnimationCallBack.OnAniComplete");
+		// The awakening effect ends (its clip's event, sent by the start), then a tap leaves the page.
+		Play.Do("wait 1");
 		Tap("EvoPage(Clone)", "EvoPage", "ImageBG");
 
 		// Step 8: the evolved footballer's detail, then the Home button.

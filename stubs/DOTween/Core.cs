@@ -68,7 +68,7 @@ namespace DG.Tweening.Core
 			value = default(T);
 			if (TargetGone())
 			{
-				Kill(false);
+				DoKill(false);
 				return false;
 			}
 			try
@@ -78,7 +78,7 @@ namespace DG.Tweening.Core
 			}
 			catch (Exception e)
 			{
-				Kill(false);
+				DoKill(false);
 				TweenManager.Report(e);
 				return false;
 			}
@@ -90,7 +90,7 @@ namespace DG.Tweening.Core
 				return;
 			if (TargetGone())
 			{
-				Kill(false);
+				DoKill(false);
 				return;
 			}
 			if (snap != null)
@@ -101,7 +101,7 @@ namespace DG.Tweening.Core
 			}
 			catch (Exception e)
 			{
-				Kill(false);
+				DoKill(false);
 				TweenManager.Report(e);
 			}
 		}

@@ -1,5 +1,6 @@
 // Stand-in for DOTween's extension methods (DG.Tweening.ShortcutExtensions, TweenSettingsExtensions,
-// TweenExtensions): the DO* shortcuts on Unity components the game calls, and the chained tween settings.
+// TweenExtensions): the DO* shortcuts on Unity components the game calls, the chained tween settings and the
+// tween controls.
 // A shortcut's target is the component it is called on (DOKill on that component kills it).
 using System;
 using DG.Tweening.Core;
@@ -93,8 +94,21 @@ namespace DG.Tweening
 		}
 	}
 
+	// The tween controls: on a null tween they return quietly, as DOTween's do.
 	public static class TweenExtensions
 	{
+		public static void Kill(this Tween t, bool complete = false)
+		{
+			if (t != null)
+				t.DoKill(complete);
+		}
+
+		public static void Restart(this Tween t, bool includeDelay = true, float changeDelayTo = -1f)
+		{
+			if (t != null)
+				t.DoRestart(includeDelay, changeDelayTo);
+		}
+
 		public static T Play<T>(this T t) where T : Tween
 		{
 			if (t != null && t.active)

@@ -232,7 +232,7 @@ namespace DG.Tweening
 				return;
 			if (t.TargetGone())
 			{
-				t.Kill(false);
+				t.DoKill(false);
 				return;
 			}
 			if (local < t.delay)

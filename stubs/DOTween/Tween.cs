@@ -128,7 +128,7 @@ namespace DG.Tweening
 				return;
 			if (TargetGone())
 			{
-				Kill(false);
+				DoKill(false);
 				return;
 			}
 			if (delayElapsed < delay)
@@ -190,7 +190,7 @@ namespace DG.Tweening
 				completed = true;
 				Call(onComplete);
 				if (autoKill && !nested && active)
-					Kill(false);
+					DoKill(false);
 			}
 			return reachedEnd;
 		}
@@ -221,7 +221,7 @@ namespace DG.Tweening
 		}
 
 		/// <summary>Kills the tween; with <paramref name="complete"/> it first jumps to the end and fires OnComplete.</summary>
-		public void Kill(bool complete = false)
+		internal void DoKill(bool complete)
 		{
 			if (!active)
 				return;
@@ -240,7 +240,7 @@ namespace DG.Tweening
 		}
 
 		/// <summary>Plays again from the start (with the delay unless <paramref name="includeDelay"/> is false).</summary>
-		public void Restart(bool includeDelay = true, float changeDelayTo = -1f)
+		internal void DoRestart(bool includeDelay, float changeDelayTo)
 		{
 			if (!active)
 				return;
@@ -384,7 +384,7 @@ namespace DG.Tweening
 			{
 				if (t.active && !t.nested && ReferenceEquals(t.target, targetOrId))
 				{
-					t.Kill(complete);
+					t.DoKill(complete);
 					n++;
 				}
 			}

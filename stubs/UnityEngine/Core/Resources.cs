@@ -8,7 +8,8 @@
 //   the game's MonoBehaviour of that name when there is one; a component type: that component on such a prefab.
 //   A JSON file whose top object has "$prefab": {"child/path": ["Image", "Text"], ...} is such a prefab that also
 //   holds those children with those components (what the prefab holds that its code lists rather than finds);
-//   "$fields": {"Component.field": "child/path"} sets reference fields that the prefab points at its own children.
+//   "$fields": {"Component.field": "child/path"} sets reference fields that the prefab points at its own children;
+//   "$inactive": ["child/path", ...] are the children that the prefab holds inactive (effects its code shows).
 // - anything else (sprites, textures, audio, materials...): a blank placeholder of the asked type; but a TextAsset
 //   without a file is null, as a missing data file is in Unity.
 // Loads are cached, so one path gives one asset until EngineHost.Reset.
@@ -209,6 +210,8 @@ namespace UnityEngine
 					}
 					JsonElement fields;
 					if (doc.RootElement.TryGetProperty("$fields", out fields)) LinkFields(prefab, fields);
+					if (doc.RootElement.TryGetProperty("$inactive", out fields))
+						foreach (JsonElement path in fields.EnumerateArray()) prefab.transform.Find(path.GetString()).gameObject.SetActive(false);
 					return prefab;
 				}
 			}

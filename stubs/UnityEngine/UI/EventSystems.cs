@@ -1,5 +1,5 @@
-// Stand-in for Unity's engine (UnityEngine.EventSystems): UIBehaviour, EventSystem, the event data classes and
-// the handler interfaces. No input module runs here: the host and the tests build a PointerEventData and call
+// Stand-in for Unity's engine (UnityEngine.EventSystems): UIBehaviour, EventSystem, the event data classes,
+// the handler interfaces and EventTrigger (its drag entries: what a scene wires to a method). No input module runs here: the host and the tests build a PointerEventData and call
 // a handler's method themselves (or a Button's onClick.Invoke()), as the input module would.
 using System.Collections.Generic;
 
@@ -328,4 +328,32 @@ namespace UnityEngine.EventSystems
 	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
 	public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
+
+	public enum EventTriggerType
+	{
+		PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select,
+		Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel
+	}
+
+	// Sends the events it receives to the listeners of its entries of that type.
+	public class EventTrigger : MonoBehaviour, IDragHandler
+	{
+		[System.Serializable]
+		public class TriggerEvent : UnityEngine.Events.UnityEvent<BaseEventData> { }
+
+		[System.Serializable]
+		public class Entry
+		{
+			public EventTriggerType eventID = EventTriggerType.PointerClick;
+			public TriggerEvent callback = new TriggerEvent();
+		}
+
+		public List<Entry> triggers = new List<Entry>();
+
+		public virtual void OnDrag(PointerEventData eventData)
+		{
+			foreach (Entry entry in triggers.ToArray())
+				if (entry.eventID == EventTriggerType.Drag) entry.callback.Invoke(eventData);
+		}
+	}
 }
