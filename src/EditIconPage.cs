@@ -10,7 +10,8 @@ public class EditIconPage : SubPage
 {
 	AutoPositionScrollRect _apScrollRect;
 	/// <summary>
-	/// Holds the scroll index reported by OnStopCallback, which is sent unchanged as emblem_id.
+	/// Starts on the user's own emblem and holds the scroll index reported by OnStopCallback, which
+	/// is sent unchanged as emblem_id.
 	/// </summary>
 	int iconId = 1;
 
@@ -23,6 +24,7 @@ public class EditIconPage : SubPage
 	protected override void Start ()
 	{
 		base.Start ();
+		iconId = Singleton<GameData>.Instance.userData.teamIconData.id;
 		if (_apScrollRect != null)
 			_apScrollRect.SetContent (name, 35, Singleton<GameData>.Instance.userData.teamIconData.id - 1, 150, 0.25f, OnStopCallback, null);
 	}

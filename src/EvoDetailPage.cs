@@ -206,9 +206,12 @@ public class EvoDetailPage : SubPage
     {
         if (jsonNode["error_code"].AsInt == 0)
         {
-            // A successful evolution moves the saved tutorial step to 8.
-            PlayerPrefs.SetInt("TUTORIAL_STEP", 8);
-            PlayerPrefs.Save();
+            // A successful evolution in the tutorial's step 7 moves the saved tutorial step to 8.
+            if (Singleton<TutorialManager>.Instance.tutorialIndex == 7)
+            {
+                PlayerPrefs.SetInt("TUTORIAL_STEP", 8);
+                PlayerPrefs.Save();
+            }
             JSONNode dataNode = jsonNode["data"]["evo_data"];
 
             EvoPage evoPage = (EvoPage)AddSubPage("Prefab/Team/TeamEvo/EvoPage");

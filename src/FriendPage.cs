@@ -266,6 +266,7 @@ public class FriendPage : Page
         // was open.
         _listFriend = GameData.Instance.userData.GetAllFriendData(FriendData.FD_STATUS.ACCEPT);
         _listFriendRequest = GameData.Instance.userData.GetAllFriendData(FriendData.FD_STATUS.REQUEST, FriendData.FD_STATUS.WAIT_FOR_REPLY);
+        UpdateContent();
         PageInForSubPage(0.5f, 0);
 
     }

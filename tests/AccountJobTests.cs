@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using SimpleJSON;
 using UnityEngine;
@@ -230,40 +229,51 @@ public class AccountJobTests
 	[Fact]
 	public void TransferIdFromSettingsRetrievesTheAccountOnAnotherDevice()
 	{
-		Play.ReturningPlayer();
-		string userId = PlayerPrefs.GetString("USER_ID_PREF");
-		Play.Do("call MainScene MainScene.OnOtherBtnClicked");
-		EngineHost.Run(1f);
-		Press("MainScene/SubPageContainer/SettingPage(Clone)", "SettingPage", "VerticalLayout/ButtonTransferID");
-		string transferId = GameHost.Find("Canvas/PopupTransferID(Clone)/AnimationContent/TextMessage").GetComponent<Text>().text;
-		Assert.Equal(Singleton<GameData>.Instance.userData.transferId, transferId);
-
-		// Another device (a fresh persistent data folder, the same server): account creation → the retrieve page.
-		System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N")));
-		GameHost.Setup();
-		EngineHost.Run(1f);
-		Play.Do("call LandingScene LandingScene.OnBGClick");
-		EngineHost.Run(2f);
-		Press("Canvas/CreateAccountPage", "CreateAccountPage", "VerticalLayout/ButtonRetrieveAccount");
-		EngineHost.Run(1f);
-		string page = "Canvas/AccountRetrievePage(Clone)";
-		Play.Do("type " + page + "/VerticalLayout/ImageTextUserIdBg/InputField " + userId);
-		foreach (string id in new[] { "wrong", transferId })
+		// Two accounts made in two starts after the server's first (which made its helper account), each on a device
+		// of its own: the settings show each its own transfer id, and no two are the same.
+		Play.Start();
+		string[] userIds = new string[2];
+		string[] transferIds = new string[2];
+		for (int i = 0; i < 2; i++)
 		{
-			Play.Do("type " + page + "/VerticalLayout/ImageTextTransferIdBg/InputField " + id);
-			Play.Do("call " + page + " AccountRetrievePage.OnEndEdit " + id);
-			Press(page, "AccountRetrievePage", "VerticalLayout/ButtonConfirm");
-			Play.Do("call Canvas/PopupYesNo(Clone) Popup.OnButtonClick Canvas/PopupYesNo(Clone)/AnimationContent/ButtonYes");
-			EngineHost.Run(3f);
-			if (id == "wrong")
-			{
-				// The wrong id answers -6: the game's error popup, and the device stays without an account.
-				Assert.Equal("retrieveTitleError", GameHost.Find("Canvas/PopupConfirm(Clone)/AnimationContent/TextTitle").GetComponent<Text>().text);
-				Assert.Equal("", PlayerPrefs.GetString("USER_ID_PREF"));
-			}
+			Play.ReturningPlayer(true);
+			userIds[i] = PlayerPrefs.GetString("USER_ID_PREF");
+			Play.Do("call MainScene MainScene.OnOtherBtnClicked");
+			EngineHost.Run(1f);
+			Press("MainScene/SubPageContainer/SettingPage(Clone)", "SettingPage", "VerticalLayout/ButtonTransferID");
+			transferIds[i] = GameHost.Find("Canvas/PopupTransferID(Clone)/AnimationContent/TextMessage").GetComponent<Text>().text;
+			Assert.Equal(Singleton<GameData>.Instance.userData.transferId, transferIds[i]);
 		}
-		Assert.Equal("Main", Play.Scene);
-		Assert.Equal(userId, PlayerPrefs.GetString("USER_ID_PREF"));
+		Assert.NotEqual(transferIds[0], transferIds[1]);
+
+		// Another device for each: account creation → the retrieve page; a wrong id is refused, the account's own
+		// retrieves it.
+		for (int i = 0; i < 2; i++)
+		{
+			Play.StartAnotherDevice();
+			Play.Do("call LandingScene LandingScene.OnBGClick");
+			EngineHost.Run(2f);
+			Press("Canvas/CreateAccountPage", "CreateAccountPage", "VerticalLayout/ButtonRetrieveAccount");
+			EngineHost.Run(1f);
+			string page = "Canvas/AccountRetrievePage(Clone)";
+			Play.Do("type " + page + "/VerticalLayout/ImageTextUserIdBg/InputField " + userIds[i]);
+			foreach (string id in i == 0 ? new[] { "wrong", transferIds[i] } : new[] { transferIds[i] })
+			{
+				Play.Do("type " + page + "/VerticalLayout/ImageTextTransferIdBg/InputField " + id);
+				Play.Do("call " + page + " AccountRetrievePage.OnEndEdit " + id);
+				Press(page, "AccountRetrievePage", "VerticalLayout/ButtonConfirm");
+				Play.Do("call Canvas/PopupYesNo(Clone) Popup.OnButtonClick Canvas/PopupYesNo(Clone)/AnimationContent/ButtonYes");
+				EngineHost.Run(3f);
+				if (id == "wrong")
+				{
+					// The wrong id answers -6: the game's error popup, and the device stays without an account.
+					Assert.Equal("retrieveTitleError", GameHost.Find("Canvas/PopupConfirm(Clone)/AnimationContent/TextTitle").GetComponent<Text>().text);
+					Assert.Equal("", PlayerPrefs.GetString("USER_ID_PREF"));
+				}
+			}
+			Assert.Equal("Main", Play.Scene);
+			Assert.Equal(userIds[i], PlayerPrefs.GetString("USER_ID_PREF"));
+		}
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
 	}
 

@@ -18,19 +18,38 @@ public static class Play
 	public static void Start()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
 		Environment.SetEnvironmentVariable("GAME_SERVER_DATA_PATH", Path.Combine(dir, "Server"));
+		StartOn(dir);
+	}
+
+	/// <summary>Another device on the same server: the game started again on a fresh persistentDataPath.</summary>
+	public static void StartAnotherDevice()
+	{
+		StartOn(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+	}
+
+	static void StartOn(string dir)
+	{
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
 		GameHost.Setup();
 		EngineHost.Run(1f);
 	}
 
 	/// <summary>
 	/// A device that already holds an account which has finished the tutorial (made on the server stand-in as an
-	/// earlier session would have), then the title screen's tap logs it in.
+	/// earlier session would have), then the title screen's tap logs it in. With anotherDevice, the device and its
+	/// account are new on the same server.
 	/// </summary>
-	public static void ReturningPlayer()
+	public static void ReturningPlayer(bool anotherDevice = false)
 	{
-		Start();
+		if (anotherDevice)
+		{
+			StartAnotherDevice();
+		}
+		else
+		{
+			Start();
+		}
 		Dictionary<string, string> form = new Dictionary<string, string> { { "user_name", "Tester" }, { "emblem_id", "1" }, { "shirt_id", "1" }, { "shirt_color", "1" }, { "language", "English" } };
 		JSONNode user = JSON.Parse(GameHost.server.Handle(Request.API_USER_CREATE, form))["data"]["user"];
 		string pwd = user["pwd"];

@@ -84,7 +84,7 @@ public class ShopFriendsJobTests
 		StartOnMain();
 		Play.Do("call MainScene MainScene.OnShopBtnClicked");
 		Play.Do("wait 2");
-		Assert.Equal("x1000 )", GameHost.Find(Gacha + "/drawBtnA/BtnTextBack").GetComponent<Text>().text);
+		Assert.Equal("x1000 )", GameHost.Find(Gacha + "/ButtonDrawA/BtnTextBack").GetComponent<Text>().text);
 
 		Press(Shop, "ShopPage", "ButtonShop");
 		Press(Shop, "ShopPage", "ButtonIncreaseInventory");
@@ -157,6 +157,7 @@ public class ShopFriendsJobTests
 		StartOnMain();
 		Play.Do("call MainScene MainScene.OnShopBtnClicked");
 		Play.Do("wait 2");
+		Assert.Equal("x9000 )", GameHost.Find(Gacha + "/ButtonDrawB/BtnTextBack").GetComponent<Text>().text);
 		Press(Gacha, "GachaItem2", "ButtonDrawB");
 		Assert.Equal("gacha_1_title", PopupTitle("PopupYesNo"));
 		Answer("PopupYesNo", "ButtonYes");

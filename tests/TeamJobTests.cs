@@ -222,6 +222,8 @@ public class TeamJobTests
 		Assert.Equal(material.instanceID.ToString(), Sent("footballer/evolution")["resource_instance_id"]);
 		Assert.Equal(8000, User.coin);
 		Assert.NotNull(GameHost.Find(Pages + "EvoPage(Clone)"));
+		// Past the tutorial, an evolution leaves the saved tutorial step alone.
+		Assert.Equal(-1, PlayerPrefs.GetInt("TUTORIAL_STEP"));
 		AssertNoExceptions();
 	}
 
@@ -299,6 +301,10 @@ public class TeamJobTests
 		Assert.Equal(5000, User.coin);
 		CoreData made = User.GetNotEquipCoreData().Last();
 		Assert.Equal(new Dictionary<string, int> { { "sta", 2 }, { "pow", 3 }, { "sht", 3 }, { "blk", 2 }, { "spd", 2 } }, made.dictCoreDeatil);
+		// The combine effect ends (its clip's event, sent by the start), then a tap leaves the page.
+		Play.Do("wait 1");
+		Tap("CoreCreatePage(Clone)", "CoreCreatePage", "ImageBG");
+		Assert.Null(GameHost.Find(Pages + "CoreCreatePage(Clone)"));
 		AssertNoExceptions();
 	}
 

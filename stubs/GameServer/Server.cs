@@ -9,7 +9,8 @@
 // achievement rewards, a verified receipt's real coins, and the profile, team, friend, gift, sale, evolution
 // and core jobs as the request says, the day's login reward and a redeem code's gift. A job the account cannot pay for is refused with a negative code. It does
 // not rebuild the real server's finer rules.
-// The small master data (skills, footballers, formulas, one quest, one gacha, ...) is MasterData.json beside it.
+// The small master data (skills, footballers, formulas, one quest, a gacha paid in coins and one in friend points,
+// ...) is MasterData.json beside it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -449,8 +450,8 @@ namespace GameServer
 			JsonObject defaults = (JsonObject)_master["new_account"];
 			Account a = new Account();
 			a.id = _nextUserId++;
-			a.pwd = RandomHex(16);
-			a.transferId = RandomHex(8);
+			a.pwd = UniqueHex(16);
+			a.transferId = UniqueHex(8);
 			a.lastLogin = Now();
 			a.user = (JsonObject)defaults["user"].DeepClone();
 			a.user["user_name"] = name;
@@ -631,6 +632,18 @@ namespace GameServer
 			return sb.ToString();
 		}
 
+		/// <summary>A password or transfer id that no account holds (the draws start over on every start).</summary>
+		string UniqueHex(int length)
+		{
+			string hex;
+			do
+			{
+				hex = RandomHex(length);
+			}
+			while (_accounts.Values.Any(o => o.pwd == hex || o.transferId == hex));
+			return hex;
+		}
+
 		static long Now()
 		{
 			return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -785,7 +798,7 @@ namespace GameServer
 			{
 				return Error(kTransferIdInvalid, "transfer id invalid");
 			}
-			a.pwd = RandomHex(16);
+			a.pwd = UniqueHex(16);
 			a.lastLogin = Now();
 			JsonObject data = FullData(a);
 			string code = (string)a.user["language"];

@@ -221,7 +221,8 @@ namespace UnityEngine
 		// "$fields": {"Component.field": "child/path", ...}: the prefab's reference fields that point at its own objects,
 		// set as the prefab holds them (the GameObject at that path, or its component of the field's type). The
 		// component is the prefab's own, else the first in its children. A JSON array fills an array or List field
-		// element by element, and a JSON object a serializable class's fields, by the same rule.
+		// element by element, and a JSON object a serializable class's fields, by the same rule; true or false sets a
+		// bool field.
 		static void LinkFields(GameObject prefab, JsonElement fields)
 		{
 			foreach (JsonProperty link in fields.EnumerateObject())
@@ -237,6 +238,7 @@ namespace UnityEngine
 
 		static object LinkValue(GameObject prefab, JsonElement value, Type type)
 		{
+			if (value.ValueKind == JsonValueKind.True || value.ValueKind == JsonValueKind.False) return value.GetBoolean();
 			if (value.ValueKind == JsonValueKind.Array)
 			{
 				Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
