@@ -239,6 +239,10 @@ public class ShopFriendsJobTests
 		Assert.Equal(Api(Request.API_USER_LOGIN, rival)["data"]["user"]["user_id"], Sent("friend/remove")["friend_user_id"]);
 		Assert.Null(GameHost.Find(item));
 		Assert.Equal(0, Api(Request.API_USER_LOGIN, rival)["data"]["user"]["friend_arr"].Count);
+		// Back on the friend page, its count no longer holds the removed friend.
+		Assert.Equal("(1/20)", GameHost.Find(Friend + "/Title/TextSubTitle/TextFriendCount").GetComponent<Text>().text);
+		Press("MainScene/SubPageContainer/ListFriendPage(Clone)", "ListFriendPage", "ButtonBack");
+		Assert.Equal("(0/20)", GameHost.Find(Friend + "/Title/TextSubTitle/TextFriendCount").GetComponent<Text>().text);
 		Assert.True(EngineHost.exceptions.Count == 0, Errors());
 	}
 
