@@ -16,13 +16,16 @@ public static class EffectClips
 	const float ClipLength = 1f;
 	static readonly Dictionary<Object, float> shownSince = new Dictionary<Object, float>();
 	static readonly HashSet<Object> endedShowings = new HashSet<Object>();
-	/// <summary>The animation events sent outside the match's message clips, "object event", in order (the start prints them).</summary>
+	/// <summary>The match's message clips ended, "clip@match time", in order (the start prints them).</summary>
+	public static readonly List<string> ended = new List<string>();
+	/// <summary>The other animation events sent, "object event", in order (the start prints them).</summary>
 	public static readonly List<string> sent = new List<string>();
 
 	public static void Register()
 	{
 		shownSince.Clear();
 		endedShowings.Clear();
+		ended.Clear();
 		sent.Clear();
 		EngineHost.onFrame -= EndClips;
 		EngineHost.onFrame += EndClips;
@@ -38,7 +41,7 @@ public static class EffectClips
 				// The match's message clips (MatchScene/CanvasFG) are listed with the match clock.
 				if (clip.transform.parent != null && clip.transform.parent.name == "CanvasFG")
 				{
-					MatchScenes.ended.Add(clip.name + "@" + GameObject.Find("TextTime").GetComponent<UnityEngine.UI.Text>().text);
+					ended.Add(clip.name + "@" + GameObject.Find("TextTime").GetComponent<UnityEngine.UI.Text>().text);
 				}
 				else
 				{

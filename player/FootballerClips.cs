@@ -136,6 +136,15 @@ public static class FootballerClips
 		}
 	}
 
+	static readonly Dictionary<string, string[]> UnlistedEvents = new Dictionary<string, string[]>
+	{
+		{ "DribbleFail", new[] { "DribbleAniFinish" } },
+		{ "GK_Shock", new[] { "Gk_SaveAniFinish" } },
+		{ "ThrowIn", new[] { "PassAniBegin", "FootballDetach", "PassAniFinish" } },
+		{ "WallJump", new[] { "WallJumpAniFinish" } },
+		{ "Turn", new[] { "TurnAniFinish" } },
+	};
+
 	/// <summary>
 	/// Clips the data file does not list (it holds only those whose ball position the game reads): the
 	/// events their actions wait for, at plain times.
@@ -143,25 +152,9 @@ public static class FootballerClips
 	static FootballerAnimationInfo.FootballerAnimationClip Unlisted(string name)
 	{
 		string[] events;
-		switch (name)
+		if (!UnlistedEvents.TryGetValue(name, out events))
 		{
-			case "DribbleFail":
-				events = new[] { "DribbleAniFinish" };
-				break;
-			case "GK_Shock":
-				events = new[] { "Gk_SaveAniFinish" };
-				break;
-			case "ThrowIn":
-				events = new[] { "PassAniBegin", "FootballDetach", "PassAniFinish" };
-				break;
-			case "WallJump":
-				events = new[] { "WallJumpAniFinish" };
-				break;
-			case "Turn":
-				events = new[] { "TurnAniFinish" };
-				break;
-			default:
-				return null;
+			return null;
 		}
 		FootballerAnimationInfo.FootballerAnimationClip clip = new FootballerAnimationInfo.FootballerAnimationClip();
 		clip.name = name;

@@ -13,13 +13,9 @@ using UnityEngine;
 /// </summary>
 public static class MatchScenes
 {
-	/// <summary>The message clips ended, "clip@match time", in order (the start prints them).</summary>
-	public static readonly List<string> ended = new List<string>();
-
 	public static void Register()
 	{
 		EngineHost.RegisterSceneBuilder("MatchScene", BuildMatchScene);
-		ended.Clear();
 		EngineHost.onFrame -= BallTriggers;
 		EngineHost.onFrame += BallTriggers;
 		FootballerClips.Start();

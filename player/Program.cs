@@ -35,11 +35,11 @@ public static class Program
 	static void Report()
 	{
 		Console.WriteLine("[scene " + Application.loadedLevelName + "]");
-		foreach (string clip in MatchScenes.ended)
+		foreach (string clip in EffectClips.ended)
 		{
 			Console.WriteLine("message clip ended: " + clip);
 		}
-		MatchScenes.ended.Clear();
+		EffectClips.ended.Clear();
 		foreach (string sent in EffectClips.sent)
 		{
 			Console.WriteLine("animation event: " + sent);

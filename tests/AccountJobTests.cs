@@ -169,7 +169,7 @@ public class AccountJobTests
 				Play.Do("call MatchScene MatchScene.OnContinueBtnClicked");
 			}
 		}
-		return string.Join(" ", MatchScenes.ended);
+		return string.Join(" ", EffectClips.ended);
 	}
 
 	[Fact]

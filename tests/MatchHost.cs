@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // The player's way through a match, shared by the tests that play one; the match scene itself, the footballers'
-// clips and the message clips are the start's (player/MatchScenes.cs, player/FootballerClips.cs).
+// clips and the message clips are the start's (player/MatchScenes.cs, player/FootballerClips.cs, player/EffectClips.cs).
 public static class MatchHost
 {
 	/// <summary>
@@ -10,7 +10,7 @@ public static class MatchHost
 	/// </summary>
 	public static string PlayToTheFinalWhistle()
 	{
-		MatchScenes.ended.Clear();
+		EffectClips.ended.Clear();
 		for (int i = 0; i < 120 && GameHost.Find("MatchScene/Canvas/PopupYesNo(Clone)") == null && Play.Scene == "MatchScene"; i++)
 		{
 			Play.Do("wait 2");
@@ -19,7 +19,7 @@ public static class MatchHost
 				Play.Do("call MatchScene MatchScene.OnContinueBtnClicked");
 			}
 		}
-		return string.Join(" ", MatchScenes.ended);
+		return string.Join(" ", EffectClips.ended);
 	}
 
 	/// <summary>The pre-match scene's three taps (VS, own team, opponent), each after its fade.</summary>

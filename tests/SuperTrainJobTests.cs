@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -62,9 +61,7 @@ public class SuperTrainJobTests
 		Play.Do("wait 1.5");
 		Play.Do("call " + Pages + "TeamPage(Clone) TeamPage.OnBtnClicked " + Pages + "TeamPage(Clone)/VerticalLayoutLeftButtons/ButtonView");
 		Play.Do("wait 1.5");
-		PointerEventData e = new PointerEventData(null);
-		trainee.GetIcon(false).OnPointerDown(e);
-		trainee.GetIcon(false).OnPointerClick(e);
+		Play.Do("tap " + Play.PathOf(trainee.GetIcon(false)));
 		Play.Do("wait 0.5");
 		Play.Do("call Canvas/PopupSelectMenu(Clone) Popup.OnButtonClick Canvas/PopupSelectMenu(Clone)/AnimationContent/ButtonContainer/ButtonDetail");
 		Play.Do("wait 0.5");

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SimpleJSON;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 // The team jobs from the main menu: the team (view, detail, lock, edit, leader, sell), training, evolution
@@ -71,13 +70,10 @@ public class TeamJobTests
 		Play.Do("wait 0.5");
 	}
 
-	// What the event system sends for a tap on a footballer's icon.
+	// A tap on a footballer's icon.
 	static void TapIcon(FootballerData footballer)
 	{
-		IconBase icon = footballer.GetIcon(false);
-		PointerEventData e = new PointerEventData(null);
-		icon.OnPointerDown(e);
-		icon.OnPointerClick(e);
+		Play.Do("tap " + Play.PathOf(footballer.GetIcon(false)));
 		Play.Do("wait 0.5");
 	}
 
@@ -114,8 +110,6 @@ public class TeamJobTests
 	public void TeamJobViewsLocksEditsChangesLeaderAndSells()
 	{
 		Start();
-		// The scene's UI sits under its Canvas (a drag's ghost icon is made there); the host's scene table lacks it.
-		GameHost.Find("MainScene").AddComponent<Canvas>();
 		int spare = Footballer(108).instanceID;
 
 		// View: a footballer's detail popup, and its lock (sent when the page is left).
@@ -329,7 +323,6 @@ public class TeamJobTests
 	public void SwapOverTheTeamCostIsRefusedAndTheTeamStays()
 	{
 		Start();
-		GameHost.Find("MainScene").AddComponent<Canvas>();
 		FootballerData spare = Footballer(108);
 		OpenTeamPage("ButtonEdit");
 		TeamData team = User.GetSelectedTeamData();

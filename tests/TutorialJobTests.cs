@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SimpleJSON;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 // The later tutorial steps (6 to 14: train, evolve, the footballer detail, make and equip a core, super train, the end),
@@ -115,13 +114,10 @@ public class TutorialJobTests
 		EngineHost.Run(1f);
 	}
 
-	// What the event system sends for a tap on a footballer's icon.
+	// A tap on a footballer's icon.
 	static void TapIcon(int footballerId)
 	{
-		IconBase icon = GameData.Instance.userData.GetAllFootballerData().First(f => f.footballerID == footballerId).GetIcon(false);
-		PointerEventData e = new PointerEventData(null);
-		icon.OnPointerDown(e);
-		icon.OnPointerClick(e);
+		Play.Do("tap " + Play.PathOf(GameData.Instance.userData.GetAllFootballerData().First(f => f.footballerID == footballerId).GetIcon(false)));
 		EngineHost.Run(0.5f);
 	}
 

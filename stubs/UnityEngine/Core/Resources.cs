@@ -210,8 +210,9 @@ namespace UnityEngine
 					}
 					JsonElement fields;
 					if (doc.RootElement.TryGetProperty("$fields", out fields)) LinkFields(prefab, fields);
-					if (doc.RootElement.TryGetProperty("$inactive", out fields))
-						foreach (JsonElement path in fields.EnumerateArray()) prefab.transform.Find(path.GetString()).gameObject.SetActive(false);
+					JsonElement inactive;
+					if (doc.RootElement.TryGetProperty("$inactive", out inactive))
+						foreach (JsonElement path in inactive.EnumerateArray()) prefab.transform.Find(path.GetString()).gameObject.SetActive(false);
 					return prefab;
 				}
 			}
