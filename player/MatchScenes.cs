@@ -170,24 +170,25 @@ public static class MatchScenes
 				d.listDefendZoneForMoveToFW.AddRange(TwoBands(b + 1, defend).Select(z => new DefendZoneForMove { defendZone = z, forAttack = true, forNormal = true, forDefend = true, forCenter = true, forSide = true }));
 				d.listDefendZoneForMoveToMF.AddRange(TwoBands(b, defend).Select(z => new DefendZoneForMove { defendZone = z, forAttack = true, forNormal = true, forDefend = true, forCenter = true, forSide = true }));
 				d.listDefendZoneForMoveToDF.AddRange(TwoBands(b - 1, defend).Select(z => new DefendZoneForMove { defendZone = z, forAttack = true, forNormal = true, forDefend = true, forCenter = true, forSide = true }));
-				// Where the carrier moves on: weights for all, for a centre and for a side footballer.
+				// Where the carrier moves on: weights for all, for a centre and for a side footballer. The weights for all
+				// total 0.6 at most, so a LOW-teamwork carrier (1.5 times as likely to move on) still passes.
 				if (b == Bands - 1)
 				{
 					a.listMoveTo.Add(attack[b, Lanes / 2]);
-					a.listMoveToPercentage.Add(0.8f);
+					a.listMoveToPercentage.Add(0.6f);
 					a.listMoveToCentrePercentage.Add(0.8f);
 					a.listMoveToSidePercentage.Add(0.8f);
 				}
 				else
 				{
 					a.listMoveTo.Add(attack[b + 1, l]);
-					a.listMoveToPercentage.Add(0.5f);
+					a.listMoveToPercentage.Add(0.4f);
 					a.listMoveToCentrePercentage.Add(l == Lanes / 2 ? 0.8f : 0.3f);
 					a.listMoveToSidePercentage.Add(l == Lanes / 2 ? 0.8f : 0.5f);
 					if (l != Lanes / 2)
 					{
 						a.listMoveTo.Add(attack[b + 1, Lanes / 2]);
-						a.listMoveToPercentage.Add(0.3f);
+						a.listMoveToPercentage.Add(0.2f);
 						a.listMoveToCentrePercentage.Add(0.5f);
 						a.listMoveToSidePercentage.Add(0.3f);
 					}

@@ -414,6 +414,7 @@ public class MatchInfo : MonoBehaviour
 		yield return 0;
 		
 		SetupFirstHalf();
+		SetAllFootballerIdle();
 		SetKickOffFootballerPosition(true);
 	}
 

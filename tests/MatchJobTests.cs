@@ -28,6 +28,10 @@ public class MatchJobTests
 		QuestPathToKickOff();
 		List<string> calls = RecordCalls("s1", "s2");
 		MatchInfo matchInfo = UnityEngine.Object.FindObjectOfType<MatchInfo>();
+		// The first kick-off waits with no tackle left queued from the frames before it: one would stop every
+		// tackle, and every shot of a marked holder, until the next restart.
+		Assert.Equal(MatchInfo.MatchState.WAIT_KICK_OFF_PLAYER, matchInfo.currentMatchState);
+		Assert.False(matchInfo.IsSomeoneTackling());
 		string clips = MatchHost.PlayToTheFinalWhistle();
 		// Both halves kicked off and ran their 45 minutes; the footballers' clips played their events.
 		Assert.Matches("^KickOff@00:00.*Half@45:00.*KickOff@00:00.*End@45:00", clips);
