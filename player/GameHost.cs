@@ -66,6 +66,11 @@ public static class GameHost
 			case "drag":
 				Drag(rest);
 				return "";
+			case "press":
+			case "release":
+				Press(Require(rest), parts[0] == "press");
+				EngineHost.Step();
+				return "";
 			case "call":
 				return Call(rest);
 			case "type":
@@ -162,6 +167,21 @@ public static class GameHost
 		Send<IPointerUpHandler>(go, h => h.OnPointerUp(e));
 		Send<IEndDragHandler>(go, h => h.OnEndDrag(e));
 		EngineHost.Run(1f);
+	}
+
+	/// <summary>A finger put down on the object and held ("press &lt;path&gt;", pointer down), or let go ("release &lt;path&gt;", pointer up).</summary>
+	static void Press(GameObject go, bool down)
+	{
+		PointerEventData e = new PointerEventData(EventSystem.current);
+		e.pointerPress = go;
+		if (down)
+		{
+			Send<IPointerDownHandler>(go, h => h.OnPointerDown(e));
+		}
+		else
+		{
+			Send<IPointerUpHandler>(go, h => h.OnPointerUp(e));
+		}
 	}
 
 	static void Send<T>(GameObject go, Action<T> send)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 // Stands for what the match scene file holds (scene files are not written): the objects that the game's code
 // finds by name and cannot make on the spot, the footballers (their component type is a subclass that a lookup
@@ -74,6 +75,13 @@ public static class MatchScenes
 		{
 			f.SetValue(meter, new Sprite());
 		}
+		// The shoot button's EventTrigger: the finger put down starts the meter, let go stops it.
+		MatchScene scene = EngineHost.SceneObject("MatchScene").GetComponent<MatchScene>();
+		EventTrigger.Entry down = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown };
+		down.callback.AddListener(e => scene.OnShootBtnDown());
+		EventTrigger.Entry up = new EventTrigger.Entry { eventID = EventTriggerType.PointerUp };
+		up.callback.AddListener(e => scene.OnShootBtnUp());
+		EngineHost.SceneObject("MatchScene/CanvasMG/PanelBottom/PanelMatchControl/ButtonShoot", typeof(EventTrigger)).GetComponent<EventTrigger>().triggers.AddRange(new[] { down, up });
 	}
 
 	/// <summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The start: `dotnet run --project player`. Sets up the game as Unity's player would, then reads one command a
-/// line from standard input (tap, call, type, wait, show, quit) and prints what it gives.
+/// line from standard input (tap, call, type, drag, press, release, wait, show, quit) and prints what it gives.
 /// </summary>
 public static class Program
 {

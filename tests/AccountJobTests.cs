@@ -9,6 +9,8 @@ using Xunit;
 // The account jobs played through the game: creating an account, logging in, the settings page, the tutorial.
 public class AccountJobTests
 {
+	const string ShootButton = "MatchScene/CanvasMG/PanelBottom/PanelMatchControl/ButtonShoot";
+
 	// A tap on a button wired in the scene to its page's OnBtnClicked. Scenes and prefabs are not written, so the
 	// button is looked up the way the engine stand-in answers a scene lookup (made on the spot when missing).
 	static void Press(string pagePath, string pageType, string buttonPath)
@@ -145,14 +147,14 @@ public class AccountJobTests
 					continue;
 				}
 				int started = FootballerClips.started.Count;
-				Play.Do("call MatchScene MatchScene.OnShootBtnDown");
+				Play.Do("press " + ShootButton);
 				ChargePowBarEffect bar = Object.FindObjectOfType<ChargePowBarEffect>();
 				Assert.Equal(ChargePowBarEffect.State.RUNNING, bar.currstate);
 				for (int f = 0; f < 90 && bar.GetResult() != 2; f++)
 				{
 					EngineHost.Step();
 				}
-				Play.Do("call MatchScene MatchScene.OnShootBtnUp");
+				Play.Do("release " + ShootButton);
 				EngineHost.Run(1f);
 				// An excellent shot ends the shoot tutorial: the match plays on and the carrier shoots.
 				MatchInfo matchInfo = Object.FindObjectOfType<MatchInfo>();

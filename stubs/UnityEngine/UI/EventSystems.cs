@@ -1,6 +1,7 @@
 // Stand-in for Unity's engine (UnityEngine.EventSystems): UIBehaviour, EventSystem, the event data classes,
-// the handler interfaces and EventTrigger (its drag entries: what a scene wires to a method). No input module runs here: the host and the tests build a PointerEventData and call
-// a handler's method themselves (or a Button's onClick.Invoke()), as the input module would.
+// the handler interfaces and EventTrigger (its pointer down, pointer up and drag entries: what a scene wires to a
+// method). No input module runs here: the host and the tests build a PointerEventData and call a handler's method
+// themselves (or a Button's onClick.Invoke()), as the input module would.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -336,7 +337,7 @@ namespace UnityEngine.EventSystems
 	}
 
 	// Sends the events it receives to the listeners of its entries of that type.
-	public class EventTrigger : MonoBehaviour, IDragHandler
+	public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IDragHandler
 	{
 		[System.Serializable]
 		public class TriggerEvent : UnityEngine.Events.UnityEvent<BaseEventData> { }
@@ -350,10 +351,14 @@ namespace UnityEngine.EventSystems
 
 		public List<Entry> triggers = new List<Entry>();
 
-		public virtual void OnDrag(PointerEventData eventData)
+		public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
+		public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
+		public virtual void OnDrag(PointerEventData eventData) { Execute(EventTriggerType.Drag, eventData); }
+
+		void Execute(EventTriggerType id, BaseEventData eventData)
 		{
 			foreach (Entry entry in triggers.ToArray())
-				if (entry.eventID == EventTriggerType.Drag) entry.callback.Invoke(eventData);
+				if (entry.eventID == id) entry.callback.Invoke(eventData);
 		}
 	}
 }
