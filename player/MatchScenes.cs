@@ -115,8 +115,10 @@ public static class MatchScenes
 	}
 
 	static readonly Vector3[] Spots = { new Vector3(0f, 0f, -42f), new Vector3(-12f, 0f, -5f), new Vector3(12f, 0f, -5f), new Vector3(0f, 0f, -15f), new Vector3(0f, 0f, -25f) };
-	const float HalfWidth = 30f;
-	const float HalfLength = 45f;
+	// The pitch the game's restarts are placed on: the corner ball at (±36.6, ±55.4) lies just inside its lines, the
+	// goal kick's at z ±47.6 and the penalty box (|x| ≤ 18.85, |z| ≥ 39.4) inside its ends.
+	const float HalfWidth = 37.4f;
+	const float HalfLength = 56f;
 	const float GoalHalfWidth = 4f;
 	const float GoalHeight = 2.5f;
 
@@ -128,14 +130,19 @@ public static class MatchScenes
 		for (int i = 1; i <= 4; i++)
 		{
 			EngineHost.SceneObject(root + "/Position_" + side + "_" + i, typeof(PositionPoint));
-			EngineHost.SceneObject(root + "/Corner_Attack/Point" + i);
-			EngineHost.SceneObject(root + "/Corner_Defend/Point" + i);
+			EngineHost.SceneObject(root + "/Corner_Attack/Point" + i).transform.localPosition = CornerAttack[i - 1];
+			EngineHost.SceneObject(root + "/Corner_Defend/Point" + i).transform.localPosition = CornerDefend[i - 1];
 		}
 		ZonesOf(root);
 		EngineHost.SceneObject(root + "/AttackZoneController", typeof(AttackZoneController));
 		EngineHost.SceneObject(root + "/DefendZoneController", typeof(DefendZoneController));
 		return controller;
 	}
+
+	// Where the four outfield footballers stand at a corner (made up), in the side's own frame, +z towards the goal it
+	// attacks: attacking, three in the box it attacks and one at its edge; defending, all four in its own box.
+	static readonly Vector3[] CornerAttack = { new Vector3(-7f, 0f, 47f), new Vector3(7f, 0f, 47f), new Vector3(0f, 0f, 43f), new Vector3(0f, 0f, 33f) };
+	static readonly Vector3[] CornerDefend = { new Vector3(-7f, 0f, -51f), new Vector3(7f, 0f, -51f), new Vector3(0f, 0f, -47f), new Vector3(0f, 0f, -41f) };
 
 	const int Lanes = 3;
 	const int Bands = 6;

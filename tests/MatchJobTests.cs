@@ -66,6 +66,39 @@ public class MatchJobTests
 	}
 
 	[Fact]
+	public void BallOverTheGoalLineOffAnAttackerGivesTheDefendersAGoalKickThatRestartsPlayOnThePitch()
+	{
+		QuestPathToKickOff();
+		MatchInfo matchInfo = UnityEngine.Object.FindObjectOfType<MatchInfo>();
+		for (int i = 0; i < 20 && matchInfo.currentMatchState != MatchInfo.MatchState.NORMAL; i++)
+		{
+			Play.Do("wait 0.5");
+		}
+		// Player_4 is the last to touch the ball, which lies past the opponents' goal line, wide of their goal.
+		Football ball = matchInfo.football;
+		ball.AttachTo(GameObject.Find("Player_4").GetComponent<FootballerBase>());
+		ball.Detach();
+		ball.transform.position = new Vector3(20f, 0f, 70f);
+		List<MatchInfo.MatchState> states = new List<MatchInfo.MatchState> { matchInfo.currentMatchState };
+		bool kickOnPitch = false;
+		for (int i = 0; i < 60; i++)
+		{
+			Play.Do("wait 0.1");
+			if (matchInfo.currentMatchState != states.Last())
+			{
+				states.Add(matchInfo.currentMatchState);
+				kickOnPitch |= matchInfo.currentMatchState == MatchInfo.MatchState.GOAL_KICK_OPPO && matchInfo.IsInsideFootballField(ball.transform.position);
+			}
+		}
+		// The opponents' keeper kicks from the goal kick's spot on the pitch, and play goes on: no corner for the side
+		// that missed.
+		Assert.Equal(new[] { MatchInfo.MatchState.NORMAL, MatchInfo.MatchState.GOAL_OUT_OPPO, MatchInfo.MatchState.GOAL_KICK_OPPO, MatchInfo.MatchState.NORMAL }, states.Take(4));
+		Assert.DoesNotContain(MatchInfo.MatchState.GOAL_OUT_CORNER_PLAYER, states);
+		Assert.True(kickOnPitch);
+		Assert.True(EngineHost.exceptions.Count == 0, Errors());
+	}
+
+	[Fact]
 	public void HardMissionOfAQuestStartsAndThePreMatchSceneLoads()
 	{
 		Play.ReturningPlayer();
