@@ -507,6 +507,10 @@ public class AnalyticsData_MissionProgression
 
     void SendPvpMissionStartData()
     {
+        matchRealTimeStart = Time.realtimeSinceStartup;
+        autoPlayStartAt = matchRealTimeStart;
+        isAutoPlay = (PlayerPrefs.GetInt("match_auto_skill", 0) == 1);
+
         PvpRecordData pvpRecordData = Singleton<GameData>.Instance.userData.pvpRecord;
         string gameMode = "Normal";
         if (pvpRecordData.status == PvpRecordData.PvpMatchStatus.kPlayoff)
@@ -520,6 +524,9 @@ public class AnalyticsData_MissionProgression
 
     void SendPvpMissionEndData()
     {
+        matchRealTimeEnd = Time.realtimeSinceStartup;
+        OnToggleAutoPlay(false);
+
         SendMatchEndData(false);
     }
 
