@@ -166,13 +166,14 @@ public class AttackZoneController : MonoBehaviour {
 			foreach(PositionPoint positionPoint in restList)
 			{
 				AttackZone attZone = null;
-				// A player who has run out of choices pauses the editor; attZone stays null and
-				// the ContainsKey below throws.
+				// A player who has run out of choices pauses the editor and is skipped, so it
+				// keeps its place.
 				if(dicCount[positionPoint]<dicList[positionPoint].Count)
 				{
 					attZone = dicList[positionPoint][dicCount[positionPoint]];
 				}else{
 					Debug.Break();
+					continue;
 				}
 				
 				if(dictionary.ContainsKey(attZone))
@@ -203,7 +204,7 @@ public class AttackZoneController : MonoBehaviour {
 			// above, which would invalidate the enumerator.
 			foreach(PositionPoint positionPoint in listCopy)
 			{
-				if(dictionary.ContainsValue(positionPoint))
+				if(dictionary.ContainsValue(positionPoint) || dicCount[positionPoint] >= dicList[positionPoint].Count)
 				{
 					if(restList.Contains(positionPoint))
 					{
