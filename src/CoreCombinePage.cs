@@ -474,11 +474,13 @@ public class CoreCombinePage : SubPage
 
 		_textCoin.text = string.Empty + coinCost;
 
+		_btnCombine.interactable = false;
+
 		// parts full, show create core button
 		if(_dicParts.Count == 5)
 		{
-			// Combine is only ever turned on here, never turned off. After it is enabled, it stays
-			// on until the part set is emptied.
+			// Combine is turned off above and only turned on here, when all five slots are filled
+			// and the coin covers the cost.
 			if(Singleton<GameData>.Instance.userData.coin >= coinCost)
 			{
 				_btnCombine.interactable = true;
