@@ -155,8 +155,8 @@ public class DefendZoneController : MonoBehaviour {
 			foreach(PositionPoint positionPoint in restList)
 			{
 				DefendZone attZone = null;
-				// Running out of choices or reaching a null zone pauses the editor; a null key
-				// then throws in ContainsKey.
+				// Running out of choices or reaching a null zone pauses the editor; the player
+				// then skips that choice.
 				if(dicCount[positionPoint]<dicList[positionPoint].Count)
 				{
 					attZone = dicList[positionPoint][dicCount[positionPoint]];
@@ -166,6 +166,8 @@ public class DefendZoneController : MonoBehaviour {
 				if(attZone == null)
 				{
 					Debug.Break();
+					dicCount[positionPoint] ++;
+					continue;
 				}
 
 				if(dictionary.ContainsKey(attZone))
@@ -195,7 +197,7 @@ public class DefendZoneController : MonoBehaviour {
 
 			foreach(PositionPoint positionPoint in listCopy)
 			{
-				if(dictionary.ContainsValue(positionPoint))
+				if(dictionary.ContainsValue(positionPoint) || dicCount[positionPoint] >= dicList[positionPoint].Count)
 				{
 					if(restList.Contains(positionPoint))
 					{
