@@ -59,7 +59,7 @@ public class FootballerActionLookAt : FootballerAction
 							footballer.transform.rotation = temp;
 						}
 					}
-					if (_timePassed > duration) {
+					if (_timePassed >= 1.0f) {
 						if(!Util.IsNaN(_endRotate)){
 							footballer.transform.rotation = _endRotate;
 						}
