@@ -183,6 +183,7 @@ public class FootballerActionPass : FootballerActionBattle
 	public void ResetToFootballer(FootballerBase newTargetFootballer){
 		footballer.matchInfo.football.ClearFootballAction ();
 		toFootballer = newTargetFootballer;
+		toPos = Vector3.zero;
 		CalculateToPos ();
 	}
 
@@ -228,7 +229,7 @@ public class FootballerActionPass : FootballerActionBattle
         {
             // Lowers the cap so the ball arrives no sooner than the clip event. For example, 6
             // units over 0.5 s caps the speed at 12.
-            passSpeedCap = Mathf.Min(Vector3.Distance(toFootballer.transform.position, foot.footballPosition) / foot.time, passSpeedCap);
+            passSpeedCap = Mathf.Min(Vector3.Distance(footballer.matchInfo.football.transform.position, toFootballer.transform.TransformPoint(foot.footballPosition)) / foot.time, passSpeedCap);
         }
         // Headers aimed within 5 units of the receiver fly at a quarter of the speed.
         if (GetType() == typeof(FootballerActionPassByHead) &&
@@ -237,9 +238,9 @@ public class FootballerActionPass : FootballerActionBattle
         }
 
 		// distance is squared, so this tests for a flight longer than 5 seconds at the cap. The
-		// cap then becomes a quarter of the squared distance.
+		// cap then becomes a quarter of the distance.
 		if (distance / (passSpeedCap * passSpeedCap) > 25) {
-			passSpeedCap = distance / 4;
+			passSpeedCap = Mathf.Sqrt (distance) / 4;
 			Debug.Break ();
 		}
 
