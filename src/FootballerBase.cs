@@ -1342,7 +1342,7 @@ public class FootballerBase : MonoBehaviour
 											// Picks a zone by weight: with weights 2, 1, 1 and
 											// total 4, a draw of 0.6 walks 0.5 then 0.75 and
 											// chooses the second zone.
-											rnd = Random.Range(0f, attackZone.totalMoveToPercentage);
+											rnd = Random.Range(0f, 1f);
 											for(int i = 0; i < percentages.Count; i++)
 											{
 												if(attackZone.totalMoveToPercentage > 0f)
@@ -1786,9 +1786,9 @@ public class FootballerBase : MonoBehaviour
 											if(intercepter != null)
 											{
 												passResult = Formula.ComparePass(this, intercepter, Vector3.Distance(matchInfo.GetTargetGoalPos(this).transform.position, this.transform.position));
-												// This branch runs only when tackleResult is WIN, so
-												// the LOSE check here never changes the receiver.
-												if(tackleResult == BattleData.Result.LOSE || tackleResult == BattleData.Result.LOSE_TOTALLY)
+												// A lost pass duel sends the ball to the
+												// intercepter.
+												if(passResult == BattleData.Result.LOSE || passResult == BattleData.Result.LOSE_TOTALLY)
 												{
 													receiver = intercepter;
 												}
@@ -2961,20 +2961,23 @@ public class FootballerBase : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Bonuses are removed only when the last effect with that id goes, so with two effects sharing
-	/// an id only one share is subtracted.
+	/// Each removed effect subtracts its own share of the bonuses; the id entry goes when its last
+	/// effect is removed.
 	/// </summary>
 	public void RemoveChemistryEffect(ChemistryData.ChemistryEffectData effect)
 	{
 		if(this._dictChemistryEffect.ContainsKey(effect.id))
 		{
 			this._dictChemistryEffect[effect.id].Remove(effect);
-			this._listChemistryEffect.Remove(effect);
+			bool removed = this._listChemistryEffect.Remove(effect);
 			
 			if(this._dictChemistryEffect[effect.id].Count == 0)
 			{
 				this._dictChemistryEffect.Remove(effect.id);
-				
+			}
+			
+			if(removed)
+			{
 				switch(effect.id)
 				{
 					case 12:
