@@ -19,8 +19,9 @@ public class FootballerGacha : MonoBehaviour
 			{
 				_footballerData = value;
 
-				// isGK is only ever set to true, never reset, so a non-goalkeeper assigned after a
-				// goalkeeper still gets gloves and "gk_" shirt keys.
+				// isGK is reset on each assignment and set to true only for a goalkeeper, which
+				// gets gloves and "gk_" shirt keys.
+				isGK = false;
 				if(_footballerData.displayPosition == FootballerData.DisplayPosistion.GK)
 				{
 					isGK = true;
@@ -203,12 +204,14 @@ public class FootballerGacha : MonoBehaviour
 				leftGroveTexture = Singleton<Request>.Instance.wwwAsset.assetBundle.LoadAsset ("grove_gk_1") as Texture2D;
 			} 
 			
+			_leftGrove.SetActive(true);
+			_rightGrove.SetActive(true);
 			_leftGrove.GetComponent<Renderer>().materials[0].SetTexture("_MainTex", leftGroveTexture);
 			_rightGrove.GetComponent<Renderer>().materials[0].SetTexture("_MainTex", leftGroveTexture);
 		} 
 		else 
 		{
-			// Gloves are only hidden here, never shown again by this class.
+			// Gloves are hidden for field players and shown again for a goalkeeper.
 			_leftGrove.SetActive(false);
 			_rightGrove.SetActive(false);
 		}
