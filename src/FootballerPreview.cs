@@ -17,9 +17,13 @@ public class FootballerPreview : FootballerBase
 				stamina = _footballerData.totalStamina;
 				if (_footballerData.displayPosition == FootballerData.DisplayPosistion.GK)
 				{
-					// isGK is only ever set to true here, never cleared, when a different non-GK
-					// footballer is assigned later.
+					// isGK is set to true here and cleared below when a non-GK footballer is
+					// assigned later.
 					isGK = true;
+				}
+				else
+				{
+					isGK = false;
 				}
 				UpdateModel();
 			}
@@ -127,7 +131,8 @@ public class FootballerPreview : FootballerBase
 
 	public void SetHairID(int hairID, bool fromAssetBundle = true)
 	{
-		// The prefab name comes from the field this.hairID, not the hairID parameter.
+		// The prefab name comes from the field this.hairID, which is first set from the hairID parameter.
+		this.hairID = hairID;
 		GameObject gameObject = (fromAssetBundle ? Singleton<Request>.Instance.wwwAsset.assetBundle.LoadAsset<GameObject>("hair_" + this.hairID) : Resources.Load<GameObject>("model/hair_" + this.hairID));
 		if (!(gameObject != null))
 		{
