@@ -132,15 +132,15 @@ public class FriendItem : MonoBehaviour
         parameters.Add("friend_user_id", _friendData.id.ToString());
         switch (button.name)
         {
-            // All three gift buttons send the first gift entry in the list.
+            // Each gift button sends the matching gift entry in the list.
             case "GiftBtn1":
                 parameters.Add("friend_gift_id", GameData.Instance.listFriendGiftData[0].id.ToString());
                 break;
             case "GiftBtn2":
-                parameters.Add("friend_gift_id", GameData.Instance.listFriendGiftData[0].id.ToString());
+                parameters.Add("friend_gift_id", GameData.Instance.listFriendGiftData[1].id.ToString());
                 break;
             case "GiftBtn3":
-                parameters.Add("friend_gift_id", GameData.Instance.listFriendGiftData[0].id.ToString());
+                parameters.Add("friend_gift_id", GameData.Instance.listFriendGiftData[2].id.ToString());
                 break;
             // Any other button, such as close, sends no request.
             default:
