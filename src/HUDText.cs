@@ -19,6 +19,6 @@ public class HUDText : MonoBehaviour {
     void Update() {
         // Points forward along the camera's own forward axis rather than at the camera, so labels
         // stay parallel across the screen.
-        transform.LookAt(transform.position + targetCamera.transform.rotation * Vector3.back, targetCamera.transform.rotation * Vector3.up);
+        transform.LookAt(transform.position + targetCamera.transform.rotation * Vector3.forward, targetCamera.transform.rotation * Vector3.up);
     }
 }
