@@ -1401,8 +1401,8 @@ public class MatchInfo : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The comparison uses a signed z, but the stored best is the raw z. For the opponent side
-	/// (frontDirection -1), later footballers are therefore compared against an unsigned value.
+	/// The comparison and the stored best both use z signed by frontDirection, so both sides
+	/// are compared on the same scale.
 	/// </summary>
 	public FootballerBase GetLastOppo(Type type, bool includeOppoGK)
 	{
@@ -1421,7 +1421,7 @@ public class MatchInfo : MonoBehaviour
 					continue;
 				if (f.transform.position.z * frontDirection > pos)
 				{
-					pos = f.transform.position.z;
+					pos = f.transform.position.z * frontDirection;
 					oppo = f;
 				}
 			}

@@ -32,6 +32,10 @@ public class MatchJobTests
 		// tackle, and every shot of a marked holder, until the next restart.
 		Assert.Equal(MatchInfo.MatchState.WAIT_KICK_OFF_PLAYER, matchInfo.currentMatchState);
 		Assert.False(matchInfo.IsSomeoneTackling());
+		// Offside for the opponents is judged against the player's last outfielder: the one nearest the player's
+		// own goal line, at the lowest z.
+		FootballerBase lastDefender = UnityEngine.Object.FindObjectsOfType<FootballerPlayer>().Where(f => !f.isGK).OrderBy(f => f.transform.position.z).First();
+		Assert.Same(lastDefender, matchInfo.GetLastOppo(typeof(FootballerOpponent), false));
 		string clips = MatchHost.PlayToTheFinalWhistle();
 		// Both halves kicked off and ran their 45 minutes; the footballers' clips played their events.
 		Assert.Matches("^KickOff@00:00.*Half@45:00.*KickOff@00:00.*End@45:00", clips);
