@@ -305,7 +305,7 @@ public class MissionPage : SubPage
         // Layout convention: the visible list sits at x = 0, the list parked off-screen right sits
         // at x = 640, and the one moved off left sits at x = -640. The hard background is hidden
         // at y = -960 and shown at y = 0.
-        _isHardMode = isHardMode;
+        _isHardMode = isHardMode && _hardQuestData != null && _hardQuestData.missionList.Count > 0;
         if (_isHardMode && _hardQuestData != null && _hardQuestData.missionList.Count > 0) {
             _textBtnGameMode.text = K_Localization.Get("lbNormalModeBtn");
             // While the page is still sliding in, the hard background rises from below to match.
