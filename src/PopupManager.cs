@@ -840,6 +840,8 @@ public class PopupManager : Singleton<PopupManager> {
         PopupLinkAccount popup = _popupGO.GetComponent<PopupLinkAccount>();
         popup.currPageName = pageName;
         popup.resultCallback = resultCallback;
+        popup.btnClickCallback = onButtonClickCallback;
+        popup.hideAnimationCompletedCallback = onHideAnimationCompletedCallback;
         
         return popup;
     }
