@@ -227,8 +227,8 @@ public class SettingPage : Page
                 // Input stays blocked until OnShowVideoEnd turns it back on, so a second tap
                 // cannot start another advert while one is showing.
                 _canvasGroup.interactable = false;
-                // This flag is cleared only in OnUpdateUnityAdsCallback, which runs only after a
-                // "success" result has reached the server.
+                // This flag is cleared in OnUpdateUnityAdsCallback after a "success" result has
+                // reached the server, or in OnShowVideoEnd for any other result.
                 _mainTitle.disablePauseUpdateUser = true;
 
                 _videoAds.ShowVideoAds("rewardedVideo");
@@ -496,6 +496,10 @@ public class SettingPage : Page
 
         // This runs for every result, including ones the switch does not match, so the page never
         // stays locked after an advert closes.
+        if (result != "success")
+        {
+            _mainTitle.disablePauseUpdateUser = false;
+        }
         _canvasGroup.interactable = true;
         UpdateContent();
     }

@@ -192,9 +192,9 @@ public class ShopPage : Page
 
 			case "ButtonVideo":
 				if(_videoAds.IsVideoReady("rewardedVideo")) {
-					// Input stays off while the ad plays. OnShowVideoEnd turns it back on, and
-					// OnUpdateUnityAdsCallback clears disablePauseUpdateUser only on the success
-					// path.
+					// Input stays off while the ad plays. OnShowVideoEnd turns it back on and
+					// clears disablePauseUpdateUser for any result but success, which
+					// OnUpdateUnityAdsCallback clears.
 					_canvasGroup.interactable = false;
 					_mainTitle.disablePauseUpdateUser = true;
 					_videoAds.ShowVideoAds("rewardedVideo");
@@ -1033,6 +1033,9 @@ public class ShopPage : Page
 			case "skipped":
 				Singleton<PopupManager>.Instance.ShowConfirm(K_Localization.Get("lbBtnWatchVideo"), "Skipped");
 				break;
+		}
+		if(result != "success") {
+			_mainTitle.disablePauseUpdateUser = false;
 		}
 		_canvasGroup.interactable = true;
 	}
