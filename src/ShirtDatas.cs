@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Xml;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Shirt number placement and colour set read from one XML node with x, y and s attributes and
@@ -19,7 +20,7 @@ public class NumberData
 	{
 		x = int.Parse( xmlNode.Attributes["x"].Value );
 		y = int.Parse( xmlNode.Attributes["y"].Value );
-		scale = float.Parse( xmlNode.Attributes["s"].Value );
+		scale = float.Parse( xmlNode.Attributes["s"].Value, CultureInfo.InvariantCulture );
 
 		// Child nodes not named "color" are ignored.
 		for ( int i = 0; i < xmlNode.ChildNodes.Count; i ++ )
