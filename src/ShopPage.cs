@@ -597,10 +597,10 @@ public class ShopPage : Page
         ChangePageState(2, true);
 
         _rtTitleRealCoinShop.gameObject.SetActive(true);
-        // Whichever tween ends later carries the finish callback. With 3 rows, 0.3 + 0.5 = 0.8 <
+        // Whichever tween ends later carries the finish callback. With 3 rows, 0.2 + 0.5 = 0.7 <
         // 1, so the title's 1.0 s tween is used. With 6 rows, the last row starts at 1.0 s and
         // carries the callback.
-        if(paymentUiElementList.Count * 0.1f + 0.5f < 1f) {
+        if((paymentUiElementList.Count - 1) * 0.1f + 0.5f < 1f) {
             _rtTitleRealCoinShop.DOAnchorPos(new Vector2(0, 370), 0.5f).From().SetDelay(0.5f).OnComplete(() => {
 				OnRealCoinShopShowAniFinish();
 			});
