@@ -162,9 +162,8 @@ public class StoryPage : SubPage
       if (listStoryString.Count - 1 >= currentIndex)
       {
          string text = listStoryString[currentIndex];
-         // Lines have the form "name:text:sprite". A line with any other number of parts is
-         // skipped without advancing, so the same tap repeats on it. Text that itself contains ':'
-         // therefore never displays.
+         // Lines have the form "name:text:sprite". Any ':' inside the text is kept, and a line
+         // with fewer than three parts is skipped in favour of the next one.
          string[] array = text.Split(':');
          string text2 = "storyStringSplit.Length(" + array.Length + "): ";
          for (int i = 0; i < array.Length; i++)
@@ -172,15 +171,15 @@ public class StoryPage : SubPage
             text2 = text2 + "\n" + i + ": " + array[i];
          }
          Debug.Log(text2);
-         if (array.Length == 3)
+         if (array.Length >= 3)
          {
             lenght = 0;
             _imageArrow.gameObject.SetActive(value: false);
             _textCharacterName.text = array[0];
-            _stringText = array[1];
+            _stringText = string.Join(":", array, 1, array.Length - 2);
             Debug.Log("_stringText: " + _stringText);
             // Missing portrait sprites fall back to a fixed default from the same bundle.
-            Sprite sprite = Singleton<Request>.Instance.wwwAsset.assetBundle.LoadAsset(array[2], typeof(Sprite)) as Sprite;
+            Sprite sprite = Singleton<Request>.Instance.wwwAsset.assetBundle.LoadAsset(array[array.Length - 1], typeof(Sprite)) as Sprite;
             if (sprite == null)
             {
                sprite = (Singleton<Request>.Instance.wwwAsset.assetBundle.LoadAsset("storychar0254", typeof(Sprite)) as Sprite);
@@ -193,6 +192,11 @@ public class StoryPage : SubPage
                _isUpdateText = true;
             }
             currentIndex++;
+         }
+         else
+         {
+            currentIndex++;
+            SetupContent();
          }
       }
       else
