@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SimpleJSON;
+using System.Globalization;
 
 [System.Serializable]
 public class TeamData
@@ -199,8 +200,8 @@ public class TeamData
     }
 
     /// <summary>
-    /// This rebuilds the lookup from the new list. Unlike the constructors it does not skip 0 IDs,
-    /// so two empty substitute slots would throw.
+    /// This rebuilds the lookup from the new list. Like the constructors it skips 0 IDs, so empty
+    /// substitute slots stay out of the lookup.
     /// </summary>
     public void SetFootballerList(List<TeamFootballerData> foo)
     {
@@ -208,7 +209,7 @@ public class TeamData
         _teamfootballerDict.Clear();
         foreach(TeamFootballerData teamFoo in foo)
         {
-            _teamfootballerDict.Add(teamFoo.footabllerInstanceID, teamFoo);
+            if (teamFoo.footabllerInstanceID != 0) _teamfootballerDict.Add(teamFoo.footabllerInstanceID, teamFoo);
         }
     }
 
@@ -286,15 +287,15 @@ public class TeamData
         dictParams.Add("m2_id", _listFootballerData[2].footabllerInstanceID.ToString());
         dictParams.Add("m3_id", _listFootballerData[3].footabllerInstanceID.ToString());
         dictParams.Add("m4_id", _listFootballerData[4].footabllerInstanceID.ToString());
-        // Unlike GetJSONNode, positions are sent unrounded using the default float formatting.
-        dictParams.Add("m1_x", _listFootballerData[1].position.x.ToString());
-        dictParams.Add("m2_x", _listFootballerData[2].position.x.ToString());
-        dictParams.Add("m3_x", _listFootballerData[3].position.x.ToString());
-        dictParams.Add("m4_x", _listFootballerData[4].position.x.ToString());
-        dictParams.Add("m1_y", _listFootballerData[1].position.y.ToString());
-        dictParams.Add("m2_y", _listFootballerData[2].position.y.ToString());
-        dictParams.Add("m3_y", _listFootballerData[3].position.y.ToString());
-        dictParams.Add("m4_y", _listFootballerData[4].position.y.ToString());
+        // Unlike GetJSONNode, positions are sent unrounded using invariant float formatting.
+        dictParams.Add("m1_x", _listFootballerData[1].position.x.ToString(CultureInfo.InvariantCulture));
+        dictParams.Add("m2_x", _listFootballerData[2].position.x.ToString(CultureInfo.InvariantCulture));
+        dictParams.Add("m3_x", _listFootballerData[3].position.x.ToString(CultureInfo.InvariantCulture));
+        dictParams.Add("m4_x", _listFootballerData[4].position.x.ToString(CultureInfo.InvariantCulture));
+        dictParams.Add("m1_y", _listFootballerData[1].position.y.ToString(CultureInfo.InvariantCulture));
+        dictParams.Add("m2_y", _listFootballerData[2].position.y.ToString(CultureInfo.InvariantCulture));
+        dictParams.Add("m3_y", _listFootballerData[3].position.y.ToString(CultureInfo.InvariantCulture));
+        dictParams.Add("m4_y", _listFootballerData[4].position.y.ToString(CultureInfo.InvariantCulture));
         dictParams.Add("s1_id", _listFootballerData[5].footabllerInstanceID.ToString());
         dictParams.Add("s2_id", _listFootballerData[6].footabllerInstanceID.ToString());
         dictParams.Add("s3_id", _listFootballerData[7].footabllerInstanceID.ToString());
@@ -342,7 +343,7 @@ public class TeamData
 			if (footballer.footabllerInstanceID == newInTeamFootballer.instanceID)
 				continue;
 
-			if (footballer.footballerData.duplicateID == newInTeamFootballer.duplicateID)
+			if (footballer.footballerData != null && footballer.footballerData.duplicateID == newInTeamFootballer.duplicateID)
 				return true;
 		}
 
