@@ -214,13 +214,15 @@ public class TrainSelectMorePage : SubPage {
     }
 
     private void OnClearBtnClicked() {
-        // Destroys every child of each selected icon, not only the SelectedImage badge. The icons
+        // Destroys only the SelectedImage badge of each selected icon. The icons
         // are kept, so they can still be clicked again afterwards.
         if (_tempSelectedFootballer != null && _tempSelectedFootballer.Count > 0) {
             foreach (IconBase iconBase in _tempSelectedFootballer.Values) {
                 RectTransform rtIconBase = iconBase.GetComponent<RectTransform>();
                 foreach (Transform t in rtIconBase) {
-                    Destroy(t.gameObject);
+                    if (t.gameObject.name.Contains("SelectedImage")) {
+                        Destroy(t.gameObject);
+                    }
                 }
             }
             _tempSelectedFootballer.Clear();

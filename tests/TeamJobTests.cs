@@ -199,6 +199,29 @@ public class TeamJobTests
 	}
 
 	[Fact]
+	public void TrainingSelectMoreClearAllTakesOffOnlyTheSelectionMarks()
+	{
+		Start();
+		FootballerData trained = User.GetSelectedTeamData().listInFieldFootballer[1].footballerData;
+		FootballerData[] materials = { Footballer(108), Footballer(8005) };
+		OpenTeamPage("ButtonTrain");
+		TapIcon(trained);
+		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
+		Play.Do("wait 1");
+		Tap("TrainPage(Clone)", "TrainPage", "ImageBottomBg/ButtonSelectMore");
+		foreach (FootballerData material in materials)
+		{
+			Play.Do("tap " + Play.PathOf(material.GetIcon(true)));
+		}
+		Func<FootballerData, string> overlays = m => string.Join(",", m.GetIcon(true).transform.Cast<Transform>().Select(c => c.name));
+		Assert.All(materials, m => Assert.Equal("IconTextLv(Clone),SelectedImage(Clone)", overlays(m)));
+		Tap("TrainSelectMorePage(Clone)", "TrainSelectMorePage", "ImageBottomBg/ButtonClearAll");
+		// The marks go; each icon keeps its level label, as the grid shows the same icons again.
+		Assert.All(materials, m => Assert.Equal("IconTextLv(Clone)", overlays(m)));
+		AssertNoExceptions();
+	}
+
+	[Fact]
 	public void EvolutionJobSendsTheFootballerAndItsMaterialAndPaysTheCoinsShown()
 	{
 		Start();
