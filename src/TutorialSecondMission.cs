@@ -156,7 +156,7 @@ public class TutorialSecondMission : TutorialPanel {
                         break;
                 }
                 // Recorded with the index of the step just run, before currentStep advances.
-                AnalyticsData_Tutorial.CompleteStep("TutorialFirstMission", this.currentStep);
+                AnalyticsData_Tutorial.CompleteStep("TutorialSecondMission", this.currentStep);
                 this.currentStep++;
             }
         }
