@@ -294,11 +294,11 @@ public class GameData : Singleton<GameData>
     }
     
     /// <summary>
-    /// Despite the name, the key is a team id; null when the team has none.
+    /// The key is a team id; null when the team has none.
     /// </summary>
-    public List<int> GetTeamChimestryIDsFromFootballerID(int selnenorTeamId)
+    public List<int> GetTeamChimestryIDsFromTeamID(int selnenorTeamId)
     {
-        var chimestries = GetTeamChimestryFromFootballerID(selnenorTeamId);
+        var chimestries = GetTeamChimestryFromTeamID(selnenorTeamId);
         if (chimestries == null)
             return null;
         var ids = new List<int>();
@@ -307,7 +307,7 @@ public class GameData : Singleton<GameData>
         return ids;
     }
     
-    public List<ChemistryData> GetTeamChimestryFromFootballerID(int selnenorTeamId)
+    public List<ChemistryData> GetTeamChimestryFromTeamID(int selnenorTeamId)
     {
         if (!_dictSELNENORTeamChemistry.ContainsKey(selnenorTeamId))
             return null;
@@ -317,9 +317,9 @@ public class GameData : Singleton<GameData>
     /// <summary>
     /// Null when no entry of this type was added.
     /// </summary>
-    public List<int> GetFootballerTypeChimestryIDsFromFootballerID(FootballerData.Type footballerType)
+    public List<int> GetFootballerTypeChimestryIDsFromFootballerType(FootballerData.Type footballerType)
     {
-        var chimestries = GetFootballerTypeChimestryFromFootballerID(footballerType);
+        var chimestries = GetFootballerTypeChimestryFromFootballerType(footballerType);
         if (chimestries == null)
             return null;
         var ids = new List<int>();
@@ -328,7 +328,7 @@ public class GameData : Singleton<GameData>
         return ids;
     }
     
-    public List<ChemistryData> GetFootballerTypeChimestryFromFootballerID(FootballerData.Type footballerType)
+    public List<ChemistryData> GetFootballerTypeChimestryFromFootballerType(FootballerData.Type footballerType)
     {
         if (!_dictFootballerTypeChemistry.ContainsKey(footballerType))
             return null;

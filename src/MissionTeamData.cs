@@ -228,7 +228,7 @@ public class MissionTeamData
         List<ChemistryData> listInFildChemistryData = new List<ChemistryData>();
         foreach (int id in currInFieldSelnenorTeamIDList)
         {
-            List <ChemistryData> list = Singleton<GameData>.Instance.GetTeamChimestryFromFootballerID(id);
+            List <ChemistryData> list = Singleton<GameData>.Instance.GetTeamChimestryFromTeamID(id);
             if (list != null)
             {
                 listInFildChemistryData.AddRange(list);
@@ -261,7 +261,7 @@ public class MissionTeamData
         if (!haveFootballerWithType)
             return null;
 
-        List<ChemistryData> list = Singleton<GameData>.Instance.GetFootballerTypeChimestryFromFootballerID(type);
+        List<ChemistryData> list = Singleton<GameData>.Instance.GetFootballerTypeChimestryFromFootballerType(type);
         if (list == null || list.Count <= 0)
             return null;
 

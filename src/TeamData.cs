@@ -610,7 +610,7 @@ public class TeamData
 
         foreach(int id in selnenorTeamIdList)
         {
-            List<ChemistryData> newList = Singleton<GameData>.Instance.GetTeamChimestryFromFootballerID(id);
+            List<ChemistryData> newList = Singleton<GameData>.Instance.GetTeamChimestryFromTeamID(id);
             // Entries are not de-duplicated across SELNENOR teams.
             if (newList != null)
                 listChemistry.AddRange(newList);
@@ -639,7 +639,7 @@ public class TeamData
         if (!havePowType)
             return null;
         
-        List<ChemistryData> listChemistry = Singleton<GameData>.Instance.GetFootballerTypeChimestryFromFootballerID(FootballerData.Type.POW);
+        List<ChemistryData> listChemistry = Singleton<GameData>.Instance.GetFootballerTypeChimestryFromFootballerType(FootballerData.Type.POW);
         if (listChemistry == null || listChemistry.Count <= 0)
             return null;
         
@@ -662,7 +662,7 @@ public class TeamData
         if (!haveSpeType)
             return null;
 
-        List<ChemistryData> listChemistry = Singleton<GameData>.Instance.GetFootballerTypeChimestryFromFootballerID(FootballerData.Type.SPE);
+        List<ChemistryData> listChemistry = Singleton<GameData>.Instance.GetFootballerTypeChimestryFromFootballerType(FootballerData.Type.SPE);
         if (listChemistry == null || listChemistry.Count <= 0)
             return null;
         
@@ -685,7 +685,7 @@ public class TeamData
         if (!haveTecType)
             return null;
 
-        List<ChemistryData> listChemistry = Singleton<GameData>.Instance.GetFootballerTypeChimestryFromFootballerID(FootballerData.Type.TEC);
+        List<ChemistryData> listChemistry = Singleton<GameData>.Instance.GetFootballerTypeChimestryFromFootballerType(FootballerData.Type.TEC);
         if (listChemistry == null || listChemistry.Count <= 0)
             return null;
         
