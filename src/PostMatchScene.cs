@@ -1201,22 +1201,22 @@ public class PostMatchScene : MonoBehaviour
 
 				break;
 			case State.kPage_4:
-				// Despite the name, true means at least one panel is still animating; the first
+				// True means at least one panel is still animating; the first
 				// tap skips all panels and only a later tap moves to page 2.
-				bool isSuperPanelsFinish = false;
+				bool isAnySuperPanelAnimating = false;
 				if (_superTrainDatas.Count > 0)
 				{
 					// The default panel is checked first; the clone loop stops at the first
 					// unfinished panel so the flag is not overwritten by a later finished one.
-					isSuperPanelsFinish = !_defaultSuperTrainPanel.isFinishAni;
+					isAnySuperPanelAnimating = !_defaultSuperTrainPanel.isFinishAni;
 
-					if(isSuperPanelsFinish == false)
+					if(isAnySuperPanelAnimating == false)
 					{
 						for(int i = 0; i < _cloneSuperTrainPanel.Count; i++)
 						{
-							isSuperPanelsFinish = !_cloneSuperTrainPanel[i].isFinishAni;
+							isAnySuperPanelAnimating = !_cloneSuperTrainPanel[i].isFinishAni;
 
-							if(isSuperPanelsFinish == true)
+							if(isAnySuperPanelAnimating == true)
 							{
 								break;
 							}
@@ -1225,7 +1225,7 @@ public class PostMatchScene : MonoBehaviour
 
 				}
 					
-				if (isSuperPanelsFinish == true)
+				if (isAnySuperPanelAnimating == true)
 				{
 					_defaultSuperTrainPanel.Skip();
 					for (int i = 0; i < _cloneSuperTrainPanel.Count; i++)
