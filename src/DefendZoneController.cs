@@ -25,11 +25,11 @@ public class DefendZoneController : MonoBehaviour {
 
 	public DefendZone GetDefendZone(Vector3 pos )
 	{
-		foreach( DefendZone att in _listDefendZone)
+		foreach( DefendZone zone in _listDefendZone)
 		{
-			if(att.rect.Contains(new Vector2(pos.x, pos.z)))
+			if(zone.rect.Contains(new Vector2(pos.x, pos.z)))
 			{
-				return att;
+				return zone;
 			}
 		}
 		return null;
@@ -53,23 +53,23 @@ public class DefendZoneController : MonoBehaviour {
 		foreach(PositionPoint positionPoint in listCopy)
 		{
 			bool inTurn = false;
-			List<DefendZone> attackList = footballZone.GetMoveToFieldPos(positionPoint.fieldPosition);
-			foreach(DefendZone attackZone in attackList)
+			List<DefendZone> defendList = footballZone.GetMoveToFieldPos(positionPoint.fieldPosition);
+			foreach(DefendZone defendZone in defendList)
 			{
-				if(attackZone.rect.Contains(new Vector2(positionPoint.originalPosition.x, positionPoint.originalPosition.z)))
+				if(defendZone.rect.Contains(new Vector2(positionPoint.originalPosition.x, positionPoint.originalPosition.z)))
 				{
 					inTurn = true;
 
 					// Two players in one zone: the nearer keeps it and the other takes the nearest
 					// free zone in the list, or stays put if none is free.
-					if(dictionary.ContainsKey(attackZone))
+					if(dictionary.ContainsKey(defendZone))
 					{
 						PositionPoint oriChange = null;
-						if((dictionary[attackZone].originalPosition - attackZone.transform.position).sqrMagnitude > 
-						   (positionPoint.originalPosition-attackZone.transform.position).sqrMagnitude)
+						if((dictionary[defendZone].originalPosition - defendZone.transform.position).sqrMagnitude > 
+						   (positionPoint.originalPosition-defendZone.transform.position).sqrMagnitude)
 						{
-							oriChange = dictionary[attackZone];
-							dictionary[attackZone] = positionPoint;
+							oriChange = dictionary[defendZone];
+							dictionary[defendZone] = positionPoint;
 						}
 						else
 						{
@@ -77,15 +77,15 @@ public class DefendZoneController : MonoBehaviour {
 						}
 
 						DefendZone ori = null;
-						foreach(DefendZone att in attackList)
+						foreach(DefendZone zone in defendList)
 						{
-							if(dictionary.ContainsKey(att))
+							if(dictionary.ContainsKey(zone))
 								continue;
 							if(ori == null|| 
-							   (positionPoint.originalPosition - att.transform.position).sqrMagnitude <
+							   (positionPoint.originalPosition - zone.transform.position).sqrMagnitude <
 							   (positionPoint.originalPosition - ori.transform.position).sqrMagnitude)
 							{
-								ori = att;
+								ori = zone;
 							}
 						}
 						if(ori!=  null)
@@ -93,7 +93,7 @@ public class DefendZoneController : MonoBehaviour {
 					}
 					else
 					{
-						dictionary.Add(attackZone, positionPoint);
+						dictionary.Add(defendZone, positionPoint);
 					}
 				}
 			}
@@ -102,15 +102,15 @@ public class DefendZoneController : MonoBehaviour {
 			if(!inTurn)
 			{
 				DefendZone ori = null;
-				foreach(DefendZone att in attackList)
+				foreach(DefendZone zone in defendList)
 				{
-					if(dictionary.ContainsKey(att))
+					if(dictionary.ContainsKey(zone))
 						continue;
 					if(ori == null|| 
-					   (positionPoint.originalPosition - att.transform.position).sqrMagnitude <
+					   (positionPoint.originalPosition - zone.transform.position).sqrMagnitude <
 					   (positionPoint.originalPosition - ori.transform.position).sqrMagnitude)
 					{
-						ori = att;
+						ori = zone;
 					}
 				}
 				if(ori!=  null)
@@ -119,9 +119,9 @@ public class DefendZoneController : MonoBehaviour {
 			
 		}
 		
-		foreach(DefendZone attackZone in dictionary.Keys)
+		foreach(DefendZone defendZone in dictionary.Keys)
 		{
-			dictionary[attackZone].transform.position = attackZone.transform.position;
+			dictionary[defendZone].transform.position = defendZone.transform.position;
 		}
 	}
 
@@ -154,31 +154,31 @@ public class DefendZoneController : MonoBehaviour {
 		{
 			foreach(PositionPoint positionPoint in restList)
 			{
-				DefendZone attZone = null;
+				DefendZone defZone = null;
 				// Running out of choices or reaching a null zone pauses the editor; the player
 				// then skips that choice.
 				if(dicCount[positionPoint]<dicList[positionPoint].Count)
 				{
-					attZone = dicList[positionPoint][dicCount[positionPoint]];
+					defZone = dicList[positionPoint][dicCount[positionPoint]];
 				}else{
 					Debug.Break();
 				}
-				if(attZone == null)
+				if(defZone == null)
 				{
 					Debug.Break();
 					dicCount[positionPoint] ++;
 					continue;
 				}
 
-				if(dictionary.ContainsKey(attZone))
+				if(dictionary.ContainsKey(defZone))
 				{
 
-					PositionPoint positionPoint2 = dictionary[attZone];
-					float distance1 = (positionPoint.transform.position - attZone.transform.position).sqrMagnitude;
-					float distance2 = (positionPoint2.transform.position - attZone.transform.position).sqrMagnitude; 
+					PositionPoint positionPoint2 = dictionary[defZone];
+					float distance1 = (positionPoint.transform.position - defZone.transform.position).sqrMagnitude;
+					float distance2 = (positionPoint2.transform.position - defZone.transform.position).sqrMagnitude; 
 					if(distance1 < distance2)
 					{
-						dictionary[attZone] = positionPoint;
+						dictionary[defZone] = positionPoint;
 						// The loser moves on to its next priority; the rebuild below puts it back
 						// in restList.
 						dicCount[positionPoint2] ++;
@@ -191,7 +191,7 @@ public class DefendZoneController : MonoBehaviour {
 				}
 				else
 				{
-					dictionary.Add(attZone, positionPoint);
+					dictionary.Add(defZone, positionPoint);
 				}
 			}
 
