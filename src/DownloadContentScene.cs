@@ -24,10 +24,10 @@ public class DownloadContentScene : MonoBehaviour
 	{
 		Input.multiTouchEnabled = false;
 
-		OnSoomlaStoreInitialized ();
+		CheckDataVersion ();
 	}
 
-	private void OnSoomlaStoreInitialized ()
+	private void CheckDataVersion ()
 	{
 		Dictionary<string, string> parameters = new Dictionary<string, string> ();
 		// If any local table fails to load, version "-1" is sent so the server returns the data in
