@@ -2579,13 +2579,13 @@ public class FootballerBase : MonoBehaviour
 			shirtNumberDatas = shirtTextureData.numberDatas;	//20180108
 			shirtColorData = shirtTextureData.GetShirtColorData(this._shirtColorID); //20180108
 		}
-		int shandom = footballerData == null ? this.shirtNumber : footballerData.shirtNumber;
+		int displayedShirtNumber = footballerData == null ? this.shirtNumber : footballerData.shirtNumber;
 		int shirtColorIndex = shirtColorData.shirtColorId; //20160627
 		// Shirt IDs above 6 always use colour index 8.
 		if (shirtID > 6) { //20160627
 			shirtColorIndex = 8;//test value;
 		}
-		SetShirtTexture(shirtTexture, shandom , shirtColorIndex -1, shirtNumberDatas, shirtColorData); //20180221
+		SetShirtTexture(shirtTexture, displayedShirtNumber , shirtColorIndex -1, shirtNumberDatas, shirtColorData); //20180221
 		if (isGK) { 
 			Texture2D groveTexture = Singleton<Request>.Instance.wwwAsset.assetBundle.LoadAsset<Texture2D>("grove_" + shirtName); //20150925
 			if (groveTexture == null) { //test

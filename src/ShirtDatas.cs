@@ -30,11 +30,11 @@ public class NumberData
 			{
 				// XML channels are given as 0-255 and scaled to Unity's 0-1 range, e.g. 128
 				// becomes about 0.502.
-				float _x = float.Parse( _childNode.Attributes["r"].Value ) / 255;
-				float _y = float.Parse( _childNode.Attributes["g"].Value ) / 255;
-				float _z = float.Parse( _childNode.Attributes["b"].Value ) / 255;
+				float _r = float.Parse( _childNode.Attributes["r"].Value ) / 255;
+				float _g = float.Parse( _childNode.Attributes["g"].Value ) / 255;
+				float _b = float.Parse( _childNode.Attributes["b"].Value ) / 255;
 
-				listColor.Add( new Color( _x, _y, _z, 255 ) );
+				listColor.Add( new Color( _r, _g, _b, 255 ) );
 			}
 		}
 	}
