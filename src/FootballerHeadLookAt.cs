@@ -35,25 +35,25 @@ public class FootballerHeadLookAt : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = false;
+		bool shouldTrack = false;
 		Quaternion localRotation = base.transform.localRotation;
 		if (enable)
 		{
-			Vector3 vector = target.transform.position - parent.transform.position;
-			float num = Vector2.Angle(new Vector2(parent.transform.forward.x, parent.transform.forward.z), new Vector2(vector.x, vector.z));
-			float magnitude = new Vector2(parent.transform.forward.x - vector.x, parent.transform.forward.z - vector.z).magnitude;
-			float num2 = Vector3.Angle(new Vector2(magnitude, 0f), new Vector2(magnitude, vector.y));
+			Vector3 toTarget = target.transform.position - parent.transform.position;
+			float horizontalAngle = Vector2.Angle(new Vector2(parent.transform.forward.x, parent.transform.forward.z), new Vector2(toTarget.x, toTarget.z));
+			float horizontalOffset = new Vector2(parent.transform.forward.x - toTarget.x, parent.transform.forward.z - toTarget.z).magnitude;
+			float verticalAngle = Vector3.Angle(new Vector2(horizontalOffset, 0f), new Vector2(horizontalOffset, toTarget.y));
 			// Within 2 units horizontally (squared distance under 4) the head never tracks.
 			if (Vector3.SqrMagnitude(Util.GetHPosition(parent.transform.position - target.transform.position)) < 4f)
 			{
-				flag = false;
+				shouldTrack = false;
 			}
-			else if (!(num >= 75f) && !(num2 >= 90f) && !(vector.y < 0f))
+			else if (!(horizontalAngle >= 75f) && !(verticalAngle >= 90f) && !(toTarget.y < 0f))
 			{
-				flag = true;
+				shouldTrack = true;
 			}
 		}
-		if (flag)
+		if (shouldTrack)
 		{
 			base.transform.LookAt(target.transform.position, Vector3.up);
 			// The two 270-degree turns realign LookAt's forward axis with this head's local axes
