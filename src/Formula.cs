@@ -542,12 +542,12 @@ public class Formula {
         float zone3Probability = 0.0f;
 
         float baseProb;
-        // Base chance is 0.3 inside 26, falls linearly to 0.1 at 40, then drops to 0. The -14 is
-        // 26 - 40. For example, dist 33 gives 0.3 - 0.2 / -14 * (26 - 33) = 0.2.
+        // Base chance is 0.3 inside 26, falls linearly to 0.1 at 40, then drops to 0. For
+        // example, dist 33 gives 0.3 - 0.2 / (26 - 40) * (26 - 33) = 0.2.
         if (dist < kZoneRadius1) {
             baseProb = zone1Probability;
         } else if (dist < kZoneRadius2) {
-            baseProb = zone1Probability - (zone1Probability - zone2Probability) / (-14) * (kZoneRadius1 - dist);
+            baseProb = zone1Probability - (zone1Probability - zone2Probability) / (kZoneRadius1 - kZoneRadius2) * (kZoneRadius1 - dist);
         } else {
             baseProb = zone3Probability;
         }

@@ -2035,8 +2035,8 @@ public class MatchInfo : MonoBehaviour
 	/// </summary>
 	void ApplyChemistryEffect(bool isFirstHalf)
 	{
-		matchScene.matchSyncBarPlayer.feverModeDuration = 30.0f;
-		matchScene.matchSyncBarOppo.feverModeDuration = 30.0f;
+		matchScene.matchSyncBarPlayer.feverModeDuration = MatchSyncBar.kFeverModeDuration;
+		matchScene.matchSyncBarOppo.feverModeDuration = MatchSyncBar.kFeverModeDuration;
 		matchScene.matchSyncBarPlayer.increaseValuePerSec = 0.0f;
 		matchScene.matchSyncBarOppo.increaseValuePerSec = 0.0f;
 		
@@ -2144,7 +2144,7 @@ public class MatchInfo : MonoBehaviour
 						break;
 						
 					case 2:
-						matchScene.matchSyncBarOppo.feverModeDuration = 30.0f * (1 + effectData.value);
+						matchScene.matchSyncBarOppo.feverModeDuration = MatchSyncBar.kFeverModeDuration * (1 + effectData.value);
 						break;
 						
 					case 3:

@@ -698,7 +698,7 @@ public class MatchScene : MonoBehaviour
 
                     // The tutorial had stopped time, so the speed is restored from the
                     // fast-forward toggle and not from the saved preference.
-                    Time.timeScale = (_toggleFastForward.isOn ? 2f : 1f);
+                    Time.timeScale = (_toggleFastForward.isOn ? kFastForwardSpeed : 1f);
                 }
             }
         }
@@ -726,7 +726,7 @@ public class MatchScene : MonoBehaviour
 
             if (_toggleFastForward.isOn)
             {
-                Time.timeScale = 2f;
+                Time.timeScale = kFastForwardSpeed;
             }
             else
             {
@@ -777,7 +777,7 @@ public class MatchScene : MonoBehaviour
             return;
         }
 
-        Time.timeScale = isOn ? 2f : 1f;
+        Time.timeScale = isOn ? kFastForwardSpeed : 1f;
         // Speed is not saved during tutorial 2, which forces time to 0 and sets its own speed.
         if (tutorialIndex != 2)
         {
@@ -843,7 +843,7 @@ public class MatchScene : MonoBehaviour
     {
         if (_toggleFastForward.isOn)
         {
-            Time.timeScale = 2f;
+            Time.timeScale = kFastForwardSpeed;
         }
         else
         {
@@ -936,7 +936,7 @@ public class MatchScene : MonoBehaviour
         {
             if (_toggleFastForward.isOn)
             {
-                Time.timeScale = 2f;
+                Time.timeScale = kFastForwardSpeed;
             }
             else
             {
@@ -949,7 +949,7 @@ public class MatchScene : MonoBehaviour
     {
         if (_toggleFastForward.isOn)
         {
-            Time.timeScale = 2f;
+            Time.timeScale = kFastForwardSpeed;
         }
         else
         {
@@ -971,7 +971,7 @@ public class MatchScene : MonoBehaviour
         {
             if (_toggleFastForward.isOn)
             {
-                Time.timeScale = 2f;
+                Time.timeScale = kFastForwardSpeed;
             }
             else
             {
@@ -1014,7 +1014,7 @@ public class MatchScene : MonoBehaviour
 
                 if (_toggleFastForward.isOn)
                 {
-                    Time.timeScale = 2f;
+                    Time.timeScale = kFastForwardSpeed;
                 }
                 else
                 {

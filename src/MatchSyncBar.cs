@@ -36,7 +36,7 @@ public class MatchSyncBar : MonoBehaviour
 	public Sprite afterMaxSprite;
 	
 	// 터치 Sync Bar 색 변환 State
-	public float feverModeDuration = 30f;
+	public float feverModeDuration = kFeverModeDuration;
 	private Sequence _tweenFillColor;
 	public bool isPause = false;
 	
