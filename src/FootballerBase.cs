@@ -2927,21 +2927,21 @@ public class FootballerBase : MonoBehaviour
 			{
 				case 12:
 				case 4:
-					this.staminaChem += (int)Mathf.RoundToInt(this._footballerData.totalStamina * effect.value);
-					this.powerChem += (int)Mathf.RoundToInt(this._footballerData.totalPower * effect.value);
-					this.shootingChem += (int)Mathf.RoundToInt(this._footballerData.totalShooting * effect.value);
-					this.dribblingChem += (int)Mathf.RoundToInt(this._footballerData.totalDribbling * effect.value);
-					this.passingChem += (int)Mathf.RoundToInt(this._footballerData.totalPassing * effect.value);
-					this.blockingChem += (int)Mathf.RoundToInt(this._footballerData.totalBlocking * effect.value);
-					this.speedChem += (int)Mathf.RoundToInt(this._footballerData.totalSpeed * effect.value);
-					this.gkSavingChem += (int)Mathf.RoundToInt(this._footballerData.totalGKSaving * effect.value);
-					this.gkPKSavingChem += (int)Mathf.RoundToInt(this._footballerData.totalGKPKSaving * effect.value);
-					this.gkResponeChem += (int)Mathf.RoundToInt(this._footballerData.totalGKRespone * effect.value);
-					this.gkPassChem += (int)Mathf.RoundToInt(this._footballerData.totalGKPass * effect.value);
+					this.staminaChem += Mathf.RoundToInt(this._footballerData.totalStamina * effect.value);
+					this.powerChem += Mathf.RoundToInt(this._footballerData.totalPower * effect.value);
+					this.shootingChem += Mathf.RoundToInt(this._footballerData.totalShooting * effect.value);
+					this.dribblingChem += Mathf.RoundToInt(this._footballerData.totalDribbling * effect.value);
+					this.passingChem += Mathf.RoundToInt(this._footballerData.totalPassing * effect.value);
+					this.blockingChem += Mathf.RoundToInt(this._footballerData.totalBlocking * effect.value);
+					this.speedChem += Mathf.RoundToInt(this._footballerData.totalSpeed * effect.value);
+					this.gkSavingChem += Mathf.RoundToInt(this._footballerData.totalGKSaving * effect.value);
+					this.gkPKSavingChem += Mathf.RoundToInt(this._footballerData.totalGKPKSaving * effect.value);
+					this.gkResponeChem += Mathf.RoundToInt(this._footballerData.totalGKRespone * effect.value);
+					this.gkPassChem += Mathf.RoundToInt(this._footballerData.totalGKPass * effect.value);
 					
 					// Current stamina rises by however much the total now exceeds the base, e.g. a
 					// 10 percent bonus on 1000 adds 100.
-					this.stamina += (int)(this.totalStamina - this._footballerData.totalStamina);
+					this.stamina += this.totalStamina - this._footballerData.totalStamina;
 					break;
 				
 				case 11:
@@ -2949,9 +2949,9 @@ public class FootballerBase : MonoBehaviour
 					break;
 				
 				case 16:
-					this.staminaChem += (int)Mathf.RoundToInt(this._footballerData.totalStamina * effect.value);
+					this.staminaChem += Mathf.RoundToInt(this._footballerData.totalStamina * effect.value);
 					
-					this.stamina += (int)(this.totalStamina - this._footballerData.totalStamina);
+					this.stamina += this.totalStamina - this._footballerData.totalStamina;
 					break;
 			}
 			
@@ -2982,17 +2982,17 @@ public class FootballerBase : MonoBehaviour
 				{
 					case 12:
 					case 4:
-						this.staminaChem -= (int)Mathf.RoundToInt(this._footballerData.totalStamina * effect.value);
-						this.powerChem -= (int)Mathf.RoundToInt(this._footballerData.totalPower * effect.value);
-						this.shootingChem -= (int)Mathf.RoundToInt(this._footballerData.totalShooting * effect.value);
-						this.dribblingChem -= (int)Mathf.RoundToInt(this._footballerData.totalDribbling * effect.value);
-						this.passingChem -= (int)Mathf.RoundToInt(this._footballerData.totalPassing * effect.value);
-						this.blockingChem -= (int)Mathf.RoundToInt(this._footballerData.totalBlocking * effect.value);
-						this.speedChem -= (int)Mathf.RoundToInt(this._footballerData.totalSpeed * effect.value);
-						this.gkSavingChem -= (int)Mathf.RoundToInt(this._footballerData.totalGKSaving * effect.value);
-						this.gkPKSavingChem -= (int)Mathf.RoundToInt(this._footballerData.totalGKPKSaving * effect.value);
-						this.gkResponeChem -= (int)Mathf.RoundToInt(this._footballerData.totalGKRespone * effect.value);
-						this.gkPassChem -= (int)Mathf.RoundToInt(this._footballerData.totalGKPass * effect.value);
+						this.staminaChem -= Mathf.RoundToInt(this._footballerData.totalStamina * effect.value);
+						this.powerChem -= Mathf.RoundToInt(this._footballerData.totalPower * effect.value);
+						this.shootingChem -= Mathf.RoundToInt(this._footballerData.totalShooting * effect.value);
+						this.dribblingChem -= Mathf.RoundToInt(this._footballerData.totalDribbling * effect.value);
+						this.passingChem -= Mathf.RoundToInt(this._footballerData.totalPassing * effect.value);
+						this.blockingChem -= Mathf.RoundToInt(this._footballerData.totalBlocking * effect.value);
+						this.speedChem -= Mathf.RoundToInt(this._footballerData.totalSpeed * effect.value);
+						this.gkSavingChem -= Mathf.RoundToInt(this._footballerData.totalGKSaving * effect.value);
+						this.gkPKSavingChem -= Mathf.RoundToInt(this._footballerData.totalGKPKSaving * effect.value);
+						this.gkResponeChem -= Mathf.RoundToInt(this._footballerData.totalGKRespone * effect.value);
+						this.gkPassChem -= Mathf.RoundToInt(this._footballerData.totalGKPass * effect.value);
 						
 						// After a bonus is removed, stamina is capped at the new lower total.
 						this.stamina = Mathf.Min(this.stamina, this.totalStamina);
@@ -3003,7 +3003,7 @@ public class FootballerBase : MonoBehaviour
 						break;
 						
 					case 16:
-						this.staminaChem -= (int)Mathf.RoundToInt(this._footballerData.totalStamina * effect.value);
+						this.staminaChem -= Mathf.RoundToInt(this._footballerData.totalStamina * effect.value);
 
 						this.stamina = Mathf.Min(this.stamina, this.totalStamina);
 						break;
@@ -3134,7 +3134,7 @@ public class FootballerBase : MonoBehaviour
         	// Each count of effect 11 removes 1 percent of the base stat; fever mode together with
         	// effect 8 skips this loss.
         	if (!this.isFeverMode || !ContainChemistryEffect(8)) {
-        		effectValue += (int)Mathf.RoundToInt(this._footballerData.totalStamina * this._chemEffect11Count * 0.01f); //20150612
+        		effectValue += Mathf.RoundToInt(this._footballerData.totalStamina * this._chemEffect11Count * 0.01f); //20150612
         	}
             return this._footballerData.totalStamina + this.staminaChem - effectValue;
         }
@@ -3146,7 +3146,7 @@ public class FootballerBase : MonoBehaviour
         {
         	int effectValue = 0;
         	if (!this.isFeverMode || !ContainChemistryEffect(8)) {
-        		effectValue += (int)Mathf.RoundToInt(this._footballerData.totalPower * this._chemEffect11Count * 0.01f);
+        		effectValue += Mathf.RoundToInt(this._footballerData.totalPower * this._chemEffect11Count * 0.01f);
         	}
             return this._footballerData.totalPower + this.powerChem - effectValue;
         }
@@ -3158,7 +3158,7 @@ public class FootballerBase : MonoBehaviour
         {
         	int effectValue = 0;
         	if (!this.isFeverMode || !ContainChemistryEffect(8)) {
-        		effectValue += (int)Mathf.RoundToInt(this._footballerData.totalShooting * this._chemEffect11Count * 0.01f);
+        		effectValue += Mathf.RoundToInt(this._footballerData.totalShooting * this._chemEffect11Count * 0.01f);
         	}
             return this._footballerData.totalShooting + this.shootingChem - effectValue;
         }
@@ -3170,7 +3170,7 @@ public class FootballerBase : MonoBehaviour
         {
         	int effectValue = 0;
         	if (!this.isFeverMode || !ContainChemistryEffect(8)) {
-        		effectValue += (int)Mathf.RoundToInt(this._footballerData.totalDribbling * this._chemEffect11Count * 0.01f);
+        		effectValue += Mathf.RoundToInt(this._footballerData.totalDribbling * this._chemEffect11Count * 0.01f);
         	}
             return this._footballerData.totalDribbling + this.dribblingChem - effectValue;
         }
@@ -3182,7 +3182,7 @@ public class FootballerBase : MonoBehaviour
         {
         	int effectValue = 0;
         	if (!this.isFeverMode || !ContainChemistryEffect(8)) {
-        		effectValue += (int)Mathf.RoundToInt(this._footballerData.totalPassing * this._chemEffect11Count * 0.01f);
+        		effectValue += Mathf.RoundToInt(this._footballerData.totalPassing * this._chemEffect11Count * 0.01f);
         	}
             return this._footballerData.totalPassing + this.passingChem - effectValue;
         }
@@ -3194,7 +3194,7 @@ public class FootballerBase : MonoBehaviour
         {
         	int effectValue = 0;
         	if (!this.isFeverMode || !ContainChemistryEffect(8)) {
-        		effectValue += (int)Mathf.RoundToInt(this._footballerData.totalBlocking * this._chemEffect11Count * 0.01f);
+        		effectValue += Mathf.RoundToInt(this._footballerData.totalBlocking * this._chemEffect11Count * 0.01f);
         	}
             return this._footballerData.totalBlocking + this.blockingChem - effectValue;
         }
@@ -3206,7 +3206,7 @@ public class FootballerBase : MonoBehaviour
         {
         	int effectValue = 0;
         	if (!this.isFeverMode || !ContainChemistryEffect(8)) {
-        		effectValue += (int)Mathf.RoundToInt(this._footballerData.totalSpeed * this._chemEffect11Count * 0.01f);
+        		effectValue += Mathf.RoundToInt(this._footballerData.totalSpeed * this._chemEffect11Count * 0.01f);
         	}
             return this._footballerData.totalSpeed + this.speedChem - effectValue;
         }
@@ -3218,7 +3218,7 @@ public class FootballerBase : MonoBehaviour
         {
         	int effectValue = 0;
         	if (!this.isFeverMode || !ContainChemistryEffect(8)) {
-        		effectValue += (int)Mathf.RoundToInt(this._footballerData.totalGKSaving * this._chemEffect11Count * 0.01f);
+        		effectValue += Mathf.RoundToInt(this._footballerData.totalGKSaving * this._chemEffect11Count * 0.01f);
         	}
             return this._footballerData.totalGKSaving + this.gkSavingChem - effectValue;
         }
@@ -3230,7 +3230,7 @@ public class FootballerBase : MonoBehaviour
         {
         	int effectValue = 0;
         	if (!this.isFeverMode || !ContainChemistryEffect(8)) {
-        		effectValue += (int)Mathf.RoundToInt(this._footballerData.totalGKPKSaving * this._chemEffect11Count * 0.01f);
+        		effectValue += Mathf.RoundToInt(this._footballerData.totalGKPKSaving * this._chemEffect11Count * 0.01f);
         	}
             return this._footballerData.totalGKPKSaving + this.gkPKSavingChem - effectValue;
         }
@@ -3242,7 +3242,7 @@ public class FootballerBase : MonoBehaviour
         {
         	int effectValue = 0;
         	if (!this.isFeverMode || !ContainChemistryEffect(8)) {
-        		effectValue += (int)Mathf.RoundToInt(this._footballerData.totalGKRespone * this._chemEffect11Count * 0.01f);
+        		effectValue += Mathf.RoundToInt(this._footballerData.totalGKRespone * this._chemEffect11Count * 0.01f);
         	}
             return this._footballerData.totalGKRespone + this.gkResponeChem - effectValue;
         }
@@ -3254,7 +3254,7 @@ public class FootballerBase : MonoBehaviour
         {
         	int effectValue = 0;
         	if (!this.isFeverMode || !ContainChemistryEffect(8)) {
-        		effectValue += (int)Mathf.RoundToInt(this._footballerData.totalGKPass * this._chemEffect11Count * 0.01f);
+        		effectValue += Mathf.RoundToInt(this._footballerData.totalGKPass * this._chemEffect11Count * 0.01f);
         	}
             return this._footballerData.totalGKPass + this.gkPassChem - effectValue;
         }

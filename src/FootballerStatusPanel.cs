@@ -62,7 +62,7 @@ public class FootballerStatusPanel : MonoBehaviour
 		{
 			// SetUpdate(true) runs the pop on unscaled time, so it still plays while the match is
 			// paused.
-			DOTween.Sequence().Append(((Component)this).GetComponent<RectTransform>().DOScale(Vector3.one * 1.05f, 0.2f)).Append(((Component)this).GetComponent<RectTransform>().DOScale(Vector3.one, 0.1f))
+			DOTween.Sequence().Append(GetComponent<RectTransform>().DOScale(Vector3.one * 1.05f, 0.2f)).Append(GetComponent<RectTransform>().DOScale(Vector3.one, 0.1f))
 				.SetUpdate(true);
 		}
 	}
@@ -71,7 +71,7 @@ public class FootballerStatusPanel : MonoBehaviour
 	{
 		if (playAni)
 		{
-			((Component)this).GetComponent<RectTransform>().DOScale(Vector3.zero, 0.3f).SetUpdate(true).OnComplete(delegate
+			GetComponent<RectTransform>().DOScale(Vector3.zero, 0.3f).SetUpdate(true).OnComplete(delegate
 			{
 				AnimationComplete();
 			});
@@ -113,7 +113,7 @@ public class FootballerStatusPanel : MonoBehaviour
 		_rtPlayer.anchoredPosition = Vector2.zero;
 		_rtOppo.anchoredPosition = Vector2.zero;
 		base.gameObject.SetActive(false);
-		((Component)this).GetComponent<RectTransform>().localScale = Vector3.one;
+		GetComponent<RectTransform>().localScale = Vector3.one;
 	}
 
 	private void UpdateContent()

@@ -58,7 +58,7 @@ public class MainScene : MonoBehaviour {
 		} else {
 			// load from other page/scene , the page is pushed by other scene/scene
 			if (Singleton<GameData>.Instance.pageCache.pageType == typeof(MissionPage)) {
-				ChangeToMissionPage("MissionPage", (string)Singleton<GameData>.Instance.pageCache.strData);
+				ChangeToMissionPage("MissionPage", Singleton<GameData>.Instance.pageCache.strData);
 				Singleton<GameData>.Instance.pageCache = null;
 			} else if (Singleton<GameData>.Instance.pageCache.pageType == typeof(GachaItem) ||
 				Singleton<GameData>.Instance.pageCache.pageType == typeof(GachaItem2)) {

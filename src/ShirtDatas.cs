@@ -66,7 +66,7 @@ public class ShirtDatas
 	    // No external entities or DTDs are fetched while parsing the bundled text.
 	    _textReader.XmlResolver = null;
 	    XmlDocument _dataDoc = new XmlDocument( );
-	    _dataDoc.Load( (XmlReader)_textReader );
+	    _dataDoc.Load( _textReader );
 	    _datas = new Dictionary<string, List<NumberData>>( );
 
 	    // LastChild is taken as the root element. A wrong root name is only logged, and parsing
