@@ -21,8 +21,6 @@ public class CreateConfirmPage : SubPage
 	private int _suitId;
 	private int _colorId;
 
-    static TweenCallback ch;
-
 	public string userName {
 		set {
 			this._userName = value;

@@ -152,8 +152,6 @@ public class FootballerData : InventoryItemData, System.IComparable<FootballerDa
 
     public Dictionary<int, int> evolutionResources;
 
-    private static Dictionary<string, int> cf;
-
     public FootballerData()
     {
         this.id = 1;

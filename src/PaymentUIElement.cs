@@ -39,8 +39,6 @@ public class PaymentUIElement : MonoBehaviour
 
 	public Sprite coinPack6;
 
-	private static Dictionary<string, int> dc = new Dictionary<string, int>();
-
 	public string paymentKey
 	{
 		get
