@@ -74,8 +74,8 @@ public class TeamCorePage : SubPage
     public override void OnBtnClicked(Button button)
     {
         if (TutorialManager.Instance.isTutorial()) {
-            // Step 10 allows only ButtonCoreCombine and step 11 only ButtonCoreEquip; advancing
-            // from 10 to 11 lets the second check see the new index in the same tap.
+            // Step 10 allows only ButtonCoreCombine and step 11 only ButtonCoreEquip. TutorialNext
+            // moves the open panel on; tutorialIndex stays 10 until the core is combined.
             if (TutorialManager.Instance.tutorialIndex == 10) {
                 if (button.name != "ButtonCoreCombine") {
                     return;
