@@ -5,7 +5,7 @@ using UnityEngine.UI;
 // 依據玩家設定顯示文字宣言或是聲音
 public class FootballerUI : MonoBehaviour{
 
-    private float _fomat;
+    private float _referenceCameraDistance;
     private Transform _uiPosition;
     private Canvas _canvas;
     private CanvasGroup _canvasGroup;
@@ -54,7 +54,7 @@ public class FootballerUI : MonoBehaviour{
     void Start () {
         _uiPosition = footballer.transform.Find("ui position");
         // The reference distance is measured at start. Later scale ratios compare against it.
-        _fomat = Vector3.Distance(Vector3.zero, Camera.main.transform.position);
+        _referenceCameraDistance = Vector3.Distance(Vector3.zero, Camera.main.transform.position);
         
         _imageShootNote.gameObject.SetActive(false);
 
@@ -67,17 +67,17 @@ public class FootballerUI : MonoBehaviour{
         position.y = 4;
         // Squared ratio of the reference distance to the current camera distance. A value of 1
         // means the same distance as at start.
-        float f = _fomat * _fomat / Vector3.SqrMagnitude(position - Camera.main.transform.position);
-        float xLength = 0f;
+        float f = _referenceCameraDistance * _referenceCameraDistance / Vector3.SqrMagnitude(position - Camera.main.transform.position);
+        float sqrDistanceToBall = 0f;
         if (_matchInfo != null)
         {
             Football ball = footballer.matchInfo.football;
-            xLength = Vector3.SqrMagnitude(footballer.transform.position - ball.transform.position);
+            sqrDistanceToBall = Vector3.SqrMagnitude(footballer.transform.position - ball.transform.position);
         }
 
         // Hidden when the ratio is outside 0.7 to 1.3, or when the player is more than 10 units
         // from the ball (squared distance over 100).
-        if(!(f >= 0.7f) || !(f <= 1.3f) || !(xLength <= 100))
+        if(!(f >= 0.7f) || !(f <= 1.3f) || !(sqrDistanceToBall <= 100))
         {
             _canvasGroup.alpha = 0;
         }
