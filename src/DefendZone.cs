@@ -157,8 +157,8 @@ public class DefendZone : MonoBehaviour {
 	{
 		List<DefendZone> returnList = new List<DefendZone>();
 
-		List<DefendZone> result_0 = new List<DefendZone>();
-		List<DefendZone> result_1 = new List<DefendZone>();
+		List<DefendZone> preferredZones = new List<DefendZone>();
+		List<DefendZone> fallbackZones = new List<DefendZone>();
 		List<DefendZoneForMove> moveZoneList = GetMoveToFieldPos2(positionPoint.fieldPosition);
 		
 		
@@ -172,20 +172,20 @@ public class DefendZone : MonoBehaviour {
 					Debug.LogError("DefendZoneForMove Contains null DefendZone: "+name + " position " + positionPoint.fieldPosition);
 					continue;
 				}
-				result_0.Add(defendZoneForMove.defendZone);
+				preferredZones.Add(defendZoneForMove.defendZone);
 			}
 		}
 
 		// Distances use local positions, so zones and the position point are compared as if in the
 		// same parent space.
-		result_0 = this.SortDefendZoneByNearest(result_0, positionPoint.transform.localPosition);
+		preferredZones = this.SortDefendZoneByNearest(preferredZones, positionPoint.transform.localPosition);
 
 
 		foreach(DefendZoneForMove defendZoneForMove in moveZoneList)
 		{
 			// The null check for defendZone is skipped here, so Contains is called with a null
 			// entry before it is logged and skipped.
-			if(!result_0.Contains(defendZoneForMove.defendZone))
+			if(!preferredZones.Contains(defendZoneForMove.defendZone))
 			{
 				if(MoveZoneSuitForPlayingStyle(defendZoneForMove, footballer.footballerData) ||
 					MoveZoneSuitForAttackDirection(defendZoneForMove, footballer.footballerData))
@@ -195,15 +195,15 @@ public class DefendZone : MonoBehaviour {
 						Debug.LogError("DefendZoneForMove Contains null DefendZone: "+name + " position " + positionPoint.fieldPosition);
 						continue;
 					}
-					result_1.Add(defendZoneForMove.defendZone);
+					fallbackZones.Add(defendZoneForMove.defendZone);
 				}
 			}
 		}
 		
-		result_1 = this.SortDefendZoneByNearest(result_1, positionPoint.transform.localPosition);
+		fallbackZones = this.SortDefendZoneByNearest(fallbackZones, positionPoint.transform.localPosition);
 
-		returnList.AddRange(result_0);
-		returnList.AddRange(result_1);
+		returnList.AddRange(preferredZones);
+		returnList.AddRange(fallbackZones);
 		return returnList;
 	}
 

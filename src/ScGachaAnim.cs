@@ -45,22 +45,22 @@ public class ScGachaAnim : MonoBehaviour
             GameData.Instance.listGachaFootballer.Add(GameData.Instance.userData.GetAllFootballerData()[0]);
         }
         // Keeps the first footballer of the highest rarity; ties keep the earlier one.
-        FootballerData mD = null;
+        FootballerData rarestFootballer = null;
         foreach (FootballerData footballerData in GameData.Instance.listGachaFootballer)
         {
-            if (mD == null)
+            if (rarestFootballer == null)
             {
-                mD = footballerData;
+                rarestFootballer = footballerData;
             }
             else
             {
-                if (footballerData.rarity > mD.rarity)
+                if (footballerData.rarity > rarestFootballer.rarity)
                 {
-                    mD = footballerData;
+                    rarestFootballer = footballerData;
                 }
             }
         }
-        PlayOpenBoxEffect(mD.rarity);
+        PlayOpenBoxEffect(rarestFootballer.rarity);
     }
     public void PlayOpenBoxEffect(int rarity)
     {
