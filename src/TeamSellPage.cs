@@ -176,15 +176,14 @@ public class TeamSellPage : SubPage
 		{
 			foreach (FootballerData sell in _sellList)
 			{
-				Transform transform = sell.GetIcon(true).GetComponent<RectTransform>();
-				foreach (Transform item in transform)
+				Transform iconTransform = sell.GetIcon(true).GetComponent<RectTransform>();
+				foreach (Transform item in iconTransform)
 				{
-					Transform transform2 = item;
 					// The selection marker is found by name, so the "SelectedImage" prefab name
 					// and this check have to stay in step.
-					if (transform2.name.Contains("SelectedImage"))
+					if (item.name.Contains("SelectedImage"))
 					{
-						UnityEngine.Object.Destroy(transform2.gameObject);
+						UnityEngine.Object.Destroy(item.gameObject);
 					}
 				}
 			}
@@ -241,21 +240,20 @@ public class TeamSellPage : SubPage
 		if (_sellList.FindIndex((FootballerData x) => x.instanceID == footballerData.instanceID) != -1)
 		{
 			_sellList.RemoveAt(_sellList.FindIndex((FootballerData x) => x.instanceID == footballerData.instanceID));
-			Transform transform = iconBase.GetComponent<RectTransform>();
-			foreach (Transform item in transform)
+			Transform iconTransform = iconBase.GetComponent<RectTransform>();
+			foreach (Transform item in iconTransform)
 			{
-				Transform transform2 = item;
-				if (transform2.name.Contains("SelectedImage"))
+				if (item.name.Contains("SelectedImage"))
 				{
-					UnityEngine.Object.Destroy(transform2.gameObject);
+					UnityEngine.Object.Destroy(item.gameObject);
 				}
 			}
 		}
 		else if (_sellList.Count < maxSelectCount)
 		{
 			_sellList.Add(footballerData);
-			GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Common/SelectedImage"));
-			gameObject.GetComponent<RectTransform>().SetParent(iconBase.GetComponent<RectTransform>(), false);
+			GameObject selectedMarker = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Common/SelectedImage"));
+			selectedMarker.GetComponent<RectTransform>().SetParent(iconBase.GetComponent<RectTransform>(), false);
 		}
 		UpdateAllText();
 	}
@@ -272,8 +270,7 @@ public class TeamSellPage : SubPage
 		{
 			foreach (Transform item in _rtGridLayout)
 			{
-				Transform transform = item;
-				UnityEngine.Object.Destroy(transform.gameObject);
+				UnityEngine.Object.Destroy(item.gameObject);
 			}
 			_leGrid.enabled = false;
 			// Waiting one frame lets the Destroy calls above take effect, because Unity removes
