@@ -133,25 +133,25 @@ public class FootballerPreview : FootballerBase
 	{
 		// The prefab name comes from the field this.hairID, which is first set from the hairID parameter.
 		this.hairID = hairID;
-		GameObject gameObject = (fromAssetBundle ? Singleton<Request>.Instance.wwwAsset.assetBundle.LoadAsset<GameObject>("hair_" + this.hairID) : Resources.Load<GameObject>("model/hair_" + this.hairID));
-		if (!(gameObject != null))
+		GameObject hairPrefab = (fromAssetBundle ? Singleton<Request>.Instance.wwwAsset.assetBundle.LoadAsset<GameObject>("hair_" + this.hairID) : Resources.Load<GameObject>("model/hair_" + this.hairID));
+		if (!(hairPrefab != null))
 		{
 			return;
 		}
-		if (gameObject.GetComponent<Renderer>() != null)
+		if (hairPrefab.GetComponent<Renderer>() != null)
 		{
-			gameObject.GetComponent<Renderer>().sharedMaterial.shader = Shader.Find("Toon/Basic Outline");
+			hairPrefab.GetComponent<Renderer>().sharedMaterial.shader = Shader.Find("Toon/Basic Outline");
 		}
 		else
 		{
-			Renderer[] componentsInChildren = gameObject.GetComponentsInChildren<Renderer>();
+			Renderer[] componentsInChildren = hairPrefab.GetComponentsInChildren<Renderer>();
 			foreach (Renderer renderer in componentsInChildren)
 			{
 				renderer.material.shader = Shader.Find("Toon/Basic Outline");
 			}
 		}
 		// The old hair is kept so the new one can take over its rotation after it is destroyed.
-		GameObject gameObject2 = _hair;
+		GameObject oldHair = _hair;
 		if (_hair != null)
 		{
 			Object.Destroy(_hair);
@@ -162,14 +162,14 @@ public class FootballerPreview : FootballerBase
 		{
 			return;
 		}
-		_hair = Object.Instantiate(gameObject);
+		_hair = Object.Instantiate(hairPrefab);
 		if (_hair != null)
 		{
 			_hair.transform.parent = _hairContainer;
 			_hair.transform.localPosition = Vector3.zero;
-			if (gameObject2 != null)
+			if (oldHair != null)
 			{
-				_hair.transform.localRotation = gameObject2.transform.localRotation;
+				_hair.transform.localRotation = oldHair.transform.localRotation;
 			}
 		}
 	}
