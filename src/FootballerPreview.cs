@@ -88,7 +88,7 @@ public class FootballerPreview : FootballerBase
 		{
 			texture2D = Singleton<Request>.Instance.wwwAsset.assetBundle.LoadAsset<Texture2D>("robot_shirt_" + footballerData.skinID);
 		}
-		if ((bool)texture2D)
+		if (texture2D)
 		{
 			ShirtTextureData shirtTextureData = ShirtDatasObject.Instance.GetShirtTextureData(text);
 			Texture2D blendTex = ShirtNumberUtil.AddNumber(texture2D, shirtTextureData.numberDatas, shirtNumber, shirtTextureData.GetShirtColorData(shirtColorID));

@@ -57,7 +57,7 @@ public class PaymentUIElement : MonoBehaviour
 	{
 		set
 		{
-			if ((bool)paymentIconImg)
+			if (paymentIconImg)
 			{
 				paymentIconImg.sprite = value;
 			}
@@ -70,7 +70,7 @@ public class PaymentUIElement : MonoBehaviour
 	{
 		get
 		{
-			if ((bool)paymentTitle)
+			if (paymentTitle)
 			{
 				return paymentTitle.text;
 			}
@@ -78,7 +78,7 @@ public class PaymentUIElement : MonoBehaviour
 		}
 		set
 		{
-			if ((bool)paymentTitle)
+			if (paymentTitle)
 			{
 				paymentTitle.text = value;
 			}
@@ -91,7 +91,7 @@ public class PaymentUIElement : MonoBehaviour
 	{
 		get
 		{
-			if ((bool)paymentCost)
+			if (paymentCost)
 			{
 				return paymentCost.text;
 			}
@@ -99,7 +99,7 @@ public class PaymentUIElement : MonoBehaviour
 		}
 		set
 		{
-			if ((bool)paymentCost)
+			if (paymentCost)
 			{
 				paymentCost.text = value;
 			}
@@ -112,7 +112,7 @@ public class PaymentUIElement : MonoBehaviour
 	{
 		get
 		{
-			if ((bool)_limitTime)
+			if (_limitTime)
 			{
 				return _limitTime.text;
 			}
@@ -120,7 +120,7 @@ public class PaymentUIElement : MonoBehaviour
 		}
 		set
 		{
-			if ((bool)_limitTime)
+			if (_limitTime)
 			{
 				// An empty string hides the parent "LimitTime" object, so the time note only shows
 				// where a value was set.
