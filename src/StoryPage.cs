@@ -21,7 +21,7 @@ public class StoryPage : SubPage
 
    private bool _isUpdateText;
 
-   private int lenght;
+   private int _shownLength;
 
    private int currentIndex;
 
@@ -113,7 +113,7 @@ public class StoryPage : SubPage
       _textStory.text = _stringText;
       // Setting the length to the full text lets the next UpdateText clear the typing flag and
       // show the arrow.
-      lenght = _stringText.Length;
+      _shownLength = _stringText.Length;
    }
 
    private void GetStoryListString(string key)
@@ -124,9 +124,9 @@ public class StoryPage : SubPage
          List<string> list = new List<string>();
          Dictionary<string, string> dictionary = k_LanguageData.GetDictionary(K_Localization.language);
          // Lines are kept in dictionary key order.
-         foreach (string key2 in dictionary.Keys)
+         foreach (string entryKey in dictionary.Keys)
          {
-            if (key2.Contains(key) && dictionary.TryGetValue(key2, out string value))
+            if (entryKey.Contains(key) && dictionary.TryGetValue(entryKey, out string value))
             {
                list.Add(value);
             }
@@ -144,15 +144,15 @@ public class StoryPage : SubPage
    {
       if (_isUpdateText)
       {
-         lenght++;
+         _shownLength++;
          // Clamping stops Substring from running past the end of the text.
-         if (lenght >= _stringText.Length)
+         if (_shownLength >= _stringText.Length)
          {
-            lenght = _stringText.Length;
+            _shownLength = _stringText.Length;
             _isUpdateText = false;
             _imageArrow.gameObject.SetActive(value: true);
          }
-         _textStory.text = _stringText.Substring(0, lenght);
+         _textStory.text = _stringText.Substring(0, _shownLength);
       }
    }
 
@@ -161,25 +161,25 @@ public class StoryPage : SubPage
       // Once currentIndex passes the last line, the page leaves instead of showing more.
       if (listStoryString.Count - 1 >= currentIndex)
       {
-         string text = listStoryString[currentIndex];
+         string storyLine = listStoryString[currentIndex];
          // Lines have the form "name:text:sprite". Any ':' inside the text is kept, and a line
          // with fewer than three parts is skipped in favour of the next one.
-         string[] array = text.Split(':');
-         string text2 = "storyStringSplit.Length(" + array.Length + "): ";
-         for (int i = 0; i < array.Length; i++)
+         string[] storyStringSplit = storyLine.Split(':');
+         string splitLog = "storyStringSplit.Length(" + storyStringSplit.Length + "): ";
+         for (int i = 0; i < storyStringSplit.Length; i++)
          {
-            text2 = text2 + "\n" + i + ": " + array[i];
+            splitLog = splitLog + "\n" + i + ": " + storyStringSplit[i];
          }
-         Debug.Log(text2);
-         if (array.Length >= 3)
+         Debug.Log(splitLog);
+         if (storyStringSplit.Length >= 3)
          {
-            lenght = 0;
+            _shownLength = 0;
             _imageArrow.gameObject.SetActive(value: false);
-            _textCharacterName.text = array[0];
-            _stringText = string.Join(":", array, 1, array.Length - 2);
+            _textCharacterName.text = storyStringSplit[0];
+            _stringText = string.Join(":", storyStringSplit, 1, storyStringSplit.Length - 2);
             Debug.Log("_stringText: " + _stringText);
             // Missing portrait sprites fall back to a fixed default from the same bundle.
-            Sprite sprite = Singleton<Request>.Instance.wwwAsset.assetBundle.LoadAsset(array[array.Length - 1], typeof(Sprite)) as Sprite;
+            Sprite sprite = Singleton<Request>.Instance.wwwAsset.assetBundle.LoadAsset(storyStringSplit[storyStringSplit.Length - 1], typeof(Sprite)) as Sprite;
             if (sprite == null)
             {
                sprite = (Singleton<Request>.Instance.wwwAsset.assetBundle.LoadAsset("storychar0254", typeof(Sprite)) as Sprite);
