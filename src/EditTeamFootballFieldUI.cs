@@ -255,12 +255,12 @@ public class EditTeamFootballFieldUI : MonoBehaviour
 			int oldAttack = oldFootballer.totalAttack;
 			int oldDefence = oldFootballer.totalDefend;
 			
-			Vector3 temp1 = iconInfield.dragPosition;
+			Vector3 dragWorldPos = iconInfield.dragPosition;
 			// The drag point is taken into the parent's local space and rounded to whole units
 			// before the coefficient lookup, so the preview is stable against sub-pixel jitter.
-			Vector3 temp2 = iconInfield.transform.parent.InverseTransformPoint(temp1);
-			temp2 = new Vector2(Mathf.RoundToInt(temp2.x), Mathf.RoundToInt(temp2.y));
-			float coefficent = oldFootballer.GetCoefficientValue(temp2, iconInfield.isGKIcon);
+			Vector3 dragLocalPos = iconInfield.transform.parent.InverseTransformPoint(dragWorldPos);
+			dragLocalPos = new Vector2(Mathf.RoundToInt(dragLocalPos.x), Mathf.RoundToInt(dragLocalPos.y));
+			float coefficent = oldFootballer.GetCoefficientValue(dragLocalPos, iconInfield.isGKIcon);
 			int newAttack = oldFootballer.EstimateTotalAttack(coefficent);
 			int newDefence = oldFootballer.EstimateTotalDefend(coefficent);
 			
@@ -306,16 +306,16 @@ public class EditTeamFootballFieldUI : MonoBehaviour
 			
 			// Swapping two pitch players: each is rated at the other's spot. Example: old 50
 			// becomes 45 (-5), incoming 60 becomes 66 (+6), so the net shown is +1.
-			float temp1 = oldFootballer.GetCoefficientValue(iconSwapable.transform.localPosition, (iconSwapable as IconInfield).isGKIcon);
-			int temp2Attack = oldFootballer.EstimateTotalAttack(temp1);
-			int temp2Defence = oldFootballer.EstimateTotalDefend(temp1);
+			float oldCoefficientThere = oldFootballer.GetCoefficientValue(iconSwapable.transform.localPosition, (iconSwapable as IconInfield).isGKIcon);
+			int oldAttackThere = oldFootballer.EstimateTotalAttack(oldCoefficientThere);
+			int oldDefenceThere = oldFootballer.EstimateTotalDefend(oldCoefficientThere);
 			
-			float temp3 = newFootballer.GetCoefficientValue(iconInfield.transform.localPosition, iconInfield.isGKIcon);
-			int temp4Attack = newFootballer.EstimateTotalAttack(temp3);
-			int temp4Defence = newFootballer.EstimateTotalDefend(temp3);
+			float newCoefficientHere = newFootballer.GetCoefficientValue(iconInfield.transform.localPosition, iconInfield.isGKIcon);
+			int newAttackHere = newFootballer.EstimateTotalAttack(newCoefficientHere);
+			int newDefenceHere = newFootballer.EstimateTotalDefend(newCoefficientHere);
 			
 			// The sum of both players' changes; the team total is not recomputed.
-			int offsetAttack = temp2Attack - oldAttack + (temp4Attack - newAttack);
+			int offsetAttack = oldAttackThere - oldAttack + (newAttackHere - newAttack);
 			if(offsetAttack > 0)
 			{
 				_textAttack.text = _currAttack.ToString() + " <size=27><color=#008000ff>+" + offsetAttack.ToString() + "</color></size>"; 
@@ -329,7 +329,7 @@ public class EditTeamFootballFieldUI : MonoBehaviour
 				_textAttack.text = _currAttack.ToString();
 			}
 			
-			int offsetDefence = temp2Defence - oldDefence + (temp4Defence - newDefence);
+			int offsetDefence = oldDefenceThere - oldDefence + (newDefenceHere - newDefence);
 			if(offsetDefence > 0)
 			{
 				_textDefence.text = _currDefence.ToString() + " <size=27><color=#008000ff>+" + offsetDefence.ToString() + "</color></size>"; 
@@ -506,20 +506,20 @@ public class EditTeamFootballFieldUI : MonoBehaviour
 	
 	public void PointerEnterChemistryIcon(ChemistryIcon icon)
 	{
-		int temp = -1;
+		int iconIndex = -1;
 		for(int i = 0; i < _chemistryIcons.Length; ++i)
 		{
 			if(_chemistryIcons[i] == icon)
 			{
-				temp = i;
+				iconIndex = i;
 				break;
 			}		
 		}
 		
-		// Icons not found in the array (temp -1) are ignored.
-		if(temp > -1 && temp < 6)
+		// Icons not found in the array (iconIndex -1) are ignored.
+		if(iconIndex > -1 && iconIndex < 6)
 		{
-			_currChemistryIconId = temp;
+			_currChemistryIconId = iconIndex;
 			if(icon.chemistryData != null)
 			{
 				UpdateChemistryDetailsContent();
