@@ -101,6 +101,15 @@ public class TeamJobTests
 		Tap("TeamPage(Clone)", "TeamPage", "VerticalLayoutLeftButtons/" + button);
 	}
 
+	// Team → Train, with the footballer to train picked and confirmed.
+	static void OpenTrainPage(FootballerData trained)
+	{
+		OpenTeamPage("ButtonTrain");
+		TapIcon(trained);
+		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
+		Play.Do("wait 1");
+	}
+
 	static void AssertNoExceptions()
 	{
 		Assert.True(EngineHost.exceptions.Count == 0, string.Join("\n----\n", EngineHost.exceptions.Select(e => string.Join("\n", e.ToString().Split('\n').Take(8)))));
@@ -168,10 +177,7 @@ public class TeamJobTests
 		Start();
 		FootballerData trained = User.GetSelectedTeamData().listInFieldFootballer[1].footballerData;
 		FootballerData[] materials = { Footballer(108), Footballer(8005) };
-		OpenTeamPage("ButtonTrain");
-		TapIcon(trained);
-		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
-		Play.Do("wait 1");
+		OpenTrainPage(trained);
 		for (int i = 0; i < 2; i++)
 		{
 			Tap("TrainPage(Clone)", "TrainPage", "ImageBG/Material/MaterialHLayout/ButtonMaterial" + (i + 1));
@@ -204,10 +210,7 @@ public class TeamJobTests
 		Start();
 		FootballerData trained = User.GetSelectedTeamData().listInFieldFootballer[1].footballerData;
 		FootballerData[] materials = { Footballer(108), Footballer(8005) };
-		OpenTeamPage("ButtonTrain");
-		TapIcon(trained);
-		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
-		Play.Do("wait 1");
+		OpenTrainPage(trained);
 		Tap("TrainPage(Clone)", "TrainPage", "ImageBottomBg/ButtonSelectMore");
 		foreach (FootballerData material in materials)
 		{
