@@ -306,7 +306,7 @@ public class MissionPage : SubPage
         // at x = 640, and the one moved off left sits at x = -640. The hard background is hidden
         // at y = -960 and shown at y = 0.
         _isHardMode = isHardMode && _hardQuestData != null && _hardQuestData.missionList.Count > 0;
-        if (_isHardMode && _hardQuestData != null && _hardQuestData.missionList.Count > 0) {
+        if (_isHardMode) {
             _textBtnGameMode.text = K_Localization.Get("lbNormalModeBtn");
             // While the page is still sliding in, the hard background rises from below to match.
             // Otherwise it is snapped into place.
