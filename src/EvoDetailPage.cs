@@ -165,14 +165,14 @@ public class EvoDetailPage : SubPage
 
         List<int> materialList = new List<int>();
 
-        // For each required footballer ID, takes the first N matching instances from the material
-        // list, where N is the amount required. The lock flag is not checked here.
+        // For each required footballer ID, takes the first N unlocked matching instances from the
+        // material list, where N is the amount required, as UpdateContent counts them.
         foreach (var keyValue in _footballerData.evolutionResources)
         {
             int index = 0;
             foreach (var footballerData in _listEvoData)
             {
-                if (footballerData.footballerID == keyValue.Key)
+                if (footballerData.footballerID == keyValue.Key && !footballerData.isLock)
                 {
                     if (index < keyValue.Value)
                     {

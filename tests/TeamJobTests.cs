@@ -228,9 +228,15 @@ public class TeamJobTests
 	public void EvolutionJobSendsTheFootballerAndItsMaterialAndPaysTheCoinsShown()
 	{
 		Start();
+		int locked = Footballer(34).instanceID;
+		// One of the two copies of the material, listed first, is locked on the view page: it is neither counted nor used.
+		OpenTeamPage("ButtonView");
+		TapIcon(ById(locked));
+		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
+		Tap("TeamViewPage(Clone)", "TeamViewPage", "ButtonBack");
 		FootballerData ready = User.GetAllFootballerData().First(f => f.footballerID == 11 && f.level == f.max_level);
-		FootballerData material = Footballer(34);
-		OpenTeamPage("ButtonEvolution");
+		FootballerData material = User.GetAllFootballerData().First(f => f.footballerID == 34 && f.instanceID != locked);
+		Tap("TeamPage(Clone)", "TeamPage", "VerticalLayoutLeftButtons/ButtonEvolution");
 		TapIcon(ready);
 		TapPopup("PopupSelectMenu", "ButtonContainer/ButtonConfirm");
 		Play.Do("wait 1");
@@ -241,6 +247,7 @@ public class TeamJobTests
 		Assert.Equal(ready.instanceID.ToString(), Sent("footballer/evolution")["footballer_instance_id"]);
 		Assert.Equal(material.instanceID.ToString(), Sent("footballer/evolution")["resource_instance_id"]);
 		Assert.Equal(8000, User.coin);
+		Assert.NotNull(ServerFootballer(locked));
 		Assert.NotNull(GameHost.Find(Pages + "EvoPage(Clone)"));
 		// Past the tutorial, an evolution leaves the saved tutorial step alone.
 		Assert.Equal(-1, PlayerPrefs.GetInt("TUTORIAL_STEP"));

@@ -509,7 +509,7 @@ namespace GameServer
 				gift["claimed_at"] = 0;
 				a.gifts.Add(gift);
 			}
-			// Starting footballers outside the team (an evolution's material and a footballer at its level to
+			// Starting footballers outside the team (an evolution's material twice and a footballer at its level to
 			// evolve, the five parts of a core) and starting cores, worn by nobody, so that those jobs can run.
 			foreach (JsonNode e in (JsonArray)defaults["footballers"] ?? new JsonArray())
 			{
