@@ -324,12 +324,7 @@ public class EvoDetailPage : SubPage
 			isEvolutionEnable = false;
 		}
 
-		// The button is only ever disabled here and never turned back on, so a later refresh that
-		// meets every condition leaves it disabled.
-		if (!isEvolutionEnable)
-		{
-			_btnEvo.interactable = false;
-		}
+		_btnEvo.interactable = isEvolutionEnable;
 
 		_pmSetup = Util.SetupPreviewModel(_footballerData);
 	}
