@@ -20,7 +20,7 @@ public class FootballerActionMove : FootballerAction
 		get { 
 
 			var distance = Vector3.Distance (Util.GetHPosition(toPos), Util.GetHPosition(footballer.transform.position));
-			var time = distance/(speed * speed);
+			var time = distance/speed;
 
 			return time;
 		}
@@ -66,10 +66,10 @@ public class FootballerActionMove : FootballerAction
 	}
 
 	public static string GetAnimationName(float speed) {
-		if (speed > 0.1)
-			return "Idle";
 		if (speed > 3)
+			return "Run";
+		if (speed > 0.1)
 			return "Walk";
-		return "Run";
+		return "Idle";
 	}
 }
