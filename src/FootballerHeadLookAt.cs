@@ -63,13 +63,12 @@ public class FootballerHeadLookAt : MonoBehaviour
 			Vector3 eulerAngles = base.transform.localRotation.eulerAngles;
 			// The z angle is held to 230-270 degrees so the head cannot twist past that range.
 			eulerAngles.z = Mathf.Clamp(eulerAngles.z, 230f, 270f);
-			// The blend factor grows with Time.time, so after about 100 seconds it reaches 1 and
-			// the lerp jumps straight to the new pose.
-			base.transform.localRotation = Quaternion.Lerp(_lastRotate, Quaternion.Euler(eulerAngles.x, eulerAngles.y, eulerAngles.z), Time.time * 0.01f);
+			// Each frame the head moves the fixed share speed of the way from the pose last shown.
+			base.transform.localRotation = Quaternion.Lerp(_lastRotate, Quaternion.Euler(eulerAngles.x, eulerAngles.y, eulerAngles.z), speed);
 		}
 		else
 		{
-			base.transform.localRotation = Quaternion.Lerp(_lastRotate, localRotation, Time.time * 0.01f);
+			base.transform.localRotation = Quaternion.Lerp(_lastRotate, localRotation, speed);
 		}
 		// Stores the result so the next frame blends from what was actually shown.
 		_lastRotate = base.transform.localRotation;
