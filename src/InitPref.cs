@@ -10,13 +10,11 @@ public class InitPref : MonoBehaviour {
 
 	// Use this for initialization
 	void Awake () {
-		// Loading is skipped when offline even though the bundle path points into the local APK.
+		// The bundle is read from the local APK, so it is loaded whether or not there is a network.
 		if(Application.internetReachability == NetworkReachability.NotReachable)
 			Debug.Log("internet not connect");
-		else{
-			StartCoroutine(LoadMainGameObject(PathURL + "Fooballer Database.assetbundle"));
-			Debug.Log (PathURL + "Fooballer Database.assetbundle");
-		}
+		StartCoroutine(LoadMainGameObject(PathURL + "Fooballer Database.assetbundle"));
+		Debug.Log (PathURL + "Fooballer Database.assetbundle");
 	}
 
 	IEnumerator LoadMainGameObject(string path){
