@@ -107,7 +107,7 @@ public class MailItem : MonoBehaviour {
                 case GiftData.ReasonType.kSystem:
                 case GiftData.ReasonType.kEventQuestComplete:
                 case GiftData.ReasonType.kEventQuestClear:
-                    if (giftData.type == GiftData.GiftType.kFootballer)
+                    if (giftData.type == GiftData.GiftType.kItem)
                     {
                         resourceType = AnalyticsData_Resource.GetResourceType(ItemData.IDToType(giftData.giftID));
                     }
