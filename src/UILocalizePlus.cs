@@ -34,9 +34,8 @@ public class UILocalizePlus : MonoBehaviour
                 else
                 if (image != null)
                 {
-                    // This renames the sprite asset shared by every user of it; it does not swap
-                    // in a different sprite.
-                    image.sprite.name = value;
+                    // For an image the translation names the sprite to show, loaded from Resources.
+                    image.sprite = Resources.Load<Sprite>(value);
                     image.SetNativeSize();
                 }
             }
