@@ -91,7 +91,8 @@ public class ChangeLeaderPage : SubPage
 
     void OnSortBtnClickedCallback (Popup popup, Button button)
     {
-        // Sorting uses the list's default comparison and ignores which sort option was picked.
+        // The popup has saved the picked sort options in PlayerPrefs, which FootballerData's own
+        // comparison reads.
         _footballerDataList.Sort();
         UpdateSorting();
     }
